@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour with no members of its own.
+/// </summary>
+public class BackButtonBehaviour : MonoBehaviour {
+
+}

@@ -1,0 +1,5 @@
+namespace GooglePlayGames
+{
+}
+namespace GooglePlayGames.BasicApi{
+}

@@ -1,0 +1,19 @@
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.Native;
+using GooglePlayGames.OurUtils;
+
+namespace GooglePlayGames {
+    /// <summary>
+    /// Only the auth code and id token calls need serverClientId.
+    /// </summary>
+    internal interface TokenClient {
+        string GetEmail();
+ 
+        string GetAccessToken();
+   
+        string GetAuthorizationCode(string serverClientId);
+
+        string GetIdToken(string serverClientId);
+
+    }
+}

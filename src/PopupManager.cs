@@ -1,0 +1,7 @@
+using UnityEngine;
+using DALTETEC.NorsaNo;
+
+/// <summary>
+/// Back-button handler that returns a bool to whoever invokes it.
+/// </summary>
+public delegate bool BackButtonHandlerDelegate();

@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+namespace TabTale.RunnerCore
+{
+    /// <summary>
+    /// Makes the Button on this object uninteractable while a drag gesture reports more than three
+    /// anomalies.
+    /// </summary>
+    public class ButtonBlocker : MonoBehaviour
+    {
+        private Button btn;
+
+        private void Start()
+        {
+            btn = gameObject.GetComponent<Button>();
+            // The handlers are never removed here, so the touch kit keeps calling this component
+            // after it is destroyed.
+            TTouchKit.instance.DragGestureEvent += DisableInteraction;
+            TTouchKit.instance.DragGestureEndEvent += EnableInteraction;
+        }
+
+        public void DisableInteraction(Vector3 v, Vector3 u)
+        {
+            int anomalyCount = TTouchKit.instance.GetAnomaliesCount();
+            if (anomalyCount > 3)
+            {
+                btn.interactable = false;
+                // Unhooked after disabling so later drag updates in the same gesture do nothing
+                // more.
+                TTouchKit.instance.DragGestureEvent -= DisableInteraction;
+            }
+        }
+
+        public void EnableInteraction(Vector3 v, Vector3 u, float t)
+        {
+            btn.interactable = true;
+            // Re-hooked when the drag ends; if the handler was never removed, it is now attached
+            // twice.
+            TTouchKit.instance.DragGestureEvent += DisableInteraction;
+        }
+    }
+}
