@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using Play;
+using TabTale.RunnerCore;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SwipeTests : TestGame
+    {
+        [Fact]
+        public void HostSwipesReachTheGameTouchKitOncePerPress()
+        {
+            var host = new Host();
+            var seen = new List<Direction>();
+            GameTouchKit.instance.SwipeGestureEvent += seen.Add;
+
+            host.Execute("swipe left");
+            host.Execute("swipe up");
+
+            Assert.Equal(new[] { Direction.LEFT, Direction.UP }, seen);
+        }
+
+        [Fact]
+        public void APressHeldStillRaisesNothing()
+        {
+            var host = new Host();
+            var seen = new List<Direction>();
+            GameTouchKit.instance.SwipeGestureEvent += seen.Add;
+
+            Input.SetMousePosition(new Vector3(300f, 300f, 0f));
+            Input.SetMouseButton(0, true);
+            host.Wait(1f);
+            Input.SetMouseButton(0, false);
+            host.Frame();
+
+            Assert.Empty(seen);
+        }
+    }
+}
