@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using strange.extensions.command.impl;
-using strange.extensions.context.api;
-using strange.extensions.context.impl;
 using strange.extensions.signal.impl;
 using TabTale;
 using UnityEngine;

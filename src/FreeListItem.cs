@@ -1,12 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.TTPlugins;
 
-using Assets.Scripts.Bridges.Social;
 
 using TabTale;
-using TabTale.Plugins.Ads;
-using TabTale.TTAnalytics;
 
 /// <summary>
 /// Free reward list entry configured from item properties.

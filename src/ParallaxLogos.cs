@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using Holoville.HOTween.Plugins;
-using Holoville.HOTween.Core;
-using Holoville.HOTween;
 
 [System.Serializable]
 public class BackgroundLogo

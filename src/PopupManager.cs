@@ -1,5 +1,4 @@
 using UnityEngine;
-using DALTETEC.NorsaNo;
 
 /// <summary>
 /// Back-button handler that returns a bool to whoever invokes it.

@@ -1,7 +1,5 @@
 using DarkTonic.MasterAudio;
 using strange.extensions.command.impl;
-using strange.extensions.context.api;
-using strange.extensions.context.impl;
 using strange.extensions.signal.impl;
 using TabTale;
 using UnityEngine;

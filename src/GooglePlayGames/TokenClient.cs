@@ -1,6 +1,5 @@
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.Native;
-using GooglePlayGames.OurUtils;
 
 namespace GooglePlayGames {
     /// <summary>

@@ -1,28 +1,9 @@
 using UnityEngine;
-using strange.extensions.context.api;
-using strange.extensions.context.impl;
-using strange.extensions.reflector.api;
-using strange.extensions.reflector.impl;
-using strange.framework.api;
-using strange.extensions.command.api;
 using strange.extensions.command.impl;
-using strange.extensions.dispatcher.api;
-using strange.extensions.dispatcher.eventdispatcher.api;
-using strange.extensions.dispatcher.eventdispatcher.impl;
-using strange.extensions.mediation.api;
-using strange.extensions.implicitBind.api;
-using StateMachine;
 using strange.extensions.signal.impl;
-using SocialGame;
 using TabTale.Analytics;
-using TabTale.Infra.PWS;
-using TabTale.Plugins.Ads;
-using TabTale.Plugins.ttPush;
 using TabTale.RunnerCore;
 using TabTale.RunnerCore.HollywoodRush;
-using TabTale.UI.PopUps;
-using TabTale.Localization;
-using HollywoodRush.UI;
 
 namespace TabTale
 {

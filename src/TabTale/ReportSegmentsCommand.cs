@@ -50,7 +50,7 @@ namespace TabTale
 
             // Public fields become JSON keys, and false gives compact output: one array per
             // report.
-            string json = JsonMapper.ToJson(segmentReport, false);
+            string json = JsonMapper.ToJson(segmentReport);
             analyticsService.CustomReport("analytics/segmentReport", json);
         }
     }

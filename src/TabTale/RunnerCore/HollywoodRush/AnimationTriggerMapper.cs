@@ -1,5 +1,4 @@
 using DarkTonic.MasterAudio;
-using TabTale.Activators.TabTale.Managers;
 using UnityEngine;
 
 namespace TabTale.RunnerCore.HollywoodRush

@@ -1,7 +1,5 @@
-using strange.extensions.mediation.impl;
 using System.Collections.Generic;
 using TabTale;
-using TabTale.Plugins.Ads;
 using UnityEngine;
 
 

@@ -1,17 +1,8 @@
-using Assets.Scrips.RunnerCore.Services.Impl.NotificationsServices;
-using CoreUtils.Services;
 using DarkTonic.MasterAudio;
-using StardardUtils;
 using strange.extensions.command.impl;
-using strange.extensions.context.api;
-using strange.extensions.context.impl;
 using TabTale;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
-using strange.extensions.command.api;
-using strange.extensions.implicitBind.impl;
-using strange.extensions.contextView.impl;
 using UnityEngine.EventSystems;
 
 namespace TabTale.RunnerCore.HollywoodRush

@@ -1,6 +1,5 @@
 using System;
 
-using strange.extensions.mediation.impl;
 using UnityEngine.UI;
 using TabTale;
 using TabTale.Analytics;

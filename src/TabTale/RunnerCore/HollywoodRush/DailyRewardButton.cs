@@ -1,8 +1,6 @@
 using DarkTonic.MasterAudio;
 using System.Collections.Generic;
 using strange.extensions.command.impl;
-using strange.extensions.context.api;
-using strange.extensions.context.impl;
 using TabTale;
 using UnityEngine;
 using UnityEngine.UI;

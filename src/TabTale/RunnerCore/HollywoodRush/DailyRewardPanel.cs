@@ -2,8 +2,6 @@ using DarkTonic.MasterAudio;
 using System;
 using System.Collections.Generic;
 using strange.extensions.command.impl;
-using strange.extensions.context.api;
-using strange.extensions.context.impl;
 using strange.extensions.signal.impl;
 using TabTale;
 using UnityEngine;

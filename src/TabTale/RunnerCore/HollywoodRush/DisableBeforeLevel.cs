@@ -1,7 +1,4 @@
-using strange.extensions.mediation.impl;
 using TabTale;
-using TabTale.Plugins.Ins8Pie.TTVideoBridge;
-using TabTale.Plugins.TabTale;
 using UnityEngine;
 
 namespace TabTale.RunnerCore.HollywoodRush

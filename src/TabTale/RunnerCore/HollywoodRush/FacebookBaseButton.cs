@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DarkTonic.MasterAudio;
-using UnityEngine.SocialPlatforms;
 
 using System;
-using TabTale.Plugins.Ads;
 using TabTale;
 
 namespace TabTale.RunnerCore.HollywoodRush

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DarkTonic.MasterAudio;
-using UnityEngine.SocialPlatforms;
 
-using TabTale.Plugins.Ads;
 
 namespace TabTale.RunnerCore.HollywoodRush
 {

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TabTale.Plugins.Modelean;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TabTale.Plugins.Ads;
-using TabTale.LocalPersistency;
-using TabTale.Advertising;
-using Store;
-using TabTale.Services.Modelean;
 
 
 namespace TabTale.RunnerCore.HollywoodRush

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jalmevia;
 using System;
 namespace TabTale.RunnerCore.HollywoodRush
 {

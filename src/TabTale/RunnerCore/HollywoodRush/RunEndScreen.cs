@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using TabTale;
-using TabTale.Plugins.Ads;
-using TabTale.TTAnalytics;
 
 namespace TabTale.RunnerCore.HollywoodRush
 {

@@ -1,11 +1,7 @@
 using UnityEngine;
-using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using System;
 using EnumExtensions;
-using TabTale.Services.DependencyInjection;
-using TabTale.Wrappers.Debug;
-using TabTale.Services.Interfaces;
 using TabTale.Publishing;
 
 namespace TabTale.RunnerCore.HollywoodRush

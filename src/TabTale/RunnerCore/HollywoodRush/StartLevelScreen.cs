@@ -3,10 +3,7 @@ using System.Linq;
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
-using TabTale.Services.DependencyInjection;
-using TabTale.CoreGame.Story;
 using TabTale;
-using TabTale.Services.Interfaces;
 
 namespace TabTale.RunnerCore.HollywoodRush {
     public class StartLevelScreen : GameView

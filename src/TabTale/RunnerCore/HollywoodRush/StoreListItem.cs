@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TabTale;
-using TabTale.Plugins.Ads;
-using TabTale.TTAnalytics;
 
 namespace TabTale.RunnerCore.HollywoodRush
 {

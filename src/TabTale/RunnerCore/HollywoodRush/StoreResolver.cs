@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TabTale.RunnerCore.HollywoodRush;
 using UnityEngine;
-using TabTale.PluginServices;
 
 namespace TabTale.RunnerCore.HollywoodRush
 {

@@ -6,7 +6,6 @@ using DarkTonic.MasterAudio;
 using TabTale;
 using TabTale.Publishing;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TabTale.RunnerCore.HollywoodRush

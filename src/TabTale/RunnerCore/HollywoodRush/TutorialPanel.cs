@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using strange.extensions.mediation.impl;
 
 namespace TabTale.RunnerCore.HollywoodRush
 {

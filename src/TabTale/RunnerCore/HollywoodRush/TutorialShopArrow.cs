@@ -1,7 +1,5 @@
 using UnityEngine;
-using strange.extensions.injector.api;
 using UnityEngine.UI;
-using Shop;
 
 namespace TabTale.RunnerCore.HollywoodRush
 {

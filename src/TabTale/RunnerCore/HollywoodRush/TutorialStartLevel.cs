@@ -1,5 +1,4 @@
 using UnityEngine;
-using DeltaDNA;
 using UnityEngine.UI;
 
 namespace TabTale.RunnerCore.HollywoodRush

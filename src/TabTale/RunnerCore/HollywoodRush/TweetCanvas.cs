@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using TabTale;
-using TabTale.Mvcs.Models;
 using System.Collections.Generic;
-using strange.extensions.context.api;
 
 namespace TabTale.RunnerCore.HollywoodRush
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using strange.extensions.command.impl;
-using DALTETEC.NorsaNo;
 using TabTale.Publishing;
 
 namespace TabTale.RunnerCore.HollywoodRush

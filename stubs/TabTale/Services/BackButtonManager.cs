@@ -1,0 +1,70 @@
+// Stand-in for the maker's back-button service (framework not available here): a stack of handlers fed by the
+// Android back key (Escape), read by a hidden object of its own.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TabTale
+{
+    /// <summary>
+    /// Marks a view that takes part in back-button handling.
+    /// </summary>
+    public interface IBackButtonListener
+    {
+    }
+
+    /// <summary>
+    /// Stack of back handlers: a back press calls the newest, then older ones while they return false.
+    /// </summary>
+    public class BackButtonManager
+    {
+        private readonly List<BackButtonHandlerDelegate> handlers = new List<BackButtonHandlerDelegate>();
+        private ServiceBehaviour listener;
+
+        public int numberOfHandlers
+        {
+            get { return handlers.Count; }
+        }
+
+        [PostConstruct]
+        public void Init()
+        {
+            listener = ServiceBehaviour.Create("BackButtonListener", ReadBackKey);
+        }
+
+        public void AddBackButtonHandler(BackButtonHandlerDelegate handler)
+        {
+            handlers.Add(handler);
+        }
+
+        /// <summary>Removes the newest entry of this handler (a fresh delegate of the same method matches).</summary>
+        public void RemoveBackButtonHandler(BackButtonHandlerDelegate handler)
+        {
+            int index = handlers.LastIndexOf(handler);
+            if (index >= 0)
+            {
+                handlers.RemoveAt(index);
+            }
+        }
+
+        public void clearAll()
+        {
+            handlers.Clear();
+        }
+
+        private void ReadBackKey()
+        {
+            if (!Input.GetKeyDown(KeyCode.Escape))
+            {
+                return;
+            }
+            BackButtonHandlerDelegate[] stack = handlers.ToArray();
+            for (int i = stack.Length - 1; i >= 0; i--)
+            {
+                if (stack[i]())
+                {
+                    return;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for StrangeIoC's [Inject] and [PostConstruct] attributes (library not available here); global, as the files use them.
+using System;
+
+/// <summary>
+/// Marks a property or field to be filled by the injector, optionally with a named binding.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+public class InjectAttribute : Attribute
+{
+    public InjectAttribute()
+    {
+    }
+
+    public InjectAttribute(object name)
+    {
+        this.name = name;
+    }
+
+    public object name { get; set; }
+}
+
+/// <summary>
+/// Marks a method the injector calls after injection, lower priority first.
+/// </summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class PostConstructAttribute : Attribute
+{
+    public PostConstructAttribute()
+    {
+    }
+
+    public PostConstructAttribute(int priority)
+    {
+        this.priority = priority;
+    }
+
+    public int priority { get; set; }
+}
