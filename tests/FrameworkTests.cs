@@ -1,5 +1,6 @@
 using strange.extensions.context.impl;
 using TabTale;
+using TabTale.RunnerCore.HollywoodRush;
 using UnityEngine;
 using Xunit;
 
@@ -22,14 +23,12 @@ namespace Game.Tests
         {
             var root = new GameObject("Context");
             var context = new BaseContext(root.AddComponent<ContextView>());
-            var child = new GameObject("Map");
+            var child = new GameObject("Currencies");
             child.transform.SetParent(root.transform);
 
-            var view = child.AddComponent<MapController>();
+            var view = child.AddComponent<CurrencyPanels>();
 
-            Assert.Same(context.injectionBinder.GetInstance<MatchStateModel>(), view.matchStateModel);
-            Assert.Same(context.injectionBinder.GetInstance<LevelStateModel>(), view.matchStateModel.levelStateModel);
-            Assert.NotNull(view.socialSync);
+            Assert.Same(context.injectionBinder.GetInstance<CurrencyStateModel>(), view.currencyStateModel);
         }
     }
 }

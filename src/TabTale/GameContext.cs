@@ -61,6 +61,7 @@ namespace TabTale
 			// ReBind replaces any existing analytics binding instead of failing on a duplicate
 			// key.
 			injectionBinder.ReBind<IAnalyticsService>().To<AnalyticsService>().ToSingleton().CrossContext();
+			injectionBinder.Bind<AnalyticsService>().ToValue(injectionBinder.GetInstance<IAnalyticsService>()).CrossContext();
 			injectionBinder.Bind<DeltaDNAManagerEvents>().ToSingleton().CrossContext();
 			injectionBinder.Bind<SignalBlackboardHax>().ToSingleton().CrossContext();
 			injectionBinder.Bind<PopUpManager>().ToSingleton().CrossContext();
@@ -103,6 +104,9 @@ namespace TabTale
 		
 		private void BindSocialNetworkService()
 		{
+			injectionBinder.Bind<ISocialService>().To<LocalSocialService>().ToSingleton().CrossContext();
+			injectionBinder.Bind<ISocialNetworkService>().To<LocalSocialNetworkService>().ToSingleton().CrossContext();
+			injectionBinder.Bind<ISocialSync>().To<LocalSocialSync>().ToSingleton().CrossContext();
 		}
 		
 		private void BindRateUs()

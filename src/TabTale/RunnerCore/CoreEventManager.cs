@@ -64,8 +64,8 @@ namespace TabTale.RunnerCore
             // Each delegate starts with a no-op so callers can invoke without a null check.
             gameInitialized = IdleVoid;
 
-            // runWillStart, levelRestart, levelRestartCompleted and playerTurn get no default and
-            // stay null until something subscribes.
+            // runWillStart, levelRestart and levelRestartCompleted get no default and stay null
+            // until something subscribes.
             runStart = IdleVoid;
             runPause = IdleVoid;
             runResume = IdleVoid;
@@ -89,6 +89,7 @@ namespace TabTale.RunnerCore
             obstacleRollAvoided = IdleCollider;
             obstacleJumpAvoided = IdleCollider;
             playerStagger = IdleObstacle;
+            playerTurn = IdleFloat;
 
             levelUnload = IdleVoid;
 

@@ -2,7 +2,6 @@
 // and signals that the game injects and its GameContext does not bind, and starts the ads service.
 using RewardCore;
 using strange.extensions.context.impl;
-using TabTale.Analytics;
 using TabTale.Publishing;
 using UnityEngine;
 
@@ -66,10 +65,6 @@ namespace TabTale
             injectionBinder.Bind<IStoreManager>().To<StoreManager>().ToSingleton().CrossContext();
             injectionBinder.Bind<IBillingService>().To<BillingService>().ToSingleton().CrossContext();
             injectionBinder.Bind<AdsService>().ToSingleton().CrossContext();
-            injectionBinder.Bind<AnalyticsService>().ToSingleton().CrossContext();
-            injectionBinder.Bind<ISocialService>().To<LocalSocialService>().ToSingleton().CrossContext();
-            injectionBinder.Bind<ISocialNetworkService>().To<LocalSocialNetworkService>().ToSingleton().CrossContext();
-            injectionBinder.Bind<ISocialSync>().To<LocalSocialSync>().ToSingleton().CrossContext();
             injectionBinder.Bind<RemoteImageService>().ToSingleton().CrossContext();
             injectionBinder.Bind<NetworkCheck>().ToSingleton().CrossContext();
             injectionBinder.Bind<ServerTime>().ToSingleton().CrossContext();

@@ -85,6 +85,9 @@ namespace TabTale.RunnerCore.HollywoodRush
         [Inject]
         public SignalBlackboardHax signalBlackboardHax { get; set; }
 
+        [Inject]
+        public FirstWinInLevelSignal firstWinInLevelSignal { get; set; }
+
         #endregion
 
         #region Methods: Protected
@@ -814,6 +817,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             if (old_stars == 0 && currentObjective.stars > 0)
             {
                 OnFirstLevelWin(0);
+                firstWinInLevelSignal.Dispatch(GetLevelNumber());
             }
 
             base.WriteProgress();

@@ -1,3 +1,4 @@
+using EnumExtensions;
 using UnityEngine;
 
 namespace TabTale.RunnerCore.HollywoodRush

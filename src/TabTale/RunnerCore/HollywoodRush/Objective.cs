@@ -346,6 +346,15 @@ namespace TabTale.RunnerCore.HollywoodRush
             OBJECTIVE_STARS
         }
 
+        /// <summary>
+        /// Icon slots that differ from the objective type's own (type - 1): these two show the power-up's icon.
+        /// </summary>
+        public enum IconType
+        {
+            ET_POWERUP = 2,
+            ET_COLLECT_COINS_WITH_POWERUP = 5
+        }
+
         
     }
 }

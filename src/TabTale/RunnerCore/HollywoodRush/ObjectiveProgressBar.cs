@@ -368,7 +368,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             transform.SetParent(runEndPosition.transform);
             selfRectTransform.anchoredPosition = Vector2.zero;
-            progress.color = (state == RunEndScreen.State.VICTORY ? win : lose);
+            progress.color = (state == RunEndScreen.State.WIN ? win : lose);
 
             // The Shadow components are cached on the first run end. OnLevelReset reads this
             // cache, so it expects a run end to have happened before it.

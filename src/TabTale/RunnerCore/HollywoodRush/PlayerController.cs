@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
+using EnumExtensions;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

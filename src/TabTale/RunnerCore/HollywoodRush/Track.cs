@@ -1,6 +1,5 @@
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using Extensions;
     using EnumExtensions;
 
     using System.Collections;
@@ -286,7 +285,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                 {
                     SegmentGroup group = nonTimedSegmentGroups[ i ];
 
-                    if( group.segmentOrderingType == SegmentGroup.SegmentOrderingType.RANDOM_ORDER_FROM_GROUP )
+                    if( group.segmentOrderingType == SegmentGroup.SegmentOrderingType.RANDOM_FROM_GROUP )
                     {
                         // We add each random segment group by zone and type to the override list.
                         // We also need to remove the segment from the list of non timed segment groups.
@@ -690,7 +689,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
                     // Drop the ones that still have to wait longer
                     if (segmentStates[data.id].waitCycle > cycleLength
-                        && segmentStates[viableSegments[i].id].state != TrackSegmentStateType.FLIP_FLOP)
+                        && segmentStates[viableSegments[i].id].state != TrackSegmentState.State.ADDED)
                     {
                         segmentStates[data.id].Skip();
                         viableSegments.RemoveAt(i);
@@ -901,7 +900,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                 }
 
                 obstacle.waypoint.UpdatePosition();
-                obstacle.waypoint.type = Waypoint.Type.TEMPORARY;
+                obstacle.waypoint.type = WaypointType.TEMPORARY;
 
                 yield return null;
             }
@@ -1040,7 +1039,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                     _countPU--;
                     SpawnerDescription desc = trackRtData.segmentData.powerupDescriptions[_countPU];
                     // First try picking the designated Powerup
-                    if( desc.item == CoreEnums.Powerup.COMMON )
+                    if( desc.item == AbsoluteMarker.SpawnItem.COMMON )
                     {
                         _commonPowerupMarkers.Add( desc );
                         continue;

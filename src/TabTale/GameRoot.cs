@@ -1,0 +1,35 @@
+namespace TabTale
+{
+    using strange.extensions.context.impl;
+
+    /// <summary>
+    /// The start: the context view whose Awake makes the GameContext. The first one is kept across scene loads; one
+    /// that a reloaded scene brings along destroys its object before making a context. It must sit on its own root
+    /// object, as that object outlives every scene.
+    /// </summary>
+    public class GameRoot : ContextView
+    {
+        private static GameRoot root;
+
+        private void Awake()
+        {
+            if (root != null)
+            {
+                Destroy(gameObject);
+                return;
+            }
+            root = this;
+            DontDestroyOnLoad(gameObject);
+            new GameContext(this);
+        }
+
+        protected override void OnDestroy()
+        {
+            if (ReferenceEquals(root, this))
+            {
+                root = null;
+            }
+            base.OnDestroy();
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System.Linq;
+
+namespace TabTale.RunnerCore
+{
+    /// <summary>
+    /// The runner core's share of the "game_config" row: revive, score, chase and gravity values.
+    /// GameConfigData reads the same row with the game's own values besides; the columns it does
+    /// not name are skipped.
+    /// </summary>
+    public class CoreGameConfigData : IConfigData
+    {
+        public string id;
+        public int reviveCostMultiplier;
+        public int pointsPerUnit;
+        public float chaseDuration;
+        public float reviveDuration;
+        /// <summary>
+        /// 0 means unlimited revives.
+        /// </summary>
+        public int maxReviveCount;
+        public float gravity;
+
+        public string GetTableName()
+        {
+            return "game_config";
+        }
+
+        public string GetId()
+        {
+            return id;
+        }
+
+        public string ToLogString()
+        {
+            return string.Format("[CoreGameConfigData: id={0}, reviveCostMultiplier={1}, pointsPerUnit={2}, chaseDuration={3}, reviveDuration={4}, maxReviveCount={5}, gravity={6}]",
+                id, reviveCostMultiplier, pointsPerUnit, chaseDuration, reviveDuration, maxReviveCount, gravity);
+        }
+
+        public bool IsBlob()
+        {
+            return false;
+        }
+
+        public IConfigData Clone()
+        {
+            return new CoreGameConfigData()
+            {
+                id = id,
+                reviveCostMultiplier = reviveCostMultiplier,
+                pointsPerUnit = pointsPerUnit,
+                chaseDuration = chaseDuration,
+                reviveDuration = reviveDuration,
+                maxReviveCount = maxReviveCount,
+                gravity = gravity
+            };
+        }
+    }
+
+    /// <summary>
+    /// Reads the first (and only) row of game_config.
+    /// </summary>
+    public class CoreGameConfigModel : ConfigModel<CoreGameConfigData>
+    {
+        private CoreGameConfigData Data
+        {
+            get
+            {
+                return _configs.First();
+            }
+        }
+
+        public int reviveCostMultiplier { get { return Data.reviveCostMultiplier; } }
+        public int pointsPerUnit { get { return Data.pointsPerUnit; } }
+        public float chaseDuration { get { return Data.chaseDuration; } }
+        public float reviveDuration { get { return Data.reviveDuration; } }
+        public int maxReviveCount { get { return Data.maxReviveCount; } }
+        public float gravity { get { return Data.gravity; } }
+    }
+}

@@ -1,0 +1,74 @@
+namespace TabTale.RunnerCore.HollywoodRush
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using strange.extensions.signal.impl;
+
+    /// <summary>
+    /// Fame levels reached since the last check, the reward items granted for them, and the fame bar's fill before
+    /// and after (0..1).
+    /// </summary>
+    public class FameLeveledUpSignal : Signal<int[], List<ItemConfigData>, float, float>
+    {
+    }
+
+    /// <summary>
+    /// Settles fame level-ups after a run: takes the levels reached since the last check, grants each level's rewards
+    /// (the item_config items of category "fame" whose "level" property is that level: currency items credit
+    /// itemTypeKey by quantity, other items go to the inventory) and always sends FameLeveledUpSignal.
+    /// </summary>
+    public class FameLevelUpService
+    {
+        private const string FameCategory = "fame";
+        private const string LevelProperty = "level";
+
+        [Inject]
+        public PlayerStateModel playerStateModel { get; set; }
+
+        [Inject]
+        public ItemConfigModel itemConfigModel { get; set; }
+
+        [Inject]
+        public CurrencyStateModel currencyStateModel { get; set; }
+
+        [Inject]
+        public InventoryStateModel inventoryStateModel { get; set; }
+
+        [Inject]
+        public FameLeveledUpSignal fameLeveledUpSignal { get; set; }
+
+        /// <summary>
+        /// The starting fill is read first: it is measured against the previous level, which the level check moves on.
+        /// </summary>
+        public void LevelUp()
+        {
+            float startValue = playerStateModel.GetNormalizedPrevFamePoints();
+            int[] levels = playerStateModel.CheckIfLeveledUp();
+            List<ItemConfigData> rewards = new List<ItemConfigData>();
+            foreach (int level in levels)
+            {
+                string levelValue = level.ToString();
+                rewards.AddRange(itemConfigModel.GetAllItems().Where(item => item.category == FameCategory
+                    && item.properties.Any(p => p.id == LevelProperty && p.value == levelValue)));
+            }
+            foreach (ItemConfigData reward in rewards)
+            {
+                Grant(reward);
+            }
+            fameLeveledUpSignal.Dispatch(levels, rewards, startValue, playerStateModel.GetNormalizedFamePoints());
+        }
+
+        private void Grant(ItemConfigData reward)
+        {
+            if (reward.itemType == ItemType.Currency)
+            {
+                currencyStateModel.IncreaseCurrency(new GameElementData(GameElementType.Currency, reward.itemTypeKey, reward.quantity));
+            }
+            else
+            {
+                inventoryStateModel.IncreaseQuantity(reward.id, Math.Max(1, reward.quantity));
+            }
+        }
+    }
+}

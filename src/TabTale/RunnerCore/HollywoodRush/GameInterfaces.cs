@@ -1,0 +1,36 @@
+namespace TabTale.RunnerCore.HollywoodRush
+{
+    using TabTale;
+    using UnityEngine;
+
+    public delegate GameElementData GameElementDataDelegate();
+
+    /// <summary>
+    /// An obstacle that a Mover moves along its lane once its trigger fires.
+    /// </summary>
+    public interface IMovable
+    {
+        void StartMoving();
+        void Move();
+        void Stop();
+        void Clear();
+        Vector3 SetCachedOffset();
+        float GetTriggerDistance();
+    }
+
+    /// <summary>
+    /// Driven each frame after Activate until Update answers true.
+    /// </summary>
+    public interface IActivatable
+    {
+        void Activate();
+        void Deactivate();
+        bool Update();
+    }
+
+    public interface IToggleable
+    {
+        void Show();
+        void Hide();
+    }
+}

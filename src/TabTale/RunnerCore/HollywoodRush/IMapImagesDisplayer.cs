@@ -1,0 +1,12 @@
+namespace TabTale.RunnerCore.HollywoodRush
+{
+    using UnityEngine;
+
+    /// <summary>
+    /// Shows a picture at a level of the map.
+    /// </summary>
+    public interface IMapImagesDisplayer
+    {
+        void DisplayImageForLevel(int levelNumber, Texture2D picture);
+    }
+}

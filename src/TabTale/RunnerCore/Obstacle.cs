@@ -1,0 +1,134 @@
+namespace TabTale.RunnerCore
+{
+    using TabTale.RunnerCore.HollywoodRush;
+    using UnityEngine;
+
+    /// <summary>
+    /// Something on the track the runner can stand on, bump into or die against. All obstacles
+    /// share one pool, keyed by prefab name under "Obstacles/"; CoreTrack sets the layer, mask and
+    /// pool in its Awake.
+    /// </summary>
+    public class Obstacle : InteractablePoolable<Obstacle>
+    {
+        /// <summary>
+        /// -1 until CoreTrack.Awake resolves the Obstacle layer.
+        /// </summary>
+        public static int Layer = -1;
+
+        public static int Mask;
+
+        public static ComponentPool<Obstacle> Pool;
+
+        /// <summary>
+        /// The rail along the obstacle's top surface, which the runner stands on.
+        /// </summary>
+        [Header("Obstacle")]
+        public Waypoint waypoint;
+
+        /// <summary>
+        /// Set on ramps: the runner walks up them instead of hitting their front.
+        /// </summary>
+        public bool noFrontalInteraction = false;
+
+        public DeathType deathType = DeathType.NORMAL;
+
+        /// <summary>
+        /// Takes an inactive instance of the prefab from the pool; the caller resets and places it.
+        /// </summary>
+        public static Obstacle Create(string prefab)
+        {
+            return Pool.Obtain(prefab);
+        }
+
+        public static void FreeToPool(Obstacle obstacle)
+        {
+            Pool.Free(obstacle, obstacle.id);
+        }
+
+        /// <summary>
+        /// Drops the pool with its scene; the next CoreTrack.Awake makes a new one.
+        /// </summary>
+        public static void ReleasePool()
+        {
+            Pool = null;
+        }
+
+        public override ComponentPool<Obstacle> pool
+        {
+            get
+            {
+                return Pool;
+            }
+
+            set
+            {
+                Pool = value;
+            }
+        }
+
+        /// <summary>
+        /// A prefab that does not wire its top rail gets the one among its children.
+        /// </summary>
+        public override void SetupComponents()
+        {
+            base.SetupComponents();
+
+            if (waypoint == null)
+            {
+                waypoint = GetComponentInChildren<Waypoint>();
+            }
+        }
+
+        protected virtual void Start()
+        {
+        }
+
+        /// <summary>
+        /// Called once the obstacle and everything attached to it are placed in their segment;
+        /// a plain obstacle has nothing left to set up.
+        /// </summary>
+        public override void Initialize()
+        {
+        }
+
+        public override Obstacle CreateInstance(string id)
+        {
+            return Create(id);
+        }
+
+        /// <summary>
+        /// Looked up in the InteractionManager under this obstacle's id as listener and the other's
+        /// id; null when there is no such description or no player to reach the manager through.
+        /// </summary>
+        public override InteractionDescription GetInteractionDescription(IInteractable other)
+        {
+            if (PlayerController.player == null)
+            {
+                return null;
+            }
+
+            InteractionManager manager = PlayerController.player.interactionManager;
+            manager.Key.listenerId = id;
+            manager.Key.otherId = other.id;
+            return manager.GetInteractionDescription(manager.Key);
+        }
+
+        public override InteractionDescription GetInteractionDescription(string key)
+        {
+            if (PlayerController.player == null)
+            {
+                return null;
+            }
+
+            return PlayerController.player.interactionManager.GetInteractionDescription(key);
+        }
+
+        /// <summary>
+        /// With no partner the obstacle plays the other side of the description on itself.
+        /// </summary>
+        public override void InteractSelf(InteractionDescription description)
+        {
+            Interact(description, this);
+        }
+    }
+}

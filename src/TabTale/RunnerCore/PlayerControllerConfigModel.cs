@@ -1,0 +1,69 @@
+using System.Linq;
+
+namespace TabTale.RunnerCore
+{
+    /// <summary>
+    /// The runner's movement tuning, one row of "player_controller_config": jump height (units)
+    /// and duration (s), slide speed and slide duration (s).
+    /// </summary>
+    public class PlayerControllerConfigData : IConfigData
+    {
+        public string id;
+        public float jumpHeight = 2f;
+        public float jumpDuration = 0.6f;
+        public float slideSpeed = 1f;
+        public float rollDuration = 0.8f;
+
+        public string GetTableName()
+        {
+            return "player_controller_config";
+        }
+
+        public string GetId()
+        {
+            return id;
+        }
+
+        public string ToLogString()
+        {
+            return string.Format("[PlayerControllerConfigData: id={0}, jumpHeight={1}, jumpDuration={2}, slideSpeed={3}, rollDuration={4}]",
+                id, jumpHeight, jumpDuration, slideSpeed, rollDuration);
+        }
+
+        public bool IsBlob()
+        {
+            return false;
+        }
+
+        public IConfigData Clone()
+        {
+            return new PlayerControllerConfigData()
+            {
+                id = id,
+                jumpHeight = jumpHeight,
+                jumpDuration = jumpDuration,
+                slideSpeed = slideSpeed,
+                rollDuration = rollDuration
+            };
+        }
+    }
+
+    /// <summary>
+    /// Reads the first (and only) row of the player controller table.
+    /// </summary>
+    public class PlayerControllerConfigModel : ConfigModel<PlayerControllerConfigData>
+    {
+        private PlayerControllerConfigData Data
+        {
+            get
+            {
+                return _configs.First();
+            }
+        }
+
+        public float jumpHeight { get { return Data.jumpHeight; } }
+        public float jumpDuration { get { return Data.jumpDuration; } }
+        public float slideSpeed { get { return Data.slideSpeed; } }
+        public float rollDuration { get { return Data.rollDuration; } }
+    }
+}
