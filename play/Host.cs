@@ -25,7 +25,8 @@ namespace Play
         {
             Engine.Reset();
             SceneLoaded = Engine.Boot();
-            Frame();
+            // The first screen settles as it would while the player looks at it.
+            Wait(1f);
         }
 
         /// <summary>Runs one command line and answers with the screen, or with what went wrong.</summary>
@@ -129,17 +130,31 @@ namespace Play
             return true;
         }
 
+        /// <summary>
+        /// Clicks the object's button (or click handler); an object without one gets a press and release, as a finger
+        /// tapping it would give.
+        /// </summary>
         public bool Tap(string name)
         {
             GameObject target = FindActive(name, go => go.GetComponents<IPointerClickHandler>().Length > 0);
-            if (target == null)
+            if (target != null)
+            {
+                var data = new PointerEventData(EventSystem.current) { position = ScreenCentre };
+                foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
+                {
+                    handler.OnPointerClick(data);
+                }
+            }
+            else if (FindActive(name, go => true) != null)
+            {
+                Input.SetMousePosition(ScreenCentre);
+                Input.SetMouseButton(0, true);
+                Frame();
+                Input.SetMouseButton(0, false);
+            }
+            else
             {
                 return false;
-            }
-            var data = new PointerEventData(EventSystem.current) { position = ScreenCentre };
-            foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
-            {
-                handler.OnPointerClick(data);
             }
             Frame();
             return true;

@@ -13,7 +13,8 @@ namespace TabTale
     }
 
     /// <summary>
-    /// Stack of back handlers: a back press calls the newest, then older ones while they return false.
+    /// Stack of back handlers: a back press calls the newest, which is popped when it answers true (its panel is
+    /// closed) and stays when it answers false.
     /// </summary>
     public class BackButtonManager
     {
@@ -53,17 +54,15 @@ namespace TabTale
 
         private void ReadBackKey()
         {
-            if (!Input.GetKeyDown(KeyCode.Escape))
+            if (!Input.GetKeyDown(KeyCode.Escape) || handlers.Count == 0)
             {
                 return;
             }
-            BackButtonHandlerDelegate[] stack = handlers.ToArray();
-            for (int i = stack.Length - 1; i >= 0; i--)
+            int top = handlers.Count - 1;
+            BackButtonHandlerDelegate newest = handlers[top];
+            if (newest() && top < handlers.Count && handlers[top] == newest)
             {
-                if (stack[i]())
-                {
-                    return;
-                }
+                handlers.RemoveAt(top);
             }
         }
     }

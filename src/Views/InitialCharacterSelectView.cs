@@ -1,0 +1,50 @@
+namespace TabTale.Views
+{
+    using TabTale.RunnerCore.HollywoodRush;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// "InitialCharacterSelect/InitialCharacterSelect": the first-launch pick between the two starters. The name
+    /// buttons sit at "Canvas/Characters/GirlPanel/BTNGirl(Orange)" and ".../BoyPanel/BTNBoy(Orange)" with a "Text"
+    /// child, as the screen finds them; they and the panel buttons ("PickGirl", "PickBoy") wait, not interactable,
+    /// until the screen enables them. A pick equips that starter, then the panel pulse closes the screen.
+    /// </summary>
+    internal static class InitialCharacterSelectView
+    {
+        internal static GameObject Build()
+        {
+            GameObject root = new GameObject("InitialCharacterSelect");
+            InitialCharacterSelect select = root.AddComponent<InitialCharacterSelect>();
+            InitialCharacterBackgroundAnimation pulse = root.AddComponent<InitialCharacterBackgroundAnimation>();
+            RectTransform canvas = MetaUi.Canvas("Canvas", root.transform);
+            MetaUi.Label("ChooseTitle", canvas, "Choose your star!");
+            RectTransform characters = MetaUi.Rect("Characters", canvas, Vector2.zero, new Vector2(1080f, 1200f));
+
+            RectTransform girl = MetaUi.Rect("GirlPanel", characters, new Vector2(-270f, 0f), new Vector2(500f, 1000f));
+            RectTransform boy = MetaUi.Rect("BoyPanel", characters, new Vector2(270f, 0f), new Vector2(500f, 1000f));
+            pulse.girlBox = new[] { girl };
+            pulse.boyBox = new[] { boy };
+            select.girlBackGroundBtn = Pick(MetaUi.Button("PickGirl", girl, null, select.onGirlClickHandler, pulse.onGirlClickHandler));
+            select.boyBackGroundBtn = Pick(MetaUi.Button("PickBoy", boy, null, select.onBoyClickHandler, pulse.onBoyClickHandler));
+            select.girlBtnRect = NameButton("BTNGirl(Orange)", girl, select.onGirlClickHandler, pulse.onGirlClickHandler);
+            select.boyBtnRect = NameButton("BTNBoy(Orange)", boy, select.onBoyClickHandler, pulse.onBoyClickHandler);
+            select.anchorGirlPosition = MetaUi.Rect("GirlAnchor", girl, Vector2.zero, Vector2.zero).gameObject;
+            select.anchorBoyPosition = MetaUi.Rect("BoyAnchor", boy, Vector2.zero, Vector2.zero).gameObject;
+            return root;
+        }
+
+        private static RectTransform NameButton(string name, Transform panel, params UnityEngine.Events.UnityAction[] calls)
+        {
+            Button button = Pick(MetaUi.Button(name, panel, null, calls));
+            MetaUi.Label("Text", button.transform, string.Empty);
+            return (RectTransform)button.transform;
+        }
+
+        private static Button Pick(Button button)
+        {
+            button.interactable = false;
+            return button;
+        }
+    }
+}
