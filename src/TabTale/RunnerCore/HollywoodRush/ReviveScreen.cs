@@ -40,6 +40,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             hardCurrencyCountText.text = LevelUI.instance.currencyState.GetCurrencyAmount(Currency.Type.HARD).ToString();
             bannerMessage.text = string.Format("Only <color=#FFB400FF>{0}</color> left to get to next star", GameRuntime.Runtime.currentObjective.GetSegmentLeftMessage());
             videoReward.gameObject.SetActive(false);
+            videoReady = false;
             reviveButton.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -286);
             
             // The video revive is offered only on the first revive of a run and only if an ad is

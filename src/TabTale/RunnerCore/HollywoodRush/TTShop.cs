@@ -914,9 +914,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 				// index 5.
 				upgradeListItem.level = Mathf.Clamp(upgradeListItem.level + 1, 0, 5);
 				string type = upgradeListItem.itemGroupConfigData.items[upgradeListItem.level];
-				// The event reports the cost of the item just bought. itemConfigData is swapped to
-				// the new level only after this call.
-				deltaDNAManagerEvents.TransactionEvent(upgradeListItem.itemConfigData.id, 1, upgradeListItem.itemConfigData.name, "powerup", upgradeListItem.itemConfigData.costs[0].value, upgradeListItem.itemConfigData.costs[0].key, "GRIND", "powerup", "PURCHASE");
+				// The event reports the item just bought and its cost, which nextUpgrade still holds
+				// here.
+				deltaDNAManagerEvents.TransactionEvent(upgradeListItem.nextUpgrade.id, 1, upgradeListItem.nextUpgrade.name, "powerup", upgradeListItem.nextUpgrade.costs[0].value, upgradeListItem.nextUpgrade.costs[0].key, "GRIND", "powerup", "PURCHASE");
 				upgradeListItem.itemConfigData = itemConfigModel.GetItem(type);
 				upgradeListItem.nextUpgrade = itemConfigModel.GetItem(upgradeListItem.itemGroupConfigData.items[Mathf.Clamp(upgradeListItem.level + 1, 0, upgradeListItem.itemGroupConfigData.items.Count - 1)]);
 				upgradeListItem.Populate();

@@ -91,6 +91,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void CloseTutorialScreen()
 		{
+			canTap = false;
 			if(tween != null)
 			{
 				tween.destroy();

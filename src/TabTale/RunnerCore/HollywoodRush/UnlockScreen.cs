@@ -372,7 +372,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                         else itemConfigID = "GoldReward_Unlock";
                         textPrefix = "+";
                         textAmount = FormatUtility.GetCommaFormatedPrice(itemdef.quantity) + " ";
-                        textSuffix = FormatUtility.GetCurrencyName(currencyType, content.value);
+                        textSuffix = FormatUtility.GetCurrencyName(currencyType, itemdef.quantity);
                         name.text = textPrefix + textAmount + textSuffix;
                     }
                     break;
