@@ -12,36 +12,36 @@ namespace TabTale.Views
         internal static GameObject Build()
         {
             GameObject root = new GameObject("DailyRewardPanel");
-            RectTransform canvas = MetaUi.Canvas("Canvas", root.transform);
-            MetaUi.Label("DailyRewardTitle", canvas, "Daily Reward");
+            RectTransform canvas = MapUi.Canvas("Canvas", root.transform);
+            MapUi.Label("DailyRewardTitle", canvas, "Daily Reward");
 
-            RectTransform grid = MetaUi.Rect("Tickets", canvas, new Vector2(0f, 200f), new Vector2(1000f, 800f));
+            RectTransform grid = MapUi.Rect("Tickets", canvas, new Vector2(0f, 200f), new Vector2(1000f, 800f));
             DailyRewardUITicket tickets = grid.gameObject.AddComponent<DailyRewardUITicket>();
             tickets.rewardGrid = new RewardTicket[10];
-            Sprite collected = MetaUi.Art("ticket_collected");
-            Sprite present = MetaUi.Art("ticket_present");
-            Sprite next = MetaUi.Art("ticket_next");
+            Sprite collected = MapUi.Art("ticket_collected");
+            Sprite present = MapUi.Art("ticket_present");
+            Sprite next = MapUi.Art("ticket_next");
             for (int i = 0; i < 10; i++)
             {
                 Vector2 place = new Vector2(-400f + 200f * (i % 5), 200f - 400f * (i / 5));
-                RectTransform cell = MetaUi.Rect("Day" + (i + 1), grid, place, new Vector2(180f, 360f));
+                RectTransform cell = MapUi.Rect("Day" + (i + 1), grid, place, new Vector2(180f, 360f));
                 RewardTicket ticket = cell.gameObject.AddComponent<RewardTicket>();
-                ticket.backgroundSheet = MetaUi.Picture("Sheet", cell, "ticket_next").gameObject;
+                ticket.backgroundSheet = MapUi.Picture("Sheet", cell, "ticket_next").gameObject;
                 ticket.collectedReward = collected;
                 ticket.presentReward = present;
                 ticket.nextReward = next;
-                MetaUi.Label("SmallCoinIcon", cell, "coins");
-                MetaUi.Label("SmallOskarIcon", cell, "Edgars");
-                MetaUi.Label("SmallCostimIcon", cell, "costume");
-                MetaUi.Label("PriceText", cell, string.Empty);
-                MetaUi.Hide(MetaUi.Label("CheckUp", cell, "collected").gameObject);
+                MapUi.Label("SmallCoinIcon", cell, "coins");
+                MapUi.Label("SmallOskarIcon", cell, "Edgars");
+                MapUi.Label("SmallCostimIcon", cell, "costume");
+                MapUi.Label("PriceText", cell, string.Empty);
+                MapUi.Hide(MapUi.Label("CheckUp", cell, "collected").gameObject);
                 tickets.rewardGrid[i] = ticket;
             }
 
             DailyRewardButton buttons = canvas.gameObject.AddComponent<DailyRewardButton>();
             buttons.gridReward = tickets;
-            MetaUi.Button("CollectButton", canvas, "Collect", buttons.OnGetButtonClick);
-            buttons.dubleBtn = MetaUi.Button("DailyDoubleButton", canvas, "Double it! (video)", buttons.OnDoubleButtonClick);
+            MapUi.Button("CollectButton", canvas, "Collect", buttons.OnGetButtonClick, art: "button");
+            buttons.dubleBtn = MapUi.Button("DailyDoubleButton", canvas, "Double it! (video)", buttons.OnDoubleButtonClick, art: "button");
             return root;
         }
     }

@@ -13,12 +13,12 @@ namespace TabTale.Views
         {
             GameObject root = new GameObject("DoubleRewardPanel");
             DoubleRewardPanel panel = root.AddComponent<DoubleRewardPanel>();
-            RectTransform canvas = MetaUi.Canvas("Canvas", root.transform);
-            MetaUi.Label("BigCoinIcon", canvas, "coins");
-            MetaUi.Label("BigOscarIcon", canvas, "Edgars");
-            MetaUi.Label("RewardPrice", canvas, string.Empty);
-            MetaUi.Button("DoubleVideoButton", canvas, "Watch a video", panel.OnVideoWatchClickButton);
-            MetaUi.Button("NoButton", canvas, "No thanks", panel.OnNoClickButton);
+            RectTransform canvas = MapUi.Canvas("Canvas", root.transform);
+            MapUi.Label("BigCoinIcon", canvas, "coins");
+            MapUi.Label("BigOscarIcon", canvas, "Edgars");
+            MapUi.Label("RewardPrice", canvas, string.Empty);
+            MapUi.Button("DoubleVideoButton", canvas, "Watch a video", panel.OnVideoWatchClickButton, art: "button");
+            MapUi.Button("NoButton", canvas, "No thanks", panel.OnNoClickButton, art: "button");
             return root;
         }
     }

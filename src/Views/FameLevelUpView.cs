@@ -13,38 +13,38 @@ namespace TabTale.Views
             GameObject root = new GameObject("FameLevelUpScreen");
             FameLevelUpScreen screen = root.AddComponent<FameLevelUpScreen>();
             screen.rotEaseType = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
-            screen.iconFame = MetaUi.Art("icon_fame");
-            screen.iconCoin = MetaUi.Art("icon_coin");
-            screen.iconEdgar = MetaUi.Art("icon_edgar");
+            screen.iconFame = MapUi.Art("icon_fame");
+            screen.iconCoin = MapUi.Art("icon_coin");
+            screen.iconEdgar = MapUi.Art("icon_edgar");
 
-            Transform content = MetaUi.Hide(new GameObject("ScreenRoot")).transform;
+            Transform content = MapUi.Hide(new GameObject("ScreenRoot")).transform;
             content.SetParent(root.transform, false);
             screen.screenRoot = content;
-            screen.rays = MetaUi.SpriteArt("Rays", content);
-            screen.glow = MetaUi.SpriteArt("Glow", content);
+            screen.rays = MapUi.SpriteArt("Rays", content);
+            screen.glow = MapUi.SpriteArt("Glow", content);
             screen.starRotator = new GameObject("StarRotator").transform;
             screen.starRotator.SetParent(content, false);
-            screen.starModel = MetaUi.Model("StarModel", screen.starRotator).transform;
-            screen.starSfx = new[] { MetaUi.Particles("StarSfx1", content), MetaUi.Particles("StarSfx2", content), MetaUi.Particles("StarSfx3", content) };
-            screen.starsBling = MetaUi.Particles("StarsBling", content);
+            screen.starModel = MapUi.Model("StarModel", screen.starRotator).transform;
+            screen.starSfx = new[] { MapUi.Particles("StarSfx1", content).GetComponent<ParticleSystem>(), MapUi.Particles("StarSfx2", content).GetComponent<ParticleSystem>(), MapUi.Particles("StarSfx3", content).GetComponent<ParticleSystem>() };
+            screen.starsBling = MapUi.Particles("StarsBling", content).GetComponent<ParticleSystem>();
 
-            RectTransform canvas = MetaUi.Canvas("Canvas", content);
-            screen.fromRect = MetaUi.Rect("From", canvas, new Vector2(0f, -1200f), Vector2.zero);
-            screen.toRect = MetaUi.Rect("To", canvas, Vector2.zero, Vector2.zero);
-            RectTransform info = MetaUi.Rect("InfoPanel", canvas, Vector2.zero, new Vector2(900f, 900f));
+            RectTransform canvas = MapUi.Canvas("Canvas", content);
+            screen.fromRect = MapUi.Rect("From", canvas, new Vector2(0f, -1200f), Vector2.zero);
+            screen.toRect = MapUi.Rect("To", canvas, Vector2.zero, Vector2.zero);
+            RectTransform info = MapUi.Rect("InfoPanel", canvas, Vector2.zero, new Vector2(900f, 900f));
             screen.infoPanel = info;
-            MetaUi.Label("FameLevelUpTitle", info, "Fame level up!");
-            screen.fameLevel = MetaUi.Label("FameLevel", info, string.Empty);
-            screen.fameName = MetaUi.Label("FameTitle", info, string.Empty);
-            screen.description = MetaUi.Label("FameDescription", info, string.Empty);
-            screen.scrollViewContentRoot = MetaUi.Rect("Rewards", info, new Vector2(0f, -300f), new Vector2(800f, 300f));
-            screen.BTNTapToContinue = MetaUi.Button("FameContinueButton", canvas, "Tap to continue");
+            MapUi.Label("FameLevelUpTitle", info, "Fame level up!");
+            screen.fameLevel = MapUi.Label("FameLevel", info, string.Empty);
+            screen.fameName = MapUi.Label("FameTitle", info, string.Empty);
+            screen.description = MapUi.Label("FameDescription", info, string.Empty);
+            screen.scrollViewContentRoot = MapUi.Rect("Rewards", info, new Vector2(0f, -300f), new Vector2(800f, 300f));
+            screen.BTNTapToContinue = MapUi.Button("FameContinueButton", canvas, "Tap to continue", art: "button");
 
-            RectTransform row = MetaUi.Rect("FameListItem", root.transform, Vector2.zero, new Vector2(800f, 100f));
+            RectTransform row = MapUi.Rect("FameListItem", root.transform, Vector2.zero, new Vector2(800f, 100f));
             FameListItem item = row.gameObject.AddComponent<FameListItem>();
-            item.contentIcon = MetaUi.Picture("RewardIcon", row, "icon_fame");
-            item.rewardText = MetaUi.Label("RewardAmount", row, string.Empty);
-            screen.listItemPrefab = MetaUi.Hide(row.gameObject);
+            item.contentIcon = MapUi.Picture("RewardIcon", row, "icon_fame");
+            item.rewardText = MapUi.Label("RewardAmount", row, string.Empty);
+            screen.listItemPrefab = MapUi.Hide(row.gameObject);
             return root;
         }
     }

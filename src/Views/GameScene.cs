@@ -102,9 +102,9 @@ namespace TabTale.Views
             camTarget.transform.localRotation = Quaternion.Euler(5f, 180f, 0f);
             victory.customCamTarget = camTarget.transform;
             victory.whiteBackground = Child("VictoryWhiteBackground", holder.transform).AddComponent<SpriteRenderer>();
-            victory.whiteBackground.sprite = RunUI.Art("white");
+            victory.whiteBackground.sprite = MapUi.Art("white");
             victory.stripes = Child("VictoryStripes", holder.transform).AddComponent<SpriteRenderer>();
-            victory.stripes.sprite = RunUI.Art("victory_stripes");
+            victory.stripes.sprite = MapUi.Art("victory_stripes");
             victory.winSfx = new[]
             {
                 Child("VictoryConfettiLeft", holder.transform).AddComponent<ParticleSystem>(),
@@ -112,19 +112,19 @@ namespace TabTale.Views
             };
 
             // The banner's canvas sits in the holder, which the cutscene hides when it ends.
-            RectTransform ui = RunUI.Canvas("VictoryUI");
+            RectTransform ui = MapUi.Canvas("VictoryUI");
             ui.SetParent(holder.transform, false);
             ui.gameObject.SetActive(false);
             victory.uiHolder = ui;
             victory.Anchors = new[]
             {
-                RunUI.Rect("VictoryBannerStart", ui, new Vector2(0f, 1200f)),
-                RunUI.Rect("VictoryBannerShown", ui, new Vector2(0f, 500f)),
-                RunUI.Rect("VictoryBannerEnd", ui, new Vector2(0f, 700f))
+                MapUi.Rect("VictoryBannerStart", ui, new Vector2(0f, 1200f)),
+                MapUi.Rect("VictoryBannerShown", ui, new Vector2(0f, 500f)),
+                MapUi.Rect("VictoryBannerEnd", ui, new Vector2(0f, 700f))
             };
-            victory.objectiveBanner = RunUI.Rect("VictoryBanner", ui, new Vector2(0f, 1200f));
-            RunUI.Label("VictoryTitle", victory.objectiveBanner, "OBJECTIVE COMPLETE!");
-            victory.objectiveDescription = RunUI.Label("VictoryObjective", victory.objectiveBanner, string.Empty);
+            victory.objectiveBanner = MapUi.Rect("VictoryBanner", ui, new Vector2(0f, 1200f));
+            MapUi.Label("VictoryTitle", victory.objectiveBanner, "OBJECTIVE COMPLETE!", sized: false);
+            victory.objectiveDescription = MapUi.Label("VictoryObjective", victory.objectiveBanner, string.Empty, sized: false);
         }
 
         private static GameObject Child(string name, Transform parent)

@@ -17,27 +17,27 @@ namespace TabTale.Views
             GameObject root = new GameObject("InitialCharacterSelect");
             InitialCharacterSelect select = root.AddComponent<InitialCharacterSelect>();
             InitialCharacterBackgroundAnimation pulse = root.AddComponent<InitialCharacterBackgroundAnimation>();
-            RectTransform canvas = MetaUi.Canvas("Canvas", root.transform);
-            MetaUi.Label("ChooseTitle", canvas, "Choose your star!");
-            RectTransform characters = MetaUi.Rect("Characters", canvas, Vector2.zero, new Vector2(1080f, 1200f));
+            RectTransform canvas = MapUi.Canvas("Canvas", root.transform);
+            MapUi.Label("ChooseTitle", canvas, "Choose your star!");
+            RectTransform characters = MapUi.Rect("Characters", canvas, Vector2.zero, new Vector2(1080f, 1200f));
 
-            RectTransform girl = MetaUi.Rect("GirlPanel", characters, new Vector2(-270f, 0f), new Vector2(500f, 1000f));
-            RectTransform boy = MetaUi.Rect("BoyPanel", characters, new Vector2(270f, 0f), new Vector2(500f, 1000f));
+            RectTransform girl = MapUi.Rect("GirlPanel", characters, new Vector2(-270f, 0f), new Vector2(500f, 1000f));
+            RectTransform boy = MapUi.Rect("BoyPanel", characters, new Vector2(270f, 0f), new Vector2(500f, 1000f));
             pulse.girlBox = new[] { girl };
             pulse.boyBox = new[] { boy };
-            select.girlBackGroundBtn = Pick(MetaUi.Button("PickGirl", girl, null, select.onGirlClickHandler, pulse.onGirlClickHandler));
-            select.boyBackGroundBtn = Pick(MetaUi.Button("PickBoy", boy, null, select.onBoyClickHandler, pulse.onBoyClickHandler));
+            select.girlBackGroundBtn = Pick(MapUi.Button("PickGirl", girl, null, select.onGirlClickHandler, pulse.onGirlClickHandler, art: "button"));
+            select.boyBackGroundBtn = Pick(MapUi.Button("PickBoy", boy, null, select.onBoyClickHandler, pulse.onBoyClickHandler, art: "button"));
             select.girlBtnRect = NameButton("BTNGirl(Orange)", girl, select.onGirlClickHandler, pulse.onGirlClickHandler);
             select.boyBtnRect = NameButton("BTNBoy(Orange)", boy, select.onBoyClickHandler, pulse.onBoyClickHandler);
-            select.anchorGirlPosition = MetaUi.Rect("GirlAnchor", girl, Vector2.zero, Vector2.zero).gameObject;
-            select.anchorBoyPosition = MetaUi.Rect("BoyAnchor", boy, Vector2.zero, Vector2.zero).gameObject;
+            select.anchorGirlPosition = MapUi.Rect("GirlAnchor", girl, Vector2.zero, Vector2.zero).gameObject;
+            select.anchorBoyPosition = MapUi.Rect("BoyAnchor", boy, Vector2.zero, Vector2.zero).gameObject;
             return root;
         }
 
-        private static RectTransform NameButton(string name, Transform panel, params UnityEngine.Events.UnityAction[] calls)
+        private static RectTransform NameButton(string name, Transform panel, UnityEngine.Events.UnityAction onClick, UnityEngine.Events.UnityAction alsoOnClick)
         {
-            Button button = Pick(MetaUi.Button(name, panel, null, calls));
-            MetaUi.Label("Text", button.transform, string.Empty);
+            Button button = Pick(MapUi.Button(name, panel, null, onClick, alsoOnClick, "button"));
+            MapUi.Label("Text", button.transform, string.Empty);
             return (RectTransform)button.transform;
         }
 

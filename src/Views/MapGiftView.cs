@@ -11,16 +11,16 @@ namespace TabTale.Views
     {
         public static GiftButton Build(Transform parent)
         {
-            RectTransform root = MetaUi.Rect("MapGift", parent, Vector2.zero, new Vector2(220f, 220f));
+            RectTransform root = MapUi.Rect("MapGift", parent, Vector2.zero, new Vector2(220f, 220f));
             GiftButton gift = root.gameObject.AddComponent<GiftButton>();
             gift.easeType = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 1f), new Keyframe(0.75f, -1f), new Keyframe(1f, 0f));
-            gift.gift = MetaUi.Button("GiftButton", root, null, gift.GiveGift);
-            gift.iconActive = MetaUi.Picture("GiftIconActive", gift.gift.transform, "gift_active");
-            gift.iconInActive = MetaUi.Picture("GiftIconInactive", gift.gift.transform, "gift_inactive");
-            gift.shine = MetaUi.Picture("GiftShine", gift.gift.transform, "gift_shine");
-            gift.freeText = MetaUi.Label("GiftFreeIn", root, "Free gift in");
-            gift.giftCounter = MetaUi.Label("GiftCounter", root, string.Empty);
-            gift.freeLabel = MetaUi.Label("GiftFree", root, "Free gift!");
+            gift.gift = MapUi.Button("GiftButton", root, null, gift.GiveGift, art: "button");
+            gift.iconActive = MapUi.Picture("GiftIconActive", gift.gift.transform, "gift_active");
+            gift.iconInActive = MapUi.Picture("GiftIconInactive", gift.gift.transform, "gift_inactive");
+            gift.shine = MapUi.Picture("GiftShine", gift.gift.transform, "gift_shine");
+            gift.freeText = MapUi.Label("GiftFreeIn", root, "Free gift in");
+            gift.giftCounter = MapUi.Label("GiftCounter", root, string.Empty);
+            gift.freeLabel = MapUi.Label("GiftFree", root, "Free gift!");
             return gift;
         }
     }

@@ -6,21 +6,25 @@ namespace TabTale.Views
     using UnityEngine.UI;
 
     /// <summary>
-    /// Small builders the map scene and its prefabs share: UI nodes, labels, buttons, panels and blank art.
+    /// Small builders every view shares: UI nodes, labels, buttons, panels, blank art, models and effects. The run
+    /// scene's UI keeps a new RectTransform's own size on its labels and buttons (sized: false).
     /// </summary>
     internal static class MapUi
     {
         /// <summary>
-        /// A screen-sized canvas node.
+        /// A screen-sized canvas node (a root one when parent is null).
         /// </summary>
-        internal static RectTransform Canvas(string name, Transform parent)
+        internal static RectTransform Canvas(string name, Transform parent = null)
         {
             RectTransform canvas = Rect(name, parent, Vector2.zero, new Vector2(1080f, 1920f));
             canvas.gameObject.AddComponent<Canvas>();
             return canvas;
         }
 
-        internal static RectTransform Rect(string name, Transform parent, Vector2 position, Vector2 size)
+        /// <summary>
+        /// A UI node; without a size it keeps a new RectTransform's.
+        /// </summary>
+        internal static RectTransform Rect(string name, Transform parent, Vector2 position, Vector2? size = null)
         {
             RectTransform rect = (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
             if (parent != null)
@@ -28,7 +32,10 @@ namespace TabTale.Views
                 rect.SetParent(parent, false);
             }
             rect.anchoredPosition = position;
-            rect.sizeDelta = size;
+            if (size.HasValue)
+            {
+                rect.sizeDelta = size.Value;
+            }
             return rect;
         }
 
@@ -43,39 +50,55 @@ namespace TabTale.Views
             return panel;
         }
 
-        internal static Text Label(string name, Transform parent, string text)
+        internal static Text Label(string name, Transform parent, string text, bool sized = true)
         {
-            Text label = Rect(name, parent, Vector2.zero, new Vector2(600f, 80f)).gameObject.AddComponent<Text>();
+            Text label = Rect(name, parent, Vector2.zero, sized ? new Vector2(600f, 80f) : (Vector2?)null).gameObject.AddComponent<Text>();
             label.text = text;
             return label;
         }
 
-        internal static Image Picture(string name, Transform parent)
+        /// <summary>
+        /// An image showing blank art named art, or named after the image when art is null.
+        /// </summary>
+        internal static Image Picture(string name, Transform parent, string art = null)
         {
             Image image = Rect(name, parent, Vector2.zero, new Vector2(100f, 100f)).gameObject.AddComponent<Image>();
-            image.sprite = Art(name);
+            image.sprite = Art(art ?? name);
             return image;
         }
 
         /// <summary>
-        /// A button calling each handler in turn, with its caption as a child Text (the name with "Button" replaced
-        /// by "Label"); no caption when it is null.
+        /// A button calling onClick then alsoOnClick (each when set), with its caption as a child Text (the name with
+        /// "Button" replaced by "Label"; none when caption is null). Its art is named art, or after the button when
+        /// art is null.
         /// </summary>
-        internal static Button Button(string name, Transform parent, string caption, params UnityAction[] calls)
+        internal static Button Button(string name, Transform parent, string caption, UnityAction onClick = null, UnityAction alsoOnClick = null, string art = null, bool sized = true)
         {
-            RectTransform rect = Rect(name, parent, Vector2.zero, new Vector2(300f, 120f));
-            rect.gameObject.AddComponent<Image>().sprite = Art(name);
+            RectTransform rect = Rect(name, parent, Vector2.zero, sized ? new Vector2(300f, 120f) : (Vector2?)null);
+            rect.gameObject.AddComponent<Image>().sprite = Art(art ?? name);
             Button button = rect.gameObject.AddComponent<Button>();
-            foreach (UnityAction call in calls)
+            if (onClick != null)
             {
-                button.onClick.AddListener(call);
+                button.onClick.AddListener(onClick);
+            }
+            if (alsoOnClick != null)
+            {
+                button.onClick.AddListener(alsoOnClick);
             }
             if (caption != null)
             {
                 string labelName = name.EndsWith("Button", StringComparison.Ordinal) ? name.Substring(0, name.Length - 6) : name;
-                Label(labelName + "Label", rect, caption);
+                Label(labelName + "Label", rect, caption, sized);
             }
             return button;
+        }
+
+        /// <summary>
+        /// A handler that the prefab wires to a method the screen keeps private, as an inspector binding does.
+        /// </summary>
+        internal static UnityAction Private(object target, string method)
+        {
+            return (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method);
         }
 
         internal static Sprite Art(string name)
@@ -93,6 +116,13 @@ namespace TabTale.Views
                 sprites[i] = Art(prefix + i);
             }
             return sprites;
+        }
+
+        internal static SpriteRenderer SpriteArt(string name, Transform parent)
+        {
+            SpriteRenderer renderer = Node(name, parent).AddComponent<SpriteRenderer>();
+            renderer.sprite = Art(name);
+            return renderer;
         }
 
         internal static GameObject Node(string name, Transform parent)
@@ -118,6 +148,12 @@ namespace TabTale.Views
         {
             GameObject go = Node(name, parent);
             go.AddComponent<ParticleSystem>();
+            return go;
+        }
+
+        internal static GameObject Hide(GameObject go)
+        {
+            go.SetActive(false);
             return go;
         }
     }

@@ -14,15 +14,15 @@ namespace TabTale.Views
         {
             GameObject root = new GameObject("ViewPrizes");
             PrizeList list = root.AddComponent<PrizeList>();
-            list.spritesTemplate = new List<Sprite> { MetaUi.Art("PrizeCoins"), MetaUi.Art("PrizeEdgars"), MetaUi.Art("PrizeCharacter") };
-            RectTransform canvas = MetaUi.Canvas("Canvas", root.transform);
-            MetaUi.Label("PrizesTitle", canvas, "Prizes");
-            list.jackpotAmount = MetaUi.Label("JackpotAmount", canvas, string.Empty);
-            list.jackpotDesc = MetaUi.Label("JackpotDescription", canvas, string.Empty);
+            list.spritesTemplate = new List<Sprite> { MapUi.Art("PrizeCoins"), MapUi.Art("PrizeEdgars"), MapUi.Art("PrizeCharacter") };
+            RectTransform canvas = MapUi.Canvas("Canvas", root.transform);
+            MapUi.Label("PrizesTitle", canvas, "Prizes");
+            list.jackpotAmount = MapUi.Label("JackpotAmount", canvas, string.Empty);
+            list.jackpotDesc = MapUi.Label("JackpotDescription", canvas, string.Empty);
             list.commonItems = Rows("Common", 4, canvas);
             list.specialItems = Rows("Special", 3, canvas);
             list.rareItems = Rows("Rare", 3, canvas);
-            MetaUi.Button("ClosePrizesButton", canvas, "Close", list.ClosePrizeListView);
+            MapUi.Button("ClosePrizesButton", canvas, "Close", list.ClosePrizeListView, art: "button");
             return root;
         }
 
@@ -31,8 +31,8 @@ namespace TabTale.Views
             PrizeListItem[] rows = new PrizeListItem[count];
             for (int i = 0; i < count; i++)
             {
-                RectTransform row = MetaUi.Rect(tier + "Row" + (i + 1), parent, Vector2.zero, new Vector2(800f, 100f));
-                rows[i] = new PrizeListItem { root = row, icon = MetaUi.Picture("Icon", row, "prize_icon"), text = MetaUi.Label(tier + (i + 1), row, string.Empty) };
+                RectTransform row = MapUi.Rect(tier + "Row" + (i + 1), parent, Vector2.zero, new Vector2(800f, 100f));
+                rows[i] = new PrizeListItem { root = row, icon = MapUi.Picture("Icon", row, "prize_icon"), text = MapUi.Label(tier + (i + 1), row, string.Empty) };
             }
             return rows;
         }

@@ -15,14 +15,14 @@ namespace TabTale.Views
             GameObject root = new GameObject("RateUsPanel");
             RateUsPanel panel = root.AddComponent<RateUsPanel>();
             RateUsClose close = root.AddComponent<RateUsClose>();
-            RectTransform canvas = MetaUi.Canvas("Canvas", root.transform);
-            MetaUi.Label("RateUsTitle", canvas, "Enjoying the show? Rate us!");
-            MetaUi.Button("RateButton", canvas, "Rate", panel.OnRateUsClicked, close.Kill);
-            MetaUi.Button("RateLaterButton", canvas, "Later", panel.OnLaterClicked, close.Kill);
-            MetaUi.Button("RateCloseButton", canvas, "X", panel.OnClose, close.Kill);
-            RectTransform toggle = MetaUi.Rect("NeverAskToggle", canvas, Vector2.zero, new Vector2(400f, 80f));
+            RectTransform canvas = MapUi.Canvas("Canvas", root.transform);
+            MapUi.Label("RateUsTitle", canvas, "Enjoying the show? Rate us!");
+            MapUi.Button("RateButton", canvas, "Rate", panel.OnRateUsClicked, close.Kill, art: "button");
+            MapUi.Button("RateLaterButton", canvas, "Later", panel.OnLaterClicked, close.Kill, art: "button");
+            MapUi.Button("RateCloseButton", canvas, "X", panel.OnClose, close.Kill, art: "button");
+            RectTransform toggle = MapUi.Rect("NeverAskToggle", canvas, Vector2.zero, new Vector2(400f, 80f));
             panel.NeverShowToggle = toggle.gameObject.AddComponent<Toggle>();
-            MetaUi.Label("NeverAskLabel", toggle, "Don't ask again");
+            MapUi.Label("NeverAskLabel", toggle, "Don't ask again");
             return root;
         }
     }

@@ -30,7 +30,7 @@ namespace TabTale.Views
         private static GameObject Character(string name)
         {
             GameObject root = new GameObject(name);
-            GameObject model = MetaUi.Model("Model", root.transform);
+            GameObject model = MapUi.Model("Model", root.transform);
             IdleBreaker breaker = model.AddComponent<IdleBreaker>();
             breaker.animator = model.AddComponent<Animator>();
             return root;
@@ -39,7 +39,7 @@ namespace TabTale.Views
         private static GameObject Plain(string name)
         {
             GameObject root = new GameObject(name);
-            MetaUi.Model("Model", root.transform);
+            MapUi.Model("Model", root.transform);
             return root;
         }
     }

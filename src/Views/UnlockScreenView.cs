@@ -17,48 +17,48 @@ namespace TabTale.Views
             GameObject root = new GameObject("UnlockScreen");
             UnlockScreen screen = root.AddComponent<UnlockScreen>();
 
-            Transform content = MetaUi.Hide(new GameObject("Screen")).transform;
+            Transform content = MapUi.Hide(new GameObject("Screen")).transform;
             content.SetParent(root.transform, false);
             screen.screen = content;
-            screen.background = MetaUi.SpriteArt("Background", content);
-            screen.stripes = MetaUi.SpriteArt("Stripes", content);
-            screen.starBurst = MetaUi.Particles("StarBurst", content);
-            screen.starBling = MetaUi.Particles("StarBling", content);
+            screen.background = MapUi.SpriteArt("Background", content);
+            screen.stripes = MapUi.SpriteArt("Stripes", content);
+            screen.starBurst = MapUi.Particles("StarBurst", content).GetComponent<ParticleSystem>();
+            screen.starBling = MapUi.Particles("StarBling", content).GetComponent<ParticleSystem>();
             screen.previewHolder = new GameObject("PreviewHolder").transform;
             screen.previewHolder.SetParent(content, false);
 
             Transform gifts = new GameObject("GiftHolder").transform;
             gifts.SetParent(content, false);
             screen.giftHolder = gifts;
-            screen.mysteryBoxAnimator = MetaUi.Hide(MetaUi.Model("MysteryBox", gifts)).AddComponent<Animator>();
-            screen.rareBoxAnimator = MetaUi.Hide(MetaUi.Model("RareMysteryBox", gifts)).AddComponent<Animator>();
+            screen.mysteryBoxAnimator = MapUi.Hide(MapUi.Model("MysteryBox", gifts)).AddComponent<Animator>();
+            screen.rareBoxAnimator = MapUi.Hide(MapUi.Model("RareMysteryBox", gifts)).AddComponent<Animator>();
 
-            RectTransform canvas = MetaUi.Canvas("Canvas", content);
-            screen.glow = MetaUi.Picture("Glow", canvas, "unlock_glow");
-            screen.gradient = MetaUi.Picture("Gradient", canvas, "unlock_gradient");
-            screen.star = MetaUi.Picture("Star", canvas, "unlock_star");
+            RectTransform canvas = MapUi.Canvas("Canvas", content);
+            screen.glow = MapUi.Picture("Glow", canvas, "unlock_glow");
+            screen.gradient = MapUi.Picture("Gradient", canvas, "unlock_gradient");
+            screen.star = MapUi.Picture("Star", canvas, "unlock_star");
 
             screen.anchors = new RectTransform[6];
             Vector2[] places = { new Vector2(0f, -1300f), new Vector2(0f, -700f), new Vector2(0f, 1300f), new Vector2(0f, 700f), new Vector2(0f, -1500f), new Vector2(0f, -400f) };
             for (int i = 0; i < places.Length; i++)
             {
-                screen.anchors[i] = MetaUi.Rect("Anchor" + i, canvas, places[i], Vector2.zero);
+                screen.anchors[i] = MapUi.Rect("Anchor" + i, canvas, places[i], Vector2.zero);
             }
 
-            screen.header = MetaUi.Rect("Header", canvas, places[2], new Vector2(1080f, 200f));
-            screen.headline = MetaUi.Label("Headline", screen.header, string.Empty);
-            screen.name = MetaUi.Label("RewardName", canvas, string.Empty);
-            screen.giftTapLabel = MetaUi.Label("TapToOpen", canvas, "Tap to open!").transform;
+            screen.header = MapUi.Rect("Header", canvas, places[2], new Vector2(1080f, 200f));
+            screen.headline = MapUi.Label("Headline", screen.header, string.Empty);
+            screen.name = MapUi.Label("RewardName", canvas, string.Empty);
+            screen.giftTapLabel = MapUi.Label("TapToOpen", canvas, "Tap to open!").transform;
 
-            RectTransform footer = MetaUi.Rect("Footer", canvas, places[0], new Vector2(1080f, 300f));
+            RectTransform footer = MapUi.Rect("Footer", canvas, places[0], new Vector2(1080f, 300f));
             screen.footer = footer;
-            UnityEngine.Events.UnityAction close = MetaUi.Private(screen, "OnButtonCloseUnlock");
-            screen.BTNCool = MetaUi.Button("CoolButton", footer, "Cool!", close).transform;
-            screen.BTNLater = MetaUi.Button("LaterButton", footer, "Later", close).transform;
-            Transform videoPanel = MetaUi.Rect("VideoDoublePanel", footer, Vector2.zero, new Vector2(1080f, 300f));
+            UnityEngine.Events.UnityAction close = MapUi.Private(screen, "OnButtonCloseUnlock");
+            screen.BTNCool = MapUi.Button("CoolButton", footer, "Cool!", close, art: "button").transform;
+            screen.BTNLater = MapUi.Button("LaterButton", footer, "Later", close, art: "button").transform;
+            Transform videoPanel = MapUi.Rect("VideoDoublePanel", footer, Vector2.zero, new Vector2(1080f, 300f));
             screen.videoDoublePanel = videoPanel;
-            screen.videoCoolBTN = MetaUi.Button("VideoDoubleButton", videoPanel, "Double it! (video)", screen.OnButtonDoubleRewardTap);
-            MetaUi.Button("NoThanksButton", videoPanel, "No thanks", close);
+            screen.videoCoolBTN = MapUi.Button("VideoDoubleButton", videoPanel, "Double it! (video)", screen.OnButtonDoubleRewardTap, art: "button");
+            MapUi.Button("NoThanksButton", videoPanel, "No thanks", close, art: "button");
             return root;
         }
     }
