@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using Play;
+using strange.extensions.context.impl;
+using TabTale;
+using TabTale.RunnerCore;
+using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RunTests : TestGame
+    {
+        private Host host;
+
+        private static T Get<T>()
+        {
+            return Context.firstContext.injectionBinder.GetInstance<T>();
+        }
+
+        /// <summary>First launch: the starter pick, then the given level from its start to the running state.</summary>
+        private void StartRun(string level)
+        {
+            host = new Host();
+            host.Execute("tap PickGirl");
+            host.Wait(2f);
+            Get<MatchStateModel>().StartMatchInLevel(level);
+            SceneManager.LoadScene("Game");
+            // The intro, then the objective banner, which closes itself from level 4 on.
+            WaitForState(LevelUI.State.OBJECTIVE);
+            WaitForState(LevelUI.State.RUN);
+        }
+
+        private void WaitForState(LevelUI.State state)
+        {
+            for (int frame = 0; frame < 30 * 20 && (LevelUI.instance == null || LevelUI.instance.state != state); frame++)
+            {
+                host.Frame();
+            }
+            Assert.Equal(state, LevelUI.instance.state);
+        }
+
+        [Fact]
+        public void TheFirstLaunchPicksAStarterAndStartsLevelOne()
+        {
+            host = new Host();
+            Assert.Contains("[PickGirl]", host.Screen());
+
+            host.Execute("tap PickGirl");
+            host.Wait(2f);
+
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.Equal("1", Get<MatchStateModel>().GetLevel());
+            Assert.Equal(1000, Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.SOFT));
+        }
+
+        [Fact]
+        public void RunningScoresPointsPerUnitTimesTheWholeMultiplier()
+        {
+            StartRun("4");
+            host.Wait(2f);
+            GameRuntime runtime = GameRuntime.Runtime;
+            Assert.True(runtime.Score > 0);
+
+            runtime.tempMultiplier = 2.5f / (runtime.totalMultiplier / runtime.tempMultiplier);
+            float before = runtime.runScore;
+            CoreEventManager.Events.distanceRan(2f);
+
+            Assert.Equal(before + 2 * runtime.pointsPerUnit * 2, runtime.runScore);
+        }
+
+        [Fact]
+        public void RevivesCostMoreEachTimeUntilTheLimitEndsTheRun()
+        {
+            StartRun("4");
+            var currency = Get<CurrencyStateModel>();
+            currency.IncreaseCurrency(Currency.Type.HARD, 20);
+            var paid = new List<int>();
+
+            for (int frame = 0; frame < 30 * 180 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
+            {
+                if (LevelUI.instance.state == LevelUI.State.REVIVE1)
+                {
+                    int before = currency.GetCurrencyAmount(Currency.Type.HARD);
+                    host.Execute("tap ReviveButton");
+                    paid.Add(before - currency.GetCurrencyAmount(Currency.Type.HARD));
+                }
+                host.Frame();
+            }
+
+            Assert.Equal(new[] { 1, 2, 8 }, paid);
+            Assert.Equal(LevelUI.State.RUN_OVER, LevelUI.instance.state);
+        }
+
+        [Fact]
+        public void BackPausesTheRunAndResumeCountsDownBackToRunning()
+        {
+            StartRun("4");
+            int pauses = 0, resumes = 0;
+            CoreEventManager.Events.runPause += () => pauses++;
+            CoreEventManager.Events.runResume += () => resumes++;
+
+            host.Back();
+            Assert.Equal(LevelUI.State.PAUSE, LevelUI.instance.state);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(1, pauses);
+
+            host.Execute("tap ResumeButton");
+            Assert.Equal(LevelUI.State.COUNT, LevelUI.instance.state);
+            host.Wait(4f);
+
+            Assert.Equal(LevelUI.State.RUN, LevelUI.instance.state);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(1, resumes);
+        }
+    }
+}
