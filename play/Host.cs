@@ -213,7 +213,7 @@ namespace Play
             Text label = node.GetComponent<Text>();
             if (label != null && label.enabled)
             {
-                text.Append(node.name).Append(": ").Append(label.text).Append('\n');
+                text.Append(node.name).Append(": ").Append(label.text.Replace('\n', ' ')).Append('\n');
             }
             Button button = node.GetComponent<Button>();
             if (button != null && button.enabled && button.interactable)

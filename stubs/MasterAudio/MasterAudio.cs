@@ -1,4 +1,4 @@
-// Stand-in for DarkTonic's MasterAudio (audio middleware, not available here): keeps what was played,
+// Stand-in for DarkTonic's MasterAudio (audio middleware, not available here): keeps the last sound played,
 // the current playlist and clip, pausing and muting as state; no sound is made.
 using System.Collections.Generic;
 
@@ -9,14 +9,7 @@ namespace DarkTonic.MasterAudio
     /// </summary>
     public static class MasterAudio
     {
-        private static readonly List<string> playedSounds = new List<string>();
         private static readonly HashSet<string> mutedBuses = new HashSet<string>();
-
-        /// <summary>Every sound played so far, oldest first.</summary>
-        public static IList<string> PlayedSounds
-        {
-            get { return playedSounds.AsReadOnly(); }
-        }
 
         /// <summary>The last sound played, or null.</summary>
         public static string LastPlayedSound { get; private set; }
@@ -56,7 +49,6 @@ namespace DarkTonic.MasterAudio
             {
                 return;
             }
-            playedSounds.Add(soundGroupName);
             LastPlayedSound = soundGroupName;
             LastVolume = volumePercentage;
             LastPitch = pitch;
