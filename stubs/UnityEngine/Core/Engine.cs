@@ -80,9 +80,13 @@ namespace UnityEngine
         /// <summary>Destroys every object (DontDestroyOnLoad ones and Resources templates too) and resets time, input, prefs cache and queues.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in roots.ToArray())
+            // An OnDestroy may make a new root (a lazy singleton reached while tearing down); it goes too.
+            while (roots.Count > 0)
             {
-                DestroyNow(go);
+                foreach (GameObject go in roots.ToArray())
+                {
+                    DestroyNow(go);
+                }
             }
             if ((object)hiddenRoot != null)
             {
