@@ -42,9 +42,11 @@ namespace Play
                 case "screen":
                     break;
                 case "tap":
-                    if (words.Length < 2 || !Tap(words[1]))
+                    // The name is the rest of the line, as object names may hold spaces.
+                    string name = string.Join(" ", words, 1, words.Length - 1);
+                    if (!Tap(name))
                     {
-                        return "nothing to tap called " + (words.Length < 2 ? "?" : words[1]) + "\n" + Screen();
+                        return "nothing to tap called " + name + "\n" + Screen();
                     }
                     break;
                 case "swipe":
@@ -55,13 +57,14 @@ namespace Play
                     break;
                 case "drag":
                     float dx, dy;
-                    if (words.Length < 4 || !TryNumber(words[2], out dx) || !TryNumber(words[3], out dy))
+                    if (words.Length < 4 || !TryNumber(words[words.Length - 2], out dx) || !TryNumber(words[words.Length - 1], out dy))
                     {
                         return "drag NAME DX DY\n" + Screen();
                     }
-                    if (!Drag(words[1], dx, dy))
+                    string dragged = string.Join(" ", words, 1, words.Length - 3);
+                    if (!Drag(dragged, dx, dy))
                     {
-                        return "nothing to drag called " + words[1] + "\n" + Screen();
+                        return "nothing to drag called " + dragged + "\n" + Screen();
                     }
                     break;
                 case "wait":

@@ -26,6 +26,16 @@ namespace Game.Tests
             get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.SOFT); }
         }
 
+        private static int Edgars
+        {
+            get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.HARD); }
+        }
+
+        private static string MagnetInUse
+        {
+            get { return Get<InventoryStateModel>().GetItemsByCategory(UpgradeItemCategories.MAGNET).Single(i => i.inUse).itemConfigId; }
+        }
+
         /// <summary>First launch: the starter pick grants the starters and 1000 coins and runs level 1.</summary>
         private void FirstLaunch()
         {
@@ -58,18 +68,31 @@ namespace Game.Tests
         [Fact]
         public void AnUpgradeCostsItsPriceAndPutsTheNextLevelInUse()
         {
+            // The map's unlocks have handed out the first magnet level for nothing.
             FirstLaunch();
-            // The first magnet level, which the unlock service hands out once a run has ended.
-            var inventory = Get<InventoryStateModel>();
-            inventory.IncreaseQuantity("Magnet0", 1);
-            inventory.SetItemInUse("Magnet0");
             OpenMap();
 
             host.Execute("tap ShopButton");
             host.Execute("tap UpgradeButton");
 
             Assert.Equal(1000 - 500, Coins);
-            Assert.Equal("Magnet1", inventory.GetItemsByCategory(UpgradeItemCategories.MAGNET).Single(i => i.inUse).itemConfigId);
+            Assert.Equal("Magnet1", MagnetInUse);
+        }
+
+        [Fact]
+        public void AnUpgradeShortOfCoinsChargesNothingAndOpensTheStore()
+        {
+            FirstLaunch();
+            OpenMap();
+            host.Execute("tap ShopButton");
+            host.Execute("tap UpgradeButton");
+
+            // The next level costs 1000 and 500 are left.
+            string screen = host.Execute("tap UpgradeButton");
+
+            Assert.Equal(500, Coins);
+            Assert.Equal("Magnet1", MagnetInUse);
+            Assert.Contains("StoreTabOn: Store", screen);
         }
 
         [Fact]
@@ -122,22 +145,43 @@ namespace Game.Tests
         [Fact]
         public void TwentyEdgarsOpenTheFirstGateShortOfStars()
         {
+            OpenTheFirstGateShortOfStarsWith(20);
+            host.Execute("tap UnlockGateButton");
+            host.Wait(2f);
+
+            Assert.Equal(0, Edgars);
+            Assert.Contains("[Level11]\nLevel11Label: play", host.Screen());
+        }
+
+        [Fact]
+        public void AGateShortOfStarsAndEdgarsStaysLockedAndOpensTheStore()
+        {
+            OpenTheFirstGateShortOfStarsWith(19);
+            string screen = host.Execute("tap UnlockGateButton");
+
+            Assert.Equal(19, Edgars);
+            Assert.Contains("StoreTabOn: Store", screen);
+            // The locked gate's panel stays open under the store.
+            Assert.Contains("GateLockedStars: 10/20", screen);
+        }
+
+        /// <summary>One star on each of the first ten levels, the Edgars given, then a tap on the first gate.</summary>
+        private void OpenTheFirstGateShortOfStarsWith(int edgars)
+        {
             FirstLaunch();
             for (int level = 1; level <= 10; level++)
             {
                 Get<LevelStateModel>().SetProgress(level.ToString(), Objective.ProgressType.OBJECTIVE_STARS, 1, true);
             }
-            Get<CurrencyStateModel>().IncreaseCurrency(Currency.Type.HARD, 20);
+            Get<CurrencyStateModel>().IncreaseCurrency(Currency.Type.HARD, edgars);
             OpenMap();
-            // The map scrolls to the gate.
-            host.Wait(1f);
-
-            host.Execute("tap Gate1");
-            host.Execute("tap UnlockGateButton");
+            // The upgrades these stars earned are shown first; then the map scrolls to the gate.
+            for (int shown = 0; shown < 10 && host.Tap("CoolButton"); shown++)
+            {
+                host.Wait(1f);
+            }
             host.Wait(2f);
-
-            Assert.Equal(0, Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.HARD));
-            Assert.Contains("[Level11]\nLevel11Label: play", host.Screen());
+            host.Execute("tap Gate1");
         }
     }
 }

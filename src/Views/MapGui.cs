@@ -5,12 +5,13 @@ namespace TabTale.Views
     using UnityEngine.UI;
 
     /// <summary>
-    /// The map's canvas, "MapCanvas": the currency header (CurrencyPanels), the map buttons (settings, friends, shop
-    /// with its tutorial arrow, character screen, daily video, the timed gift shown from level 3 by
-    /// DisableBeforeLevel, and the debug switch), and the panels MapGuiControl opens and closes: settings (sound,
-    /// music, privacy, credits, restore purchases, Google sign-in, native leaderboards and achievements, Facebook),
-    /// the friends board, the cheat panel, the locked-gate and gate-key panels, the exit prompt, no internet, the
-    /// video and Facebook rewards, contacting the store, and the Facebook popup, which hides itself on Awake.
+    /// The map's canvas, "MapCanvas": the currency header (CurrencyPanels), the fame bar with the scene's unlocks
+    /// (MapFameBar), the map buttons (settings, friends, shop with its tutorial arrow, character screen, daily video,
+    /// the timed gift shown from level 3 by DisableBeforeLevel, and the debug switch), and the panels MapGuiControl
+    /// opens and closes: settings (sound, music, privacy, credits, restore purchases, Google sign-in, native
+    /// leaderboards and achievements, Facebook), the friends board, the cheat panel, the locked-gate and gate-key
+    /// panels, the exit prompt, no internet, the video and Facebook rewards, contacting the store, and the Facebook
+    /// popup, which hides itself on Awake.
     /// </summary>
     internal static class MapGui
     {
@@ -22,6 +23,7 @@ namespace TabTale.Views
             CurrencyPanels currency = header.gameObject.AddComponent<CurrencyPanels>();
             currency.coinsAmount = MapUi.Label("MapCoins", header, "0");
             currency.oscarsAmount = MapUi.Label("MapEdgars", header, "0");
+            MapFameBar.Build(canvas);
 
             MapUi.Button("SettingsButton", canvas, "Settings", gui.buttonSettingsClicked);
             MapUi.Button("FriendsButton", canvas, "Friends", gui.buttonFriendsClicked);

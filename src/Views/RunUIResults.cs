@@ -57,20 +57,7 @@ namespace TabTale.Views
         private static void BuildFameBar(FameBar fame, RectTransform parent)
         {
             RectTransform root = MapUi.Rect("FameBar", parent, new Vector2(0f, -150f));
-            fame.fillBar = MapUi.Picture("FameFill", root, "fame_fill").rectTransform;
-            fame.fillBar.sizeDelta = new Vector2(0f, 60f);
-            fame.glowRoot = MapUi.Rect("FameGlowRoot", root, Vector2.zero);
-            fame.glowImage = MapUi.Picture("FameGlow", fame.glowRoot, "fame_glow");
-            fame.glowRoot.gameObject.SetActive(false);
-            fame.explosionGlow = MapUi.Picture("FameExplosion", root, "fame_explosion");
-            fame.explosionGlow.gameObject.SetActive(false);
-            fame.fameRankName = MapUi.Label("FameRankName", root, string.Empty, sized: false);
-            fame.fameLevelNum = MapUi.Label("FameLevelNum", root, string.Empty, sized: false);
-            fame.fillEaseType = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
-            fame.colorEaseType = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
-            fame.explosionEase = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
-            fame.explosionColorEase = AnimationCurve.Linear(0f, 1f, 1f, 0f);
-            fame.levelNumEaseType = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+            MapFameBar.Fill(fame, root, "Fame", false);
         }
 
         /// <summary>
