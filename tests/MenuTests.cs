@@ -161,6 +161,8 @@ namespace Game.Tests
 
             Assert.Equal(19, Edgars);
             Assert.Contains("StoreTabOn: Store", screen);
+            // The store is scrolled to the Edgar packs.
+            Assert.Equal(2550f, TTShop.instance.currentView.rootPanel.localPosition.y);
             // The locked gate's panel stays open under the store.
             Assert.Contains("GateLockedStars: 10/20", screen);
         }

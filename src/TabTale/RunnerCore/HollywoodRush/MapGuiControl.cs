@@ -509,9 +509,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 			
 			else
 			{
-				// When there is not enough hard currency, the shop opens on the soft-currency
-				// panel.
-				TTShop.OpenShopStorePanel(Currency.Type.SOFT);
+				// When there is not enough hard currency, the shop opens on the hard-currency
+				// packs.
+				TTShop.OpenShopStorePanel(Currency.Type.HARD);
 			}
 		}
 		
