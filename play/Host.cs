@@ -134,12 +134,12 @@ namespace Play
         }
 
         /// <summary>
-        /// Clicks the object's button (or click handler); an object without one gets a press and release, as a finger
-        /// tapping it would give.
+        /// Clicks the object's button (or click handler), skipping the Buttons that the screen does not list; an object
+        /// without a click handler gets a press and release, as a finger tapping it would give.
         /// </summary>
         public bool Tap(string name)
         {
-            GameObject target = FindActive(name, go => go.GetComponents<IPointerClickHandler>().Length > 0);
+            GameObject target = FindActive(name, Clickable);
             if (target != null)
             {
                 var data = new PointerEventData(EventSystem.current) { position = ScreenCentre };
@@ -148,7 +148,7 @@ namespace Play
                     handler.OnPointerClick(data);
                 }
             }
-            else if (FindActive(name, go => true) != null)
+            else if (FindActive(name, go => go.GetComponents<IPointerClickHandler>().Length == 0) != null)
             {
                 Input.SetMousePosition(ScreenCentre);
                 Input.SetMouseButton(0, true);
@@ -161,6 +161,13 @@ namespace Play
             }
             Frame();
             return true;
+        }
+
+        /// <summary>A click handler, unless it is a Button that is disabled or not interactable (as Screen shows).</summary>
+        private static bool Clickable(GameObject go)
+        {
+            Button button = go.GetComponent<Button>();
+            return go.GetComponents<IPointerClickHandler>().Length > 0 && (button == null || (button.enabled && button.interactable));
         }
 
         public bool Drag(string name, float dx, float dy)

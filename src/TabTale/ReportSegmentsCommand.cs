@@ -48,8 +48,7 @@ namespace TabTale
         {
             logger.Log(Tag, "Execute");
 
-            // Public fields become JSON keys, and false gives compact output: one array per
-            // report.
+            // Public fields become JSON keys; the output is compact: one array per report.
             string json = JsonMapper.ToJson(segmentReport);
             analyticsService.CustomReport("analytics/segmentReport", json);
         }

@@ -91,24 +91,24 @@ namespace TabTale.Views
             VictorySequence victory = root.AddComponent<VictorySequence>();
             victory.camController = camera;
 
-            GameObject holder = Child("VictoryHolder", root.transform);
+            GameObject holder = MapUi.Node("VictoryHolder", root.transform);
             holder.SetActive(false);
             victory.holder = holder.transform;
-            victory.playerCamera = Child("VictoryPlayerCamera", holder.transform).AddComponent<Camera>().transform;
-            victory.gameCamera = Child("VictoryFlashCamera", holder.transform).AddComponent<Camera>().transform;
-            victory.playerTarget = Child("VictoryPlayerTarget", holder.transform).transform;
-            GameObject camTarget = Child("VictoryCamTarget", holder.transform);
+            victory.playerCamera = MapUi.Node("VictoryPlayerCamera", holder.transform).AddComponent<Camera>().transform;
+            victory.gameCamera = MapUi.Node("VictoryFlashCamera", holder.transform).AddComponent<Camera>().transform;
+            victory.playerTarget = MapUi.Node("VictoryPlayerTarget", holder.transform).transform;
+            GameObject camTarget = MapUi.Node("VictoryCamTarget", holder.transform);
             camTarget.transform.localPosition = new Vector3(0f, 1.2f, 3f);
             camTarget.transform.localRotation = Quaternion.Euler(5f, 180f, 0f);
             victory.customCamTarget = camTarget.transform;
-            victory.whiteBackground = Child("VictoryWhiteBackground", holder.transform).AddComponent<SpriteRenderer>();
+            victory.whiteBackground = MapUi.Node("VictoryWhiteBackground", holder.transform).AddComponent<SpriteRenderer>();
             victory.whiteBackground.sprite = MapUi.Art("white");
-            victory.stripes = Child("VictoryStripes", holder.transform).AddComponent<SpriteRenderer>();
+            victory.stripes = MapUi.Node("VictoryStripes", holder.transform).AddComponent<SpriteRenderer>();
             victory.stripes.sprite = MapUi.Art("victory_stripes");
             victory.winSfx = new[]
             {
-                Child("VictoryConfettiLeft", holder.transform).AddComponent<ParticleSystem>(),
-                Child("VictoryConfettiRight", holder.transform).AddComponent<ParticleSystem>()
+                MapUi.Node("VictoryConfettiLeft", holder.transform).AddComponent<ParticleSystem>(),
+                MapUi.Node("VictoryConfettiRight", holder.transform).AddComponent<ParticleSystem>()
             };
 
             // The banner's canvas sits in the holder, which the cutscene hides when it ends.
@@ -125,13 +125,6 @@ namespace TabTale.Views
             victory.objectiveBanner = MapUi.Rect("VictoryBanner", ui, new Vector2(0f, 1200f));
             MapUi.Label("VictoryTitle", victory.objectiveBanner, "OBJECTIVE COMPLETE!", sized: false);
             victory.objectiveDescription = MapUi.Label("VictoryObjective", victory.objectiveBanner, string.Empty, sized: false);
-        }
-
-        private static GameObject Child(string name, Transform parent)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent, false);
-            return child;
         }
     }
 }

@@ -47,18 +47,27 @@ namespace TabTale.Views
 
             RectTransform root = MapUi.Rect("LevelBoard", panel, Vector2.zero, new Vector2(1000f, 600f));
             MapPlayerLeaderboardView board = root.gameObject.AddComponent<MapPlayerLeaderboardView>();
-            ScrollRect scroll = root.gameObject.AddComponent<ScrollRect>();
-            RectTransform content = MapUi.Rect("LevelBoardContent", root, Vector2.zero, new Vector2(1000f, 600f));
+            LevelBoardList(board, panel.gameObject, root, "LevelBoard", Templates(root), "LevelBoardConnect", panel);
+            return board;
+        }
+
+        /// <summary>
+        /// A level board's list in its panel: the scrolling content of view (prefix + "Content"), the row template
+        /// (prefix + "Row") under templates, the avatars and the connect button.
+        /// </summary>
+        internal static void LevelBoardList(MapPlayerLeaderboardView board, GameObject panel, RectTransform view, string prefix, Transform templates, string connectName, Transform connectParent)
+        {
+            ScrollRect scroll = view.gameObject.AddComponent<ScrollRect>();
+            RectTransform content = MapUi.Rect(prefix + "Content", view, Vector2.zero, view.sizeDelta);
             scroll.content = content;
             scroll.horizontal = false;
             board.scrollRect = scroll;
             board.parent = content.gameObject;
-            board.panel = panel.gameObject;
-            board.prefab = Row("LevelBoardRow", Templates(root));
+            board.panel = panel;
+            board.prefab = Row(prefix + "Row", templates);
             board.fbEmptyUserImage = MapUi.Art("fb_empty_user");
             board.fakeFriendsAvatars = Avatars();
-            board.fbConnectButton = ConnectButton("LevelBoardConnect", panel, null);
-            return board;
+            board.fbConnectButton = ConnectButton(connectName, connectParent, null);
         }
 
         private static void Trigger(EventTrigger trigger, EventTriggerType type, UnityAction<BaseEventData> call)

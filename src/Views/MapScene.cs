@@ -28,7 +28,7 @@ namespace TabTale.Views
             MapManager map = MapWorld.Build(camera);
             MapGui.Build(map.GetComponent<MapGuiControl>(), map);
             MapStartLevel.Build(map);
-            map.shop = ShopView.Build(null);
+            map.shop = ShopView.Build();
             new GameObject("RateUsManager").AddComponent<RateUsManager>();
             new GameObject("DailyRewardCheck").AddComponent<DailyRewardPanel>();
             new GameObject("DefaultCharacterCheck").AddComponent<CheckIsThereDefaultCharacter>();

@@ -79,7 +79,9 @@ namespace TabTale.Views
             target.slot = number;
             target.button = go.AddComponent<Button>();
             target.button.onClick.AddListener(target.Tap);
+            target.button.interactable = false;
             target.caption = MapUi.Label(name + "Label", go.transform, string.Empty);
+            target.caption.enabled = false;
             return box;
         }
 

@@ -14,16 +14,16 @@ namespace TabTale.Views
 
         public static void Register()
         {
-            RegisterCurrency("SoftCurrency", Currency.Type.SOFT);
-            RegisterCurrency("HardCurrency", Currency.Type.HARD);
-            RegisterBox("MysteryBox", Box.BoxType.Normal);
-            RegisterBox("MysteryBoxRare", Box.BoxType.Premium);
-            RegisterPowerup("POW_Candy", Powerup.Type.BUBBLE);
-            RegisterPowerup("POW_Magnet", Powerup.Type.MAGNET);
-            RegisterPowerup("POW_Double", Powerup.Type.DOUBLE_STARS);
-            RegisterPowerup("POW_Shoes", Powerup.Type.SHOES);
-            RegisterPowerup("POW_Super", Powerup.Type.SUPER_COSTUME);
-            RegisterPowerup("POW_Fame", Powerup.Type.FAME_BOOST);
+            Register<Currency>("SoftCurrency", p => p.type = Currency.Type.SOFT);
+            Register<Currency>("HardCurrency", p => p.type = Currency.Type.HARD);
+            Register<Box>("MysteryBox", p => p.type = Box.BoxType.Normal);
+            Register<Box>("MysteryBoxRare", p => p.type = Box.BoxType.Premium);
+            Register<Powerup>("POW_Candy", p => p.type = Powerup.Type.BUBBLE);
+            Register<Powerup>("POW_Magnet", p => p.type = Powerup.Type.MAGNET);
+            Register<Powerup>("POW_Double", p => p.type = Powerup.Type.DOUBLE_STARS);
+            Register<Powerup>("POW_Shoes", p => p.type = Powerup.Type.SHOES);
+            Register<Powerup>("POW_Super", p => p.type = Powerup.Type.SUPER_COSTUME);
+            Register<Powerup>("POW_Fame", p => p.type = Powerup.Type.FAME_BOOST);
             foreach (Buff.Avatar avatar in new[] { Buff.Avatar.Stache, Buff.Avatar.TeenGirl, Buff.Avatar.Hipster })
             {
                 RegisterTourist(avatar, "_Left");
@@ -31,33 +31,13 @@ namespace TabTale.Views
             }
         }
 
-        private static void RegisterCurrency(string name, Currency.Type type)
+        private static void Register<T>(string name, System.Action<T> set) where T : Pickup
         {
             Resources.Register("Pickups/" + name, () =>
             {
-                Currency currency = Build<Currency>(name, Vector3.zero, Small);
-                currency.type = type;
-                return currency.gameObject;
-            });
-        }
-
-        private static void RegisterBox(string name, Box.BoxType type)
-        {
-            Resources.Register("Pickups/" + name, () =>
-            {
-                Box box = Build<Box>(name, Vector3.zero, Small);
-                box.type = type;
-                return box.gameObject;
-            });
-        }
-
-        private static void RegisterPowerup(string name, Powerup.Type type)
-        {
-            Resources.Register("Pickups/" + name, () =>
-            {
-                Powerup powerup = Build<Powerup>(name, Vector3.zero, Small);
-                powerup.type = type;
-                return powerup.gameObject;
+                T pickup = Build<T>(name, Vector3.zero, Small);
+                set(pickup);
+                return pickup.gameObject;
             });
         }
 

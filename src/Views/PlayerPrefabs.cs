@@ -39,11 +39,11 @@ namespace TabTale.Views
             player.visual = visual;
             player.animator = visual.gameObject.AddComponent<Animator>();
             GameObject body = RunPrefabs.Child(visual, name + "_Body", new Vector3(0f, 0.9f, 0f));
-            player._shoesMesh = Hidden(RunPrefabs.Child(visual, "Shoes", Vector3.zero));
-            player._bubbleMesh = Hidden(RunPrefabs.Child(visual, "Bubble", new Vector3(0f, 0.9f, 0f)));
-            Hidden(RunPrefabs.Child(visual, "Powerup_magnet", new Vector3(0f, 1f, 0.3f)));
-            GameObject cape = Hidden(RunPrefabs.Child(visual, "SuperCape", new Vector3(0f, 1.2f, -0.2f)));
-            GameObject sparks = Hidden(new GameObject("SuperSparks"));
+            player._shoesMesh = MapUi.Hide(RunPrefabs.Child(visual, "Shoes", Vector3.zero));
+            player._bubbleMesh = MapUi.Hide(RunPrefabs.Child(visual, "Bubble", new Vector3(0f, 0.9f, 0f)));
+            MapUi.Hide(RunPrefabs.Child(visual, "Powerup_magnet", new Vector3(0f, 1f, 0.3f)));
+            GameObject cape = MapUi.Hide(RunPrefabs.Child(visual, "SuperCape", new Vector3(0f, 1.2f, -0.2f)));
+            GameObject sparks = MapUi.Hide(new GameObject("SuperSparks"));
             sparks.transform.SetParent(visual, false);
             player.costumePowerup = sparks.AddComponent<ParticleSystem>();
 
@@ -90,12 +90,6 @@ namespace TabTale.Views
             manager.doubleFieldDetector = doubleField.GetComponent<CollisionDetector>();
             doubleField.SetActive(false);
             return root;
-        }
-
-        private static GameObject Hidden(GameObject go)
-        {
-            go.SetActive(false);
-            return go;
         }
 
         /// <summary>

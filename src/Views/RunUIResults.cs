@@ -91,46 +91,18 @@ namespace TabTale.Views
         {
             RectTransform panel = MapUi.Rect("LeaderboardPanel", parent, new Vector2(0f, -500f));
             panel.sizeDelta = new Vector2(1000f, 730f);
-            board.panel = panel.gameObject;
             LeaderboardsExpandScript expand = panel.gameObject.AddComponent<LeaderboardsExpandScript>();
             expand.LeaderboardsRect = panel.gameObject;
             expand.Arrow = MapUi.Picture("LeaderboardArrow", panel, "arrow_up").gameObject;
             expand.ButtonPlay = MapUi.Rect("LeaderboardFooter", panel, new Vector2(0f, -270f)).gameObject;
             RectTransform view = MapUi.Rect("LeaderboardView", panel, Vector2.zero);
-            ScrollRect scroll = view.gameObject.AddComponent<ScrollRect>();
-            scroll.horizontal = false;
-            RectTransform content = MapUi.Rect("LeaderboardContent", view, Vector2.zero);
-            scroll.content = content;
-            board.scrollRect = scroll;
-            board.parent = content.gameObject;
-            panel.gameObject.SetActive(false);
-
-            Button connect = MapUi.Button("FacebookConnectButton", parent, "CONNECT", art: "button", sized: false);
-            FacebookLeaderboardButton facebook = connect.gameObject.AddComponent<FacebookLeaderboardButton>();
-            connect.onClick.AddListener(facebook.ButtonConnect);
-            board.fbConnectButton = connect.gameObject;
-            connect.gameObject.SetActive(false);
-
-            board.fbEmptyUserImage = MapUi.Art("avatar_empty");
-            board.fakeFriendsAvatars = new List<Sprite>();
-            for (int i = 1; i <= 12; i++)
-            {
-                board.fakeFriendsAvatars.Add(MapUi.Art("avatar_fake_" + i));
-            }
-
             RectTransform templates = MapUi.Rect("LeaderboardTemplates", parent, Vector2.zero);
-            RectTransform row = MapUi.Rect("LeaderboardRow", templates, Vector2.zero);
-            row.sizeDelta = new Vector2(1000f, 143f);
-            FBFriendListElement element = row.gameObject.AddComponent<FBFriendListElement>();
-            element.background = row.gameObject.AddComponent<Image>();
-            element.rank = MapUi.Label("Rank", row, string.Empty, sized: false);
-            element.avatar = MapUi.Picture("Avatar", row, "avatar_empty");
-            element.name = MapUi.Label("Name", row, string.Empty, sized: false);
-            element.score = MapUi.Label("Score", row, string.Empty, sized: false);
-            element.rewardButton = MapUi.Button("RewardButton", row, "CLAIM", art: "button", sized: false);
-            element.rewardButton.gameObject.SetActive(false);
-            board.prefab = row.gameObject;
             templates.gameObject.SetActive(false);
+            MapBoards.LevelBoardList(board, panel.gameObject, view, "Leaderboard", templates, "FacebookConnect", parent);
+            board.prefab.GetComponent<FBFriendListElement>().rewardButton.gameObject.SetActive(false);
+            board.fbConnectButton.GetComponentInChildren<Text>().text = "CONNECT";
+            board.fbConnectButton.SetActive(false);
+            panel.gameObject.SetActive(false);
         }
 
         private static GiftButtonView BuildGift(RectTransform parent)

@@ -13,10 +13,9 @@ namespace TabTale.Views
     /// </summary>
     public static class ShopView
     {
-        public static TTShop Build(Transform parent)
+        public static TTShop Build()
         {
             GameObject root = new GameObject("Shop", typeof(RectTransform));
-            root.transform.SetParent(parent, false);
             TTShop shop = root.AddComponent<TTShop>();
             LookMapper looks = root.AddComponent<LookMapper>();
             string[] images = System.Enum.GetNames(typeof(LookMapper.ImageType));

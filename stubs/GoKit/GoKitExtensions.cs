@@ -7,24 +7,13 @@ using UnityEngine;
 public static class GoKitExtensions
 {
     /// <summary>
-    /// Shakes the position (local or world), the scale and/or the local or world euler angles, as
-    /// shakeType selects, for duration seconds, then puts them back.
+    /// Shakes the position (local or world) for duration seconds, then puts it back. The one caller
+    /// shakes GoShakeType.Position only.
     /// </summary>
     public static GoTween shake(this Transform self, float duration, Vector3 shakeMagnitude, GoShakeType shakeType = GoShakeType.Position, int frameMod = 1, bool useLocalProperties = false)
     {
         GoTweenConfig config = new GoTweenConfig();
-        if ((shakeType & GoShakeType.Position) != 0)
-        {
-            config.Add(new GoShakeProperty(useLocalProperties ? "localPosition" : "position", shakeMagnitude, frameMod));
-        }
-        if ((shakeType & GoShakeType.Scale) != 0)
-        {
-            config.Add(new GoShakeProperty("localScale", shakeMagnitude, frameMod));
-        }
-        if ((shakeType & GoShakeType.Eulers) != 0)
-        {
-            config.Add(new GoShakeProperty(useLocalProperties ? "localEulerAngles" : "eulerAngles", shakeMagnitude, frameMod));
-        }
+        config.Add(new GoShakeProperty(useLocalProperties ? "localPosition" : "position", shakeMagnitude, frameMod));
         return Go.to(self, duration, config);
     }
 }

@@ -13,7 +13,6 @@ public class GoTween
     private readonly GoTweenConfig config;
     private float elapsed;
     private bool started;
-    private bool destroyed;
 
     internal GoTween(object target, float duration, GoTweenConfig config)
     {
@@ -29,13 +28,12 @@ public class GoTween
     /// </summary>
     public void destroy()
     {
-        destroyed = true;
         IsFinished = true;
     }
 
     internal void Advance(float deltaTime)
     {
-        if (destroyed || IsFinished)
+        if (IsFinished)
         {
             return;
         }

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Fluent tween settings. Each property takes an end value, or an offset from the start value when
-/// isRelative is set.
+/// Fluent tween settings. Each property takes an end value; callers pass isRelative false only.
 /// </summary>
 public class GoTweenConfig
 {
@@ -17,27 +16,27 @@ public class GoTweenConfig
 
     public GoTweenConfig position(Vector3 endValue, bool isRelative = false)
     {
-        return Add("position", endValue, isRelative);
+        return Add("position", endValue);
     }
 
     public GoTweenConfig localPosition(Vector3 endValue, bool isRelative = false)
     {
-        return Add("localPosition", endValue, isRelative);
+        return Add("localPosition", endValue);
     }
 
     public GoTweenConfig rotation(Quaternion endValue, bool isRelative = false)
     {
-        return Add("rotation", endValue, isRelative);
+        return Add("rotation", endValue);
     }
 
     public GoTweenConfig localRotation(Quaternion endValue, bool isRelative = false)
     {
-        return Add("localRotation", endValue, isRelative);
+        return Add("localRotation", endValue);
     }
 
     public GoTweenConfig scale(Vector3 endValue, bool isRelative = false)
     {
-        return Add("localScale", endValue, isRelative);
+        return Add("localScale", endValue);
     }
 
     /// <summary>
@@ -45,7 +44,7 @@ public class GoTweenConfig
     /// </summary>
     public GoTweenConfig colorProp(string propertyName, Color endValue, bool isRelative = false)
     {
-        return Add(propertyName, endValue, isRelative);
+        return Add(propertyName, endValue);
     }
 
     public GoTweenConfig setEaseType(GoEaseType easeType)
@@ -76,8 +75,8 @@ public class GoTweenConfig
         return this;
     }
 
-    private GoTweenConfig Add(string memberName, object endValue, bool isRelative)
+    private GoTweenConfig Add(string memberName, object endValue)
     {
-        return Add(new GoValueProperty(memberName, endValue, isRelative));
+        return Add(new GoValueProperty(memberName, endValue));
     }
 }

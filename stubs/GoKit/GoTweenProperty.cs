@@ -48,44 +48,27 @@ internal abstract class GoTweenProperty
 }
 
 /// <summary>
-/// Tweens a Vector3, Quaternion or Color member from its start value to an end value (or start plus
-/// offset when relative). Values past 1 (BackOut) overshoot.
+/// Tweens a Vector3, Quaternion or Color member from its start value to an end value. Values past 1
+/// (BackOut) overshoot.
 /// </summary>
 internal sealed class GoValueProperty : GoTweenProperty
 {
-    private readonly object endValue;
-    private readonly bool isRelative;
+    private readonly object end;
     private object start;
-    private object end;
 
-    public GoValueProperty(string memberName, object endValue, bool isRelative) : base(memberName)
+    public GoValueProperty(string memberName, object endValue) : base(memberName)
     {
-        this.endValue = endValue;
-        this.isRelative = isRelative;
+        end = endValue;
     }
 
     public override void Prepare(object target)
     {
         start = GetValue(target);
-        end = isRelative ? Offset(start, endValue) : endValue;
     }
 
     public override void Apply(object target, float easedProgress)
     {
         SetValue(target, Blend(start, end, easedProgress));
-    }
-
-    private static object Offset(object value, object offset)
-    {
-        if (value is Vector3)
-        {
-            return (Vector3)value + (Vector3)offset;
-        }
-        if (value is Quaternion)
-        {
-            return (Quaternion)value * (Quaternion)offset;
-        }
-        return (Color)value + (Color)offset;
     }
 
     private static object Blend(object from, object to, float t)

@@ -1,12 +1,11 @@
-// Stand-in for RSG's C# Promises library (not available here): a promise of one value that is
-// resolved or rejected once; handlers added later run at once.
+// Stand-in for RSG's C# Promises library (not available here): every promise here is resolved before it is
+// handed out and none is rejected, so Done runs its handler at once with the value.
 using System;
-using System.Collections.Generic;
 
 namespace RSG
 {
     /// <summary>
-    /// The outcome of an operation that may finish later.
+    /// The outcome of an operation.
     /// </summary>
     public interface IPromise<PromisedT>
     {
@@ -16,66 +15,25 @@ namespace RSG
     }
 
     /// <summary>
-    /// Pending until Resolve or Reject; then every handler, earlier or later, runs with the outcome.
-    /// A rejection with no rejection handler is dropped.
+    /// A promise that its maker resolves before returning it; Done hands the value to the handler.
     /// </summary>
     public class Promise<PromisedT> : IPromise<PromisedT>
     {
-        private readonly List<Action<PromisedT>> resolvedHandlers = new List<Action<PromisedT>>();
-        private readonly List<Action<Exception>> rejectedHandlers = new List<Action<Exception>>();
-        private bool settled;
         private PromisedT value;
-        private Exception error;
 
         public void Resolve(PromisedT value)
         {
-            Settle(value, null);
-        }
-
-        public void Reject(Exception error)
-        {
-            Settle(default(PromisedT), error);
+            this.value = value;
         }
 
         public void Done(Action<PromisedT> onResolved)
         {
-            Done(onResolved, null);
+            onResolved(value);
         }
 
         public void Done(Action<PromisedT> onResolved, Action<Exception> onRejected)
         {
-            if (!settled)
-            {
-                resolvedHandlers.Add(onResolved);
-                rejectedHandlers.Add(onRejected);
-                return;
-            }
-            Run(onResolved, onRejected);
-        }
-
-        private void Settle(PromisedT result, Exception failure)
-        {
-            settled = true;
-            value = result;
-            error = failure;
-            for (int i = 0; i < resolvedHandlers.Count; i++)
-            {
-                Run(resolvedHandlers[i], rejectedHandlers[i]);
-            }
-            resolvedHandlers.Clear();
-            rejectedHandlers.Clear();
-        }
-
-        private void Run(Action<PromisedT> onResolved, Action<Exception> onRejected)
-        {
-            if (error == null)
-            {
-                onResolved(value);
-            }
-            else if (onRejected != null)
-            {
-                onRejected(error);
-            }
+            onResolved(value);
         }
     }
 }

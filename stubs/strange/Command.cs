@@ -44,12 +44,7 @@ namespace strange.extensions.command.impl
 
         public CommandBinding To<T>() where T : Command
         {
-            return To(typeof(T));
-        }
-
-        public CommandBinding To(Type commandType)
-        {
-            commands.Add(commandType);
+            commands.Add(typeof(T));
             return this;
         }
     }

@@ -9,22 +9,21 @@ using strange.extensions.injector.impl;
 namespace strange.extensions.context.impl
 {
     /// <summary>
-    /// Holds the binders. The constructor makes them and, with autoStartup, runs Start: mapBindings, postBindings,
-    /// Launch. The first live context is Context.firstContext; cross-context bindings live while any context does.
+    /// Holds the binders. The constructor makes them and runs Start: mapBindings, postBindings. The first live
+    /// context is Context.firstContext; cross-context bindings live while any context does.
     /// </summary>
     public class Context
     {
         private static readonly List<Context> live = new List<Context>();
         private static Dictionary<(Type, object), InjectionBinding> crossContextBindings;
 
-        public Context(MonoBehaviour view, bool autoStartup = true)
+        public Context(MonoBehaviour view)
         {
             if (live.Count == 0)
             {
                 crossContextBindings = new Dictionary<(Type, object), InjectionBinding>();
             }
             live.Add(this);
-            contextView = view;
             ContextView holder = view as ContextView;
             if (holder != null)
             {
@@ -32,10 +31,7 @@ namespace strange.extensions.context.impl
             }
             injectionBinder = new InjectionBinder(crossContextBindings);
             commandBinder = new CommandBinder(injectionBinder);
-            if (autoStartup)
-            {
-                Start();
-            }
+            Start();
         }
 
         public static Context firstContext
@@ -43,7 +39,6 @@ namespace strange.extensions.context.impl
             get { return live.Count > 0 ? live[0] : null; }
         }
 
-        public MonoBehaviour contextView { get; private set; }
         public InjectionBinder injectionBinder { get; private set; }
         public CommandBinder commandBinder { get; private set; }
 
@@ -51,12 +46,7 @@ namespace strange.extensions.context.impl
         {
             mapBindings();
             postBindings();
-            Launch();
             return this;
-        }
-
-        public virtual void Launch()
-        {
         }
 
         /// <summary>Injects a view that registered with this context.</summary>
@@ -86,11 +76,7 @@ namespace strange.extensions.context.impl
     /// </summary>
     public class MVCSContext : Context
     {
-        public MVCSContext(MonoBehaviour view) : base(view, true)
-        {
-        }
-
-        public MVCSContext(MonoBehaviour view, bool autoStartup) : base(view, autoStartup)
+        public MVCSContext(MonoBehaviour view) : base(view)
         {
         }
     }

@@ -20,19 +20,9 @@ public class InjectAttribute : Attribute
 }
 
 /// <summary>
-/// Marks a method the injector calls after injection, lower priority first.
+/// Marks a method the injector calls after injection.
 /// </summary>
 [AttributeUsage(AttributeTargets.Method)]
 public class PostConstructAttribute : Attribute
 {
-    public PostConstructAttribute()
-    {
-    }
-
-    public PostConstructAttribute(int priority)
-    {
-        this.priority = priority;
-    }
-
-    public int priority { get; set; }
 }

@@ -2,8 +2,8 @@
 // singletons, values, cross-context bindings, and [Inject]/[PostConstruct] injection.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace strange.extensions.injector.impl
 {
@@ -26,7 +26,6 @@ namespace strange.extensions.injector.impl
         internal Dictionary<(Type, object), InjectionBinding> table;
         internal object instance;
         internal bool isValue;
-        internal bool valueInjected;
 
         internal InjectionBinding(InjectionBinder owner, Type key, Dictionary<(Type, object), InjectionBinding> table)
         {
@@ -39,30 +38,18 @@ namespace strange.extensions.injector.impl
         public object name { get; private set; }
         public Type concrete { get; private set; }
         public bool isSingleton { get; private set; }
-        public bool isCrossContext { get; private set; }
 
         public InjectionBinding To<T>()
         {
-            return To(typeof(T));
-        }
-
-        /// <summary>A Type sets the concrete type; anything else is bound as a value.</summary>
-        public InjectionBinding To(object o)
-        {
-            Type type = o as Type;
-            if (type == null)
-            {
-                return ToValue(o);
-            }
-            concrete = type;
+            concrete = typeof(T);
             return this;
         }
 
+        /// <summary>Hands out this instance; it is injected on first use unless the injector has injected it already.</summary>
         public InjectionBinding ToValue(object value)
         {
             instance = value;
             isValue = true;
-            valueInjected = false;
             return this;
         }
 
@@ -87,7 +74,6 @@ namespace strange.extensions.injector.impl
         /// holds a cross-context binding for this key, that one is kept and this one is dropped.</summary>
         public InjectionBinding CrossContext()
         {
-            isCrossContext = true;
             if (table != null)
             {
                 owner.MoveToCrossContext(this);
@@ -104,6 +90,7 @@ namespace strange.extensions.injector.impl
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<Type, Plan> plans = new Dictionary<Type, Plan>();
+        private static readonly ConditionalWeakTable<object, object> injected = new ConditionalWeakTable<object, object>();
 
         private readonly Dictionary<(Type, object), InjectionBinding> bindings = new Dictionary<(Type, object), InjectionBinding>();
         private readonly Dictionary<(Type, object), InjectionBinding> crossContext;
@@ -136,11 +123,6 @@ namespace strange.extensions.injector.impl
             return Bind(typeof(T));
         }
 
-        public void Unbind<T>()
-        {
-            Unbind(typeof(T));
-        }
-
         /// <summary>Removes this context's binding for the key, cross-context ones included.</summary>
         public void Unbind(Type type, object name = null)
         {
@@ -150,11 +132,6 @@ namespace strange.extensions.injector.impl
             {
                 crossContext.Remove((type, name));
             }
-        }
-
-        public InjectionBinding GetBinding<T>(object name = null)
-        {
-            return GetBinding(typeof(T), name);
         }
 
         public InjectionBinding GetBinding(Type type, object name = null)
@@ -186,6 +163,7 @@ namespace strange.extensions.injector.impl
         /// <summary>As Inject; unnamed members whose type is a key of <paramref name="values"/> get that value instead.</summary>
         internal void Inject(object target, Dictionary<Type, object> values)
         {
+            injected.AddOrUpdate(target, null);
             Plan plan = PlanFor(target.GetType());
             foreach (Point point in plan.points)
             {
@@ -234,9 +212,9 @@ namespace strange.extensions.injector.impl
             }
             if (binding.isValue)
             {
-                if (!binding.valueInjected && binding.instance != null)
+                object done;
+                if (binding.instance != null && !injected.TryGetValue(binding.instance, out done))
                 {
-                    binding.valueInjected = true;
                     Inject(binding.instance);
                 }
                 return binding.instance;
@@ -264,7 +242,6 @@ namespace strange.extensions.injector.impl
             plan = new Plan();
             HashSet<string> seen = new HashSet<string>();
             HashSet<string> seenMethods = new HashSet<string>();
-            List<KeyValuePair<int, MethodInfo>> methods = new List<KeyValuePair<int, MethodInfo>>();
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
             {
                 foreach (MemberInfo member in t.GetMembers(Members))
@@ -283,14 +260,12 @@ namespace strange.extensions.injector.impl
                 }
                 foreach (MethodInfo method in t.GetMethods(Members))
                 {
-                    PostConstructAttribute post = method.GetCustomAttribute<PostConstructAttribute>(false);
-                    if (post != null && seenMethods.Add(method.Name))
+                    if (method.IsDefined(typeof(PostConstructAttribute), false) && seenMethods.Add(method.Name))
                     {
-                        methods.Add(new KeyValuePair<int, MethodInfo>(post.priority, method));
+                        plan.postConstructs.Add(method);
                     }
                 }
             }
-            plan.postConstructs = methods.OrderBy(m => m.Key).Select(m => m.Value).ToList();
             plans[type] = plan;
             return plan;
         }
@@ -301,7 +276,7 @@ namespace strange.extensions.injector.impl
         private sealed class Plan
         {
             public readonly List<Point> points = new List<Point>();
-            public List<MethodInfo> postConstructs;
+            public readonly List<MethodInfo> postConstructs = new List<MethodInfo>();
         }
 
         /// <summary>

@@ -181,41 +181,6 @@ namespace strange.extensions.signal.impl
     }
 
     /// <summary>
-    /// A signal with three payload values.
-    /// </summary>
-    public class Signal<T, U, V> : BaseSignal
-    {
-        public override Type[] GetTypes()
-        {
-            return new[] { typeof(T), typeof(U), typeof(V) };
-        }
-
-        public void AddListener(Action<T, U, V> listener)
-        {
-            Add(listener);
-        }
-
-        public void AddOnce(Action<T, U, V> listener)
-        {
-            AddOnceListener(listener);
-        }
-
-        public void RemoveListener(Action<T, U, V> listener)
-        {
-            Remove(listener);
-        }
-
-        public void Dispatch(T t, U u, V v)
-        {
-            foreach (Action<T, U, V> listener in TakeListeners())
-            {
-                listener(t, u, v);
-            }
-            DispatchToCommands(t, u, v);
-        }
-    }
-
-    /// <summary>
     /// A signal with four payload values.
     /// </summary>
     public class Signal<T, U, V, W> : BaseSignal

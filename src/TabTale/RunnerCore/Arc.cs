@@ -19,7 +19,7 @@ namespace TabTale.RunnerCore
             END
         }
 
-        public string coinPrefab = "SoftCurrency";
+        private string coinPrefab = "SoftCurrency";
 
         /// <summary>
         /// Made on first use, so copies of the template never share one list.

@@ -9,7 +9,7 @@ namespace TabTale.RunnerCore
     /// </summary>
     public class InteractionManager
     {
-        public const string EffectsPath = "Particles/";
+        private const string EffectsPath = "Particles/";
 
         [Inject]
         public InteractionConfigModel interactionConfig { get; set; }

@@ -10,7 +10,6 @@ namespace TabTale.RunnerCore
     public interface ICollidable
     {
         Collider selfCollider { get; }
-        Rigidbody selfRigidBody { get; }
     }
 
     /// <summary>
@@ -23,7 +22,6 @@ namespace TabTale.RunnerCore
 
     public interface IAnimated
     {
-        Animator selfAnimator { get; }
     }
 
     /// <summary>
@@ -49,8 +47,6 @@ namespace TabTale.RunnerCore
 
     public interface ISubscribable
     {
-        void Subscribe();
-        void Unsubscribe();
     }
 
     public interface IRunListener

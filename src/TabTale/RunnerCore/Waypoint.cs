@@ -64,35 +64,11 @@ namespace TabTale.RunnerCore
         }
 
         /// <summary>
-        /// from moved by distance along the rail's axis for direction; BACKWARDS is against the
-        /// rail's forward, toward the runner.
+        /// from moved by distance along the rail: BACKWARDS is against the rail's forward, toward the runner.
         /// </summary>
         public Vector3 GetPosition(Vector3 from, float distance, Direction direction)
         {
-            Vector3 axis;
-            switch (direction)
-            {
-                case Direction.BACKWARDS:
-                    axis = -transform.forward;
-                    break;
-                case Direction.LEFT:
-                    axis = -transform.right;
-                    break;
-                case Direction.RIGHT:
-                    axis = transform.right;
-                    break;
-                case Direction.UP:
-                    axis = transform.up;
-                    break;
-                case Direction.DOWN:
-                    axis = -transform.up;
-                    break;
-                default:
-                    axis = transform.forward;
-                    break;
-            }
-
-            return from + axis * distance;
+            return from + (direction == Direction.BACKWARDS ? -transform.forward : transform.forward) * distance;
         }
     }
 }

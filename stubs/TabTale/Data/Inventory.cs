@@ -28,16 +28,6 @@ namespace TabTale
         {
             return "inventoryState";
         }
-
-        public string ToLogString()
-        {
-            return "Inventory State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -121,16 +111,6 @@ namespace TabTale
         public string GetStateName()
         {
             return "currencyState";
-        }
-
-        public string ToLogString()
-        {
-            return "Currency State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
         }
     }
 

@@ -119,21 +119,6 @@ namespace TabTale
         {
             return id;
         }
-
-        public string ToLogString()
-        {
-            return "Item " + id;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -185,21 +170,6 @@ namespace TabTale
         public string GetId()
         {
             return id;
-        }
-
-        public string ToLogString()
-        {
-            return "Item group " + id;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
         }
     }
 

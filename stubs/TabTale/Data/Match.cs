@@ -45,16 +45,6 @@ namespace TabTale
         {
             return "matchState";
         }
-
-        public string ToLogString()
-        {
-            return "Match State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -146,16 +136,6 @@ namespace TabTale
         {
             return "levelState";
         }
-
-        public string ToLogString()
-        {
-            return "Level State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -235,16 +215,6 @@ namespace TabTale
         {
             return "progressState";
         }
-
-        public string ToLogString()
-        {
-            return "Progress State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -285,16 +255,6 @@ namespace TabTale
         public string GetStateName()
         {
             return "settingsState";
-        }
-
-        public string ToLogString()
-        {
-            return "Settings State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
         }
     }
 

@@ -21,21 +21,6 @@ namespace TabTale
         {
             return id;
         }
-
-        public string ToLogString()
-        {
-            return id + "=" + value;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -89,21 +74,6 @@ namespace TabTale
         public string GetId()
         {
             return id;
-        }
-
-        public string ToLogString()
-        {
-            return id + "=" + leaderboardId;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
         }
     }
 

@@ -16,12 +16,6 @@ namespace TabTale
         string GetTableName();
 
         string GetId();
-
-        string ToLogString();
-
-        bool IsBlob();
-
-        IConfigData Clone();
     }
 
     /// <summary>
@@ -30,10 +24,6 @@ namespace TabTale
     public interface IStateData
     {
         string GetStateName();
-
-        string ToLogString();
-
-        IStateData Clone();
     }
 
     /// <summary>
@@ -57,15 +47,10 @@ namespace TabTale
     }
 
     /// <summary>
-    /// Reads and writes JSON files with LitJson, which cannot write a float without an exporter.
+    /// Reads and writes JSON files with LitJson.
     /// </summary>
     internal static class JsonFiles
     {
-        static JsonFiles()
-        {
-            JsonMapper.RegisterExporter<float>((value, writer) => writer.Write((double)value));
-        }
-
         public static T Read<T>(string path, T whenAbsent)
         {
             if (!File.Exists(path))

@@ -36,21 +36,6 @@ namespace TabTale
         {
             return id;
         }
-
-        public string ToLogString()
-        {
-            return "Reward " + id;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -77,21 +62,6 @@ namespace TabTale
         public string GetId()
         {
             return id;
-        }
-
-        public string ToLogString()
-        {
-            return "Reward item " + id;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
         }
     }
 
@@ -122,16 +92,6 @@ namespace TabTale
         public string GetStateName()
         {
             return "rewardState";
-        }
-
-        public string ToLogString()
-        {
-            return "Reward State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
         }
     }
 
@@ -210,6 +170,9 @@ namespace TabTale
         public ItemConfigModel itemConfigModel { get; set; }
 
         [Inject]
+        public ItemGroupConfigModel itemGroupConfigModel { get; set; }
+
+        [Inject]
         public CurrencyStateModel currencyStateModel { get; set; }
 
         [Inject]
@@ -264,7 +227,7 @@ namespace TabTale
         /// Grants one of the choices whose rewardConfigId is id, picked with UnityEngine.Random, and
         /// returns copies of its elements.
         /// </summary>
-        public List<GameElementData> GrantRandomReward(string id)
+        internal List<GameElementData> GrantRandomReward(string id)
         {
             List<RewardItemConfigData> choices = RewardsList(id);
             if (choices.Count == 0)
@@ -278,7 +241,7 @@ namespace TabTale
 
         /// <summary>
         /// Currency and Virtual elements credit the currency named by key; an Item of ItemType.Currency
-        /// credits its quantity of itemTypeKey; other items and State elements add to the inventory.
+        /// is paid out by GrantItem; other items and State elements add their value to the inventory.
         /// </summary>
         public void Grant(List<GameElementData> elements)
         {
@@ -291,7 +254,7 @@ namespace TabTale
                 }
                 else if (item != null && item.itemType == ItemType.Currency)
                 {
-                    currencyStateModel.IncreaseCurrency(new GameElementData(GameElementType.Currency, item.itemTypeKey, item.quantity));
+                    GrantItem(item);
                 }
                 else
                 {
@@ -300,7 +263,39 @@ namespace TabTale
             }
         }
 
-        private DateTime NextDate(string id, int delays)
+        /// <summary>
+        /// Pays out an item: a Currency item credits its quantity of itemTypeKey, a PackCost item pays out
+        /// the other items of the group that itemTypeKey names, any other item adds its quantity (at least 1)
+        /// to the inventory.
+        /// </summary>
+        public void GrantItem(ItemConfigData item)
+        {
+            if (item.itemType == ItemType.Currency)
+            {
+                currencyStateModel.IncreaseCurrency(new GameElementData(GameElementType.Currency, item.itemTypeKey, item.quantity));
+            }
+            else if (item.itemType == ItemType.PackCost)
+            {
+                foreach (string id in itemGroupConfigModel.GetGroup(item.itemTypeKey).items)
+                {
+                    ItemConfigData content = itemConfigModel.GetItem(id);
+                    if (content.itemType != ItemType.PackCost)
+                    {
+                        GrantItem(content);
+                    }
+                }
+            }
+            else
+            {
+                inventoryStateModel.IncreaseQuantity(item.id, Math.Max(1, item.quantity));
+            }
+        }
+
+        /// <summary>
+        /// UTC time when the given number of the reward's delays will have passed since its last collection
+        /// (the last collection itself if never collected or without a delay).
+        /// </summary>
+        internal DateTime NextDate(string id, int delays)
         {
             DateTime last = rewardStateModel.GetLastRewardedDate(id);
             RewardConfigData config = rewardConfigModel.GetConfig(id);
@@ -421,21 +416,6 @@ namespace RewardCore
         public string GetId()
         {
             return id;
-        }
-
-        public string ToLogString()
-        {
-            return "Collectible " + id;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
         }
     }
 

@@ -66,7 +66,7 @@ namespace TabTale
 
     /// <summary>
     /// Items with an iapConfigId are paid through billing, the others with their costs. A bought item
-    /// is handed out by its ItemType. A group is either a pack (the PackCost item whose itemTypeKey
+    /// is handed out by RewardService.GrantItem. A group is either a pack (the PackCost item whose itemTypeKey
     /// names it is bought) or a ladder of levels, where the level after the highest owned one is
     /// bought and put in use.
     /// </summary>
@@ -90,6 +90,9 @@ namespace TabTale
         [Inject]
         public IBillingService billingService { get; set; }
 
+        [Inject]
+        public RewardService rewardService { get; set; }
+
         public IPromise<BuyItemResult> BuyItem(string itemConfigId)
         {
             ItemConfigData item = itemConfigModel.GetItem(itemConfigId);
@@ -104,7 +107,7 @@ namespace TabTale
                 BuyItemResult result = new BuyItemResult { resultCode = BuyItemResultCode.Failed, purchaseIAPResult = purchase };
                 if (purchase.result == GameServiceResult.Success)
                 {
-                    Grant(item);
+                    rewardService.GrantItem(item);
                     result.resultCode = BuyItemResultCode.Success;
                 }
                 promise.Resolve(result);
@@ -136,35 +139,12 @@ namespace TabTale
             {
                 currencyStateModel.DecreaseCurrency(cost);
             }
-            Grant(item);
+            rewardService.GrantItem(item);
             if (putInUse)
             {
                 inventoryStateModel.SetItemInUse(item.id);
             }
             return new BuyItemResult { resultCode = BuyItemResultCode.Success };
-        }
-
-        private void Grant(ItemConfigData item)
-        {
-            if (item.itemType == ItemType.Currency)
-            {
-                currencyStateModel.IncreaseCurrency(new GameElementData(GameElementType.Currency, item.itemTypeKey, item.quantity));
-            }
-            else if (item.itemType == ItemType.PackCost)
-            {
-                foreach (string id in itemGroupConfigModel.GetGroup(item.itemTypeKey).items)
-                {
-                    ItemConfigData content = itemConfigModel.GetItem(id);
-                    if (content.itemType != ItemType.PackCost)
-                    {
-                        Grant(content);
-                    }
-                }
-            }
-            else
-            {
-                inventoryStateModel.IncreaseQuantity(item.id, System.Math.Max(1, item.quantity));
-            }
         }
     }
 
@@ -184,21 +164,6 @@ namespace TabTale
         public string GetId()
         {
             return id;
-        }
-
-        public string ToLogString()
-        {
-            return "IAP " + id;
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
         }
     }
 

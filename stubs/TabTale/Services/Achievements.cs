@@ -27,16 +27,6 @@ namespace TabTale
         {
             return "achievementState";
         }
-
-        public string ToLogString()
-        {
-            return "Achievement State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
-        }
     }
 
     /// <summary>

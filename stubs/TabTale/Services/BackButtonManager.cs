@@ -1,5 +1,5 @@
 // Stand-in for the maker's back-button service (framework not available here): a stack of handlers fed by the
-// Android back key (Escape), read by a hidden object of its own.
+// Android back key (Escape), read once a frame by a routine on RoutineManager.Core.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,7 +19,6 @@ namespace TabTale
     public class BackButtonManager
     {
         private readonly List<BackButtonHandlerDelegate> handlers = new List<BackButtonHandlerDelegate>();
-        private ServiceBehaviour listener;
 
         public int numberOfHandlers
         {
@@ -29,7 +28,7 @@ namespace TabTale
         [PostConstruct]
         public void Init()
         {
-            listener = ServiceBehaviour.Create("BackButtonListener", ReadBackKey);
+            RoutineManager.Core.startTicking(ReadBackKey);
         }
 
         public void AddBackButtonHandler(BackButtonHandlerDelegate handler)

@@ -1,5 +1,5 @@
 // Stand-in for the maker's billing service (framework and app store not available here): no store is reachable, so
-// prices are unknown and every purchase fails; only a test may make purchases go through.
+// prices are unknown and every purchase fails.
 using System;
 using RSG;
 using strange.extensions.signal.impl;
@@ -25,16 +25,12 @@ namespace TabTale
     }
 
     /// <summary>
-    /// Answers "not paid": a purchase fails, unless a test has set <see cref="TestPurchasesSucceed"/>. Prices are
-    /// unknown (the localized price string throws, as before the store answers); restoring finds nothing.
+    /// Answers "not paid": every purchase fails. Prices are unknown (the localized price string throws, as before
+    /// the store answers); restoring finds nothing.
     /// </summary>
     public class BillingService : IBillingService
     {
-        /// <summary>Set by tests only: purchases then succeed with a test receipt.</summary>
-        public static bool TestPurchasesSucceed;
-
         private readonly Signal<bool> restoredSignal = new Signal<bool>();
-        private int transactions;
 
         public Signal<bool> purchasesRestoredSignal
         {
@@ -64,12 +60,6 @@ namespace TabTale
         public IPromise<PurchaseIAPResult> PurchaseItem(string productId)
         {
             PurchaseIAPResult result = new PurchaseIAPResult { result = GameServiceResult.Failed };
-            if (TestPurchasesSucceed)
-            {
-                transactions++;
-                result.result = GameServiceResult.Success;
-                result.purchasedItem = new PurchasedItemData { receipt = "test-receipt-" + productId, transactionId = "test-" + transactions };
-            }
             Promise<PurchaseIAPResult> promise = new Promise<PurchaseIAPResult>();
             promise.Resolve(result);
             return promise;

@@ -56,16 +56,6 @@ namespace TabTale
         {
             return "rateUsState";
         }
-
-        public string ToLogString()
-        {
-            return "Rate Us State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
-        }
     }
 
     /// <summary>
@@ -75,7 +65,6 @@ namespace TabTale
     {
         public DateTime LastDisplayed
         {
-            get { return new DateTime(_data.lastDisplayedTicks); }
             set
             {
                 _data.lastDisplayedTicks = value.Ticks;

@@ -72,6 +72,31 @@ public class RoutineManager : MonoBehaviour
         return node;
     }
 
+    /// <summary>
+    /// Calls tick once a frame for as long as this manager lives (the framework's services tick this way); an
+    /// exception is logged and the ticking goes on, as for an Update.
+    /// </summary>
+    internal Routine startTicking(Action tick)
+    {
+        return startRoutine(Ticks(tick));
+    }
+
+    private static IEnumerable Ticks(Action tick)
+    {
+        while (true)
+        {
+            try
+            {
+                tick();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            yield return null;
+        }
+    }
+
     /// <summary>Stops a routine; finished ones and null are accepted.</summary>
     public void destroyRoutine(Routine routine)
     {

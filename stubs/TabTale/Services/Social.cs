@@ -92,16 +92,6 @@ namespace TabTale
         {
             return "socialState";
         }
-
-        public string ToLogString()
-        {
-            return "Social State";
-        }
-
-        public IStateData Clone()
-        {
-            return (IStateData)MemberwiseClone();
-        }
     }
 
     /// <summary>

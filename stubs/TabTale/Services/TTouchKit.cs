@@ -20,7 +20,7 @@ namespace TabTale
         public float gestureDuration;
 
         /// <summary>Ring of the last 7 positions, newest at index 0; a zero vector marks an empty slot.</summary>
-        public Vector3[] prevPositionQueue = new Vector3[7];
+        private Vector3[] prevPositionQueue = new Vector3[7];
 
         private bool pressed;
         private bool moved;

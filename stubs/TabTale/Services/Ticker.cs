@@ -1,5 +1,5 @@
 // Stand-in for the maker's ticker service (framework not available here): countdown timers in real time against
-// ServerTime, checked once a frame by a hidden object of its own.
+// ServerTime, checked once a frame by a routine on RoutineManager.Core.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +28,6 @@ namespace TabTale
         public TimerLoopCompleteSignal timerLoopCompleteSignal { get; set; }
 
         private readonly Dictionary<string, DateTime> timers = new Dictionary<string, DateTime>();
-        private ServiceBehaviour ticker;
 
         /// <summary>The reward config whose delay the reward timer counts.</summary>
         public string RewardTimerID
@@ -39,7 +38,7 @@ namespace TabTale
         [PostConstruct]
         public void Init()
         {
-            ticker = ServiceBehaviour.Create("TickerService", Tick);
+            RoutineManager.Core.startTicking(Tick);
         }
 
         public bool IsTimerRunning(string id)
@@ -77,21 +76,7 @@ namespace TabTale
 
         private DateTime RewardDue()
         {
-            RewardConfigData config = rewardService.rewardConfigModel.GetConfig(RewardTimerID);
-            DateTime due = serverTime.ToLocal(rewardService.rewardStateModel.GetLastRewardedDate(RewardTimerID));
-            if (config.delays.Count == 0)
-            {
-                return due;
-            }
-            switch (config.delayType)
-            {
-                case DelayType.Days:
-                    return due.AddDays(config.delays[0]);
-                case DelayType.Hours:
-                    return due.AddHours(config.delays[0]);
-                default:
-                    return due.AddMinutes(config.delays[0]);
-            }
+            return serverTime.ToLocal(rewardService.NextDate(RewardTimerID, 1));
         }
 
         private void Tick()

@@ -14,19 +14,13 @@ namespace TabTale
     }
 
     /// <summary>
-    /// Runs coroutines on a hidden object of its own, kept across scene loads.
+    /// Runs coroutines on RoutineManager.Core's hidden object, kept across scene loads.
     /// </summary>
     public class RoutineRunner : IRoutineRunner
     {
-        private ServiceBehaviour host;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (host == null)
-            {
-                host = ServiceBehaviour.Create("RoutineRunner", null);
-            }
-            return host.StartCoroutine(routine);
+            return RoutineManager.Core.StartCoroutine(routine);
         }
     }
 

@@ -15,13 +15,6 @@ namespace UnityEngine
             get { return RuntimePlatform.Android; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static int targetFrameRate { get; set; }
-
         public static string persistentDataPath
         {
             get
@@ -41,16 +34,6 @@ namespace UnityEngine
             get { return SceneManager.GetActiveScene().name; }
         }
 
-        public static void LoadLevel(string name)
-        {
-            SceneManager.LoadScene(name);
-        }
-
-        public static void LoadLevel(int index)
-        {
-            SceneManager.LoadScene(index);
-        }
-
         public static void OpenURL(string url)
         {
             Engine.Log("OpenURL: " + url);
@@ -63,13 +46,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The platforms the code compares against.
+    /// The platform the code compares against.
     /// </summary>
     public enum RuntimePlatform
     {
-        OSXEditor,
-        WindowsEditor,
-        IPhonePlayer,
         Android
     }
 

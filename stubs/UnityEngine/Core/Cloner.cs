@@ -28,10 +28,6 @@ namespace UnityEngine
             {
                 source = sourceComponent.gameObject;
             }
-            if ((object)source == null)
-            {
-                return original.CloneAsset();
-            }
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             List<Component> sources = new List<Component>();
             GameObject copy = CopyTree(source, null, map, sources);

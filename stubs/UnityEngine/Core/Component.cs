@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Component and Behaviour (engine not available here): the parts attached to a GameObject.
-using System;
 
 namespace UnityEngine
 {
@@ -26,25 +25,9 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -86,11 +69,6 @@ namespace UnityEngine
                     Engine.Sync(this);
                 }
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return m_Enabled && m_GameObject.activeInHierarchy; }
         }
     }
 }

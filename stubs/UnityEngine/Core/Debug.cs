@@ -23,19 +23,9 @@ namespace UnityEngine
             Engine.Log("Error: " + Text(message));
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarningFormat(string format, params object[] args)
         {
             LogWarning(string.Format(format, args));
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
         }
 
         public static void LogException(Exception exception)

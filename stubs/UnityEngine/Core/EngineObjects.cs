@@ -1,6 +1,5 @@
 // Stand-in for the Unity runtime's object bookkeeping (engine not available here): roots, activation callbacks, messages and destruction.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -16,7 +15,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         private static readonly List<KeyValuePair<Object, double>> doomed = new List<KeyValuePair<Object, double>>();
-        private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+        private static readonly Dictionary<Type, Dictionary<string, Message>> messages = new Dictionary<Type, Dictionary<string, Message>>();
         private static GameObject hiddenRoot;
 
         /// <summary>While above zero (a scene or template is being built) no Awake/OnEnable/OnDisable run.</summary>
@@ -116,12 +115,8 @@ namespace UnityEngine
             GameObject go = behaviour.m_GameObject;
             if (!go.activeInHierarchy)
             {
-                if (behaviour.m_EnableSent)
-                {
-                    behaviour.m_EnableSent = false;
-                    Send(behaviour, "OnDisable", null, false);
-                }
-                StopRoutines(behaviour, null, null);
+                Disable(behaviour);
+                StopRoutines(behaviour);
                 return;
             }
             if (!behaviour.m_Awoken)
@@ -140,7 +135,15 @@ namespace UnityEngine
                     pendingStart.Add(behaviour);
                 }
             }
-            else if (!wanted && behaviour.m_EnableSent)
+            else if (!wanted)
+            {
+                Disable(behaviour);
+            }
+        }
+
+        private static void Disable(MonoBehaviour behaviour)
+        {
+            if (behaviour.m_EnableSent)
             {
                 behaviour.m_EnableSent = false;
                 Send(behaviour, "OnDisable", null, false);
@@ -166,19 +169,14 @@ namespace UnityEngine
         /// <summary>Calls a message on a script if its class (or a base class) declares it; exceptions are logged, as Unity does.</summary>
         internal static bool Send(MonoBehaviour behaviour, string message, object argument, bool hasArgument)
         {
-            MethodInfo method = FindMessage(behaviour.GetType(), message, hasArgument);
-            if (method == null)
+            Message found = FindMessage(behaviour.GetType(), message, hasArgument);
+            if (found == null)
             {
                 return false;
             }
             try
             {
-                object result = method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { argument });
-                IEnumerator routine = result as IEnumerator;
-                if (routine != null)
-                {
-                    behaviour.StartCoroutine(routine);
-                }
+                found.Method.Invoke(behaviour, found.TakesArgument ? new[] { argument } : null);
             }
             catch (TargetInvocationException e)
             {
@@ -187,16 +185,23 @@ namespace UnityEngine
             return true;
         }
 
-        private static MethodInfo FindMessage(Type type, string message, bool hasArgument)
+        /// <summary>A script's message method and whether it takes the argument.</summary>
+        private sealed class Message
         {
-            Dictionary<string, MethodInfo> known;
+            public MethodInfo Method;
+            public bool TakesArgument;
+        }
+
+        private static Message FindMessage(Type type, string message, bool hasArgument)
+        {
+            Dictionary<string, Message> known;
             if (!messages.TryGetValue(type, out known))
             {
-                known = new Dictionary<string, MethodInfo>();
+                known = new Dictionary<string, Message>();
                 messages[type] = known;
             }
             string key = hasArgument ? message + "/1" : message;
-            MethodInfo found;
+            Message found;
             if (known.TryGetValue(key, out found))
             {
                 return found;
@@ -213,14 +218,17 @@ namespace UnityEngine
                     int count = method.GetParameters().Length;
                     if (count == 1 && hasArgument)
                     {
-                        found = method;
+                        found = new Message { Method = method, TakesArgument = true };
                     }
                     else if (count == 0)
                     {
                         withoutArgument = method;
                     }
                 }
-                found = found ?? withoutArgument;
+                if (found == null && withoutArgument != null)
+                {
+                    found = new Message { Method = withoutArgument };
+                }
             }
             known[key] = found;
             return found;
@@ -353,13 +361,8 @@ namespace UnityEngine
             {
                 return;
             }
-            if (behaviour.m_EnableSent)
-            {
-                behaviour.m_EnableSent = false;
-                Send(behaviour, "OnDisable", null, false);
-            }
-            StopRoutines(behaviour, null, null);
-            CancelInvokes(behaviour, null);
+            Disable(behaviour);
+            StopRoutines(behaviour);
             if (behaviour.m_Awoken)
             {
                 behaviour.m_Awoken = false;

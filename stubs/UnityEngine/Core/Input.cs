@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// Keyboard and mouse state set by the host; GetKeyDown/Up and GetMouseButtonDown/Up report the changes
-    /// made since the previous frame.
+    /// Keyboard and mouse state set by the host (mouse buttons are the keys from KeyCode.Mouse0 on); the Down and
+    /// Up queries report the changes made since the previous frame.
     /// </summary>
     public static class Input
     {
@@ -14,11 +14,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> framePressed = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> frameReleased = new HashSet<KeyCode>();
-        private static readonly bool[] buttons = new bool[3];
-        private static readonly bool[] buttonPressed = new bool[3];
-        private static readonly bool[] buttonReleased = new bool[3];
-        private static readonly bool[] frameButtonPressed = new bool[3];
-        private static readonly bool[] frameButtonReleased = new bool[3];
         private static Vector3 mouse;
 
         public static bool GetKey(KeyCode key)
@@ -31,24 +26,19 @@ namespace UnityEngine
             return framePressed.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return frameReleased.Contains(key);
-        }
-
         public static bool GetMouseButton(int button)
         {
-            return buttons[button];
+            return held.Contains(KeyCode.Mouse0 + button);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return frameButtonPressed[button];
+            return framePressed.Contains(KeyCode.Mouse0 + button);
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return frameButtonReleased[button];
+            return frameReleased.Contains(KeyCode.Mouse0 + button);
         }
 
         public static Vector3 mousePosition
@@ -72,11 +62,7 @@ namespace UnityEngine
         /// <summary>Host setter: a mouse button (0 left, 1 right, 2 middle) goes down or up.</summary>
         public static void SetMouseButton(int button, bool down)
         {
-            if (buttons[button] != down)
-            {
-                buttons[button] = down;
-                (down ? buttonPressed : buttonReleased)[button] = true;
-            }
+            SetKey(KeyCode.Mouse0 + button, down);
         }
 
         public static void SetMousePosition(Vector3 position)
@@ -92,13 +78,6 @@ namespace UnityEngine
             frameReleased.Clear();
             frameReleased.UnionWith(released);
             released.Clear();
-            for (int i = 0; i < buttons.Length; i++)
-            {
-                frameButtonPressed[i] = buttonPressed[i];
-                frameButtonReleased[i] = buttonReleased[i];
-                buttonPressed[i] = false;
-                buttonReleased[i] = false;
-            }
         }
 
         internal static void Clear()
@@ -106,9 +85,6 @@ namespace UnityEngine
             held.Clear();
             pressed.Clear();
             released.Clear();
-            System.Array.Clear(buttons, 0, buttons.Length);
-            System.Array.Clear(buttonPressed, 0, buttons.Length);
-            System.Array.Clear(buttonReleased, 0, buttons.Length);
             BeginFrame();
             mouse = Vector3.zero;
         }

@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine's MonoBehaviour and its yield instructions (engine not available here): script lifecycle, coroutines and Invoke.
+// Stand-in for UnityEngine's MonoBehaviour and Coroutine (engine not available here): script lifecycle and coroutines.
 using System.Collections;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// Base of scripts. The engine finds Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable,
-    /// OnDestroy and the other messages by reflection, private ones and those of base classes included.
+    /// Base of scripts. The engine finds Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy and the
+    /// other messages by reflection, private ones and those of base classes included.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {
@@ -14,7 +14,7 @@ namespace UnityEngine
         internal bool m_StartQueued;
         internal bool m_Started;
 
-        /// <summary>Runs the routine to its first yield now, then on as its yields ask.</summary>
+        /// <summary>Runs the routine to its first yield now, then one step a frame.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!m_GameObject.activeInHierarchy)
@@ -25,109 +25,24 @@ namespace UnityEngine
             return Engine.StartRoutine(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopRoutines(this, routine, null);
-        }
-
+        /// <summary>Stops that coroutine; null stops nothing.</summary>
         public void StopCoroutine(Coroutine routine)
         {
-            Engine.StopRoutines(this, null, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopRoutines(this, null, null);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvokes(this, methodName);
+            if (routine != null)
+            {
+                routine.done = true;
+            }
         }
     }
 
     /// <summary>
-    /// Base of the objects a coroutine can yield to wait.
+    /// A running coroutine: whatever it yields, it goes on in the next frame.
     /// </summary>
-    public class YieldInstruction
-    {
-    }
-
-    /// <summary>
-    /// A running coroutine; yielding it waits until it ends.
-    /// </summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal bool done;
-        internal int wait;
         internal int frame;
-        internal double time;
-        internal Coroutine child;
-    }
-
-    /// <summary>
-    /// Waits the given seconds of scaled game time.
-    /// </summary>
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
-    }
-
-    /// <summary>
-    /// Waits until the end of the current frame.
-    /// </summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    /// <summary>
-    /// Waits until after the next FixedUpdate.
-    /// </summary>
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    /// <summary>
-    /// A yield that keeps the coroutine waiting while keepWaiting is true (checked once a frame).
-    /// </summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
     }
 }

@@ -1,11 +1,9 @@
 // Stand-in for UnityEngine's Object (engine not available here): identity, names, Instantiate, Destroy and the rule that a destroyed object equals null.
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// Base of every engine object. A destroyed object compares equal to null and converts to false.
+    /// Base of every engine object. A destroyed object compares equal to null.
     /// </summary>
     public class Object
     {
@@ -18,11 +16,6 @@ namespace UnityEngine
         {
             get { return objectName; }
             set { objectName = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
         }
 
         public override string ToString()
@@ -46,13 +39,19 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = IsNull(a);
-            bool bNull = IsNull(b);
-            if (aNull || bNull)
+            if (ReferenceEquals(a, b))
             {
-                return aNull && bNull;
+                return true;
             }
-            return ReferenceEquals(a, b);
+            if ((object)a == null)
+            {
+                return IsNull(b);
+            }
+            if ((object)b == null)
+            {
+                return IsNull(a);
+            }
+            return false;
         }
 
         public static bool operator !=(Object a, Object b)
@@ -60,23 +59,9 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object obj)
-        {
-            return !IsNull(obj);
-        }
-
         internal static bool IsNull(Object obj)
         {
             return ReferenceEquals(obj, null) || obj.m_Destroyed;
-        }
-
-        /// <summary>Copy of a non-hierarchy object (an asset): same fields, new identity.</summary>
-        internal Object CloneAsset()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.instanceId = ++nextId;
-            copy.objectName = objectName + "(Clone)";
-            return copy;
         }
 
         public static Object Instantiate(Object original)
@@ -116,45 +101,6 @@ namespace UnityEngine
             {
                 go.transform.root.gameObject.m_KeepOnLoad = true;
             }
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] found = FindObjectsOfType(type);
-            return found.Length > 0 ? found[0] : null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            Object[] found = FindObjectsOfType(typeof(T));
-            T[] result = new T[found.Length];
-            Array.Copy(found, result, found.Length);
-            return result;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> found = new List<Object>();
-            foreach (GameObject go in Engine.ActiveObjects())
-            {
-                if (type.IsInstanceOfType(go))
-                {
-                    found.Add(go);
-                }
-                foreach (Component component in go.components)
-                {
-                    if (type.IsInstanceOfType(component))
-                    {
-                        found.Add(component);
-                    }
-                }
-            }
-            return found.ToArray();
         }
     }
 }

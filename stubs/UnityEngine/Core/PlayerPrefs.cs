@@ -6,7 +6,7 @@ using System.Text.Json;
 namespace UnityEngine
 {
     /// <summary>
-    /// Int, float and string settings, read lazily from prefs.json in Application.persistentDataPath and
+    /// Int and string settings, read lazily from prefs.json in Application.persistentDataPath and
     /// written back on every Set and on Save.
     /// </summary>
     public static class PlayerPrefs
@@ -15,7 +15,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -44,12 +43,6 @@ namespace UnityEngine
             return Data.ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            float value;
-            return Data.floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             string value;
@@ -63,13 +56,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Data.floats[key] = value;
-            Save();
-        }
-
         public static void SetString(string key, string value)
         {
             DeleteKey(key);
@@ -77,22 +63,10 @@ namespace UnityEngine
             Save();
         }
 
-        public static bool HasKey(string key)
-        {
-            return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             Data.ints.Remove(key);
-            Data.floats.Remove(key);
             Data.strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
         }
 
         public static void Save()

@@ -5,40 +5,20 @@ using System.Collections.Generic;
 namespace UnityEngine.SceneManagement
 {
     /// <summary>
-    /// A loaded scene: its name, build index and root objects.
+    /// A loaded scene: its name.
     /// </summary>
     public struct Scene
     {
         private readonly string sceneName;
-        private readonly int index;
 
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             sceneName = name;
-            index = buildIndex;
         }
 
         public string name
         {
             get { return sceneName; }
-        }
-
-        public int buildIndex
-        {
-            get { return index; }
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Engine.roots)
-            {
-                if (!go.m_KeepOnLoad && !go.m_Destroyed)
-                {
-                    found.Add(go);
-                }
-            }
-            return found.ToArray();
         }
     }
 
@@ -82,19 +62,9 @@ namespace UnityEngine.SceneManagement
             pending = index;
         }
 
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= names.Count)
-            {
-                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded.");
-                return;
-            }
-            pending = sceneBuildIndex;
-        }
-
         public static Scene GetActiveScene()
         {
-            return active < 0 ? new Scene("", -1) : new Scene(names[active], active);
+            return new Scene(active < 0 ? "" : names[active]);
         }
 
         internal static void LoadPending()

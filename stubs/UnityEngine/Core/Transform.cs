@@ -62,12 +62,6 @@ namespace UnityEngine
             set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
@@ -105,11 +99,6 @@ namespace UnityEngine
             return new Vector3(scale.x == 0f ? 0f : v.x / scale.x, scale.y == 0f ? 0f : v.y / scale.y, scale.z == 0f ? 0f : v.z / scale.z);
         }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
-        }
-
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             ApplyRotation(Quaternion.Euler(eulers), relativeTo);
@@ -132,20 +121,6 @@ namespace UnityEngine
             }
         }
 
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 direction = worldPosition - position;
-            if (direction != Vector3.zero)
-            {
-                rotation = Quaternion.LookRotation(direction, Vector3.up);
-            }
-        }
-
         public Transform parent
         {
             get { return m_Parent; }
@@ -155,11 +130,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return (object)m_Parent == null ? this : m_Parent.root; }
-        }
-
-        public int childCount
-        {
-            get { return m_Children.Count; }
         }
 
         public Transform GetChild(int index)
@@ -243,31 +213,16 @@ namespace UnityEngine
             return Find(name);
         }
 
-        public int GetSiblingIndex()
-        {
-            return (object)m_Parent == null ? Engine.roots.IndexOf(m_GameObject) : m_Parent.m_Children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
+        public void SetAsLastSibling()
         {
             if ((object)m_Parent == null)
             {
                 Engine.roots.Remove(m_GameObject);
-                Engine.roots.Insert(System.Math.Min(System.Math.Max(index, 0), Engine.roots.Count), m_GameObject);
+                Engine.roots.Add(m_GameObject);
                 return;
             }
             m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Insert(System.Math.Min(System.Math.Max(index, 0), m_Parent.m_Children.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
+            m_Parent.m_Children.Add(this);
         }
 
         public IEnumerator GetEnumerator()

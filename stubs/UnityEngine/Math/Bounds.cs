@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     /// <summary>
-    /// An axis-aligned box by its centre and half-size (extents); Contains and Intersects include the faces.
+    /// An axis-aligned box by its centre and half-size (extents).
     /// </summary>
     [Serializable]
     public struct Bounds
@@ -30,42 +30,12 @@ namespace UnityEngine
             _center = min + _extents;
         }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds other)
-        {
-            Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
-            return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
-
-        public void Encapsulate(Bounds other)
-        {
-            Encapsulate(other.min);
-            Encapsulate(other.max);
-        }
-
         /// <summary>
         /// The point of the box nearest to <paramref name="point"/> (the point itself when inside).
         /// </summary>
         public Vector3 ClosestPoint(Vector3 point)
         {
             return Vector3.Min(Vector3.Max(point, min), max);
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float distance;
-            return IntersectRay(ray, out distance);
         }
 
         /// <summary>

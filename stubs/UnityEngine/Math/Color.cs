@@ -28,8 +28,6 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -39,36 +37,6 @@ namespace UnityEngine
         public static Color LerpUnclamped(Color a, Color b, float t)
         {
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public static Color operator +(Color x, Color y)
-        {
-            return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-        }
-
-        public static Color operator -(Color x, Color y)
-        {
-            return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-        }
-
-        public static Color operator *(Color x, Color y)
-        {
-            return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-        }
-
-        public static Color operator *(Color x, float d)
-        {
-            return new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-        }
-
-        public static Color operator *(float d, Color x)
-        {
-            return x * d;
-        }
-
-        public static Color operator /(Color x, float d)
-        {
-            return new Color(x.r / d, x.g / d, x.b / d, x.a / d);
         }
 
         public static bool operator ==(Color x, Color y)
@@ -109,7 +77,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// An RGBA colour with byte channels; converts implicitly to and from Color.
+    /// An RGBA colour with byte channels; converts implicitly to Color.
     /// </summary>
     [Serializable]
     public struct Color32
@@ -125,16 +93,6 @@ namespace UnityEngine
             this.g = g;
             this.b = b;
             this.a = a;
-        }
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        private static byte ToByte(float f)
-        {
-            return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
         }
 
         public override string ToString()

@@ -3,23 +3,20 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Keyboard keys the game and the host use (Escape is Android's back key).
+    /// Keys the game and the host use (Escape is Android's back key; Mouse0 and the two after it are the mouse buttons).
     /// </summary>
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
+        Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6,
+        A = 97, C = 99, D = 100, I = 105, L = 108, O = 111, Q = 113, R = 114, S = 115, T = 116, W = 119,
+        Keypad1 = 257, Keypad2, Keypad3,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
-        LeftArrow = 276
+        LeftArrow = 276,
+        Mouse0 = 323
     }
 
     /// <summary>

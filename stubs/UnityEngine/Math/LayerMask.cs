@@ -19,8 +19,6 @@ namespace UnityEngine
 
         private int _mask;
 
-        public int value { get { return _mask; } set { _mask = value; } }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask._mask;
@@ -36,11 +34,6 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName);
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < Names.Length ? Names[layer] : "";
         }
 
         public static int GetMask(params string[] layerNames)

@@ -18,15 +18,6 @@ namespace UnityEngine
             _distance = -Vector3.Dot(_normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            _normal = inNormal.normalized;
-            _distance = d;
-        }
-
-        public Vector3 normal { get { return _normal; } set { _normal = value; } }
-        public float distance { get { return _distance; } set { _distance = value; } }
-
         public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
         {
             _normal = inNormal.normalized;

@@ -4,13 +4,10 @@ using System;
 namespace UnityEngine
 {
     /// <summary>
-    /// A UI mesh vertex (position, colour, first UV set).
+    /// A UI mesh vertex; no mesh is built here, so it carries nothing.
     /// </summary>
     [Serializable]
     public struct UIVertex
     {
-        public Vector3 position;
-        public Color32 color;
-        public Vector2 uv0;
     }
 }

@@ -42,18 +42,9 @@ namespace UnityEngine.EventSystems
     /// </summary>
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public InputButton button { get; set; }
-        public int clickCount { get; set; }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {

@@ -19,12 +19,6 @@ namespace UnityEngine.UI
         private bool m_Dragging;
         private Vector2 m_DragMove;
 
-        public Vector2 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
-
         public void StopMovement()
         {
             m_Velocity = Vector2.zero;

@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Play and Stop act on this system and the systems below it, as Unity's defaults do.
+    /// Play and Stop set the playing state.
     /// </summary>
     public class ParticleSystem : Component
     {
@@ -11,12 +11,12 @@ namespace UnityEngine
 
         public void Play()
         {
-            SetPlaying(true);
+            isPlaying = true;
         }
 
         public void Stop()
         {
-            SetPlaying(false);
+            isPlaying = false;
         }
 
         /// <summary>
@@ -24,15 +24,6 @@ namespace UnityEngine
         /// </summary>
         public void Clear()
         {
-        }
-
-        private void SetPlaying(bool playing)
-        {
-            isPlaying = playing;
-            foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())
-            {
-                child.isPlaying = playing;
-            }
         }
     }
 }

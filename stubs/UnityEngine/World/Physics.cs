@@ -14,11 +14,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-
-        public Transform transform
-        {
-            get { return collider != null ? collider.transform : null; }
-        }
     }
 
     /// <summary>
@@ -141,7 +136,12 @@ namespace UnityEngine
 
         private static void Send(Collider self, Collider other, string message)
         {
+            // An earlier message of this step may have switched a side off; Unity sends nothing to it then.
             GameObject go = self.gameObject;
+            if (!self.enabled || !go.activeInHierarchy || !other.gameObject.activeInHierarchy)
+            {
+                return;
+            }
             go.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
             Rigidbody body = self.attachedRigidbody;
             if (body != null && !ReferenceEquals(body.gameObject, go))

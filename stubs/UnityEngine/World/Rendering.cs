@@ -10,8 +10,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
 
@@ -65,45 +63,21 @@ namespace UnityEngine
             float nx = (position.x - rect.x * Screen.width) / (rect.width * Screen.width) * 2f - 1f;
             float ny = (position.y - rect.y * Screen.height) / (rect.height * Screen.height) * 2f - 1f;
             Transform t = transform;
-            if (orthographic)
-            {
-                Vector3 origin = t.position + t.right * (nx * orthographicSize * aspect) + t.up * (ny * orthographicSize);
-                return new Ray(origin, t.forward);
-            }
             float tan = (float)System.Math.Tan(fieldOfView * 0.5f * System.Math.PI / 180.0);
             return new Ray(t.position, t.forward + t.right * (nx * tan * aspect) + t.up * (ny * tan));
         }
     }
 
     /// <summary>
-    /// Holds the material; reading material gives this renderer its own copy of the shared one, as Unity does.
+    /// Holds the material; material and sharedMaterial are the same one here (nothing tells a copy apart).
     /// </summary>
     public class Renderer : Component
     {
-        private Material _shared;
-        private bool _ownMaterial;
-
-        public Material sharedMaterial
-        {
-            get { return _shared; }
-            set
-            {
-                _shared = value;
-                _ownMaterial = false;
-            }
-        }
+        public Material sharedMaterial { get; set; }
 
         public Material material
         {
-            get
-            {
-                if (!_ownMaterial && _shared != null)
-                {
-                    _shared = new Material(_shared);
-                    _ownMaterial = true;
-                }
-                return _shared;
-            }
+            get { return sharedMaterial; }
             set { sharedMaterial = value; }
         }
     }
@@ -154,12 +128,6 @@ namespace UnityEngine
         public Material(Shader shader)
         {
             this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
         }
     }
 

@@ -23,7 +23,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         /// <summary>
         /// Starts the wait for the end of the intro, replacing one already running.
         /// </summary>
-        public void StopIntro()
+        private void StopIntro()
         {
             if (stopIntroNode != null)
             {

@@ -1,6 +1,5 @@
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using System;
     using System.Collections.Generic;
     using System.Linq;
     using strange.extensions.signal.impl;
@@ -15,8 +14,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 
     /// <summary>
     /// Settles fame level-ups after a run: takes the levels reached since the last check, grants each level's rewards
-    /// (the item_config items of category "fame" whose "level" property is that level: currency items credit
-    /// itemTypeKey by quantity, other items go to the inventory) and always sends FameLeveledUpSignal.
+    /// (the item_config items of category "fame" whose "level" property is that level, paid out by
+    /// RewardService.GrantItem) and always sends FameLeveledUpSignal.
     /// </summary>
     public class FameLevelUpService
     {
@@ -30,10 +29,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         public ItemConfigModel itemConfigModel { get; set; }
 
         [Inject]
-        public CurrencyStateModel currencyStateModel { get; set; }
-
-        [Inject]
-        public InventoryStateModel inventoryStateModel { get; set; }
+        public RewardService rewardService { get; set; }
 
         [Inject]
         public FameLeveledUpSignal fameLeveledUpSignal { get; set; }
@@ -54,21 +50,9 @@ namespace TabTale.RunnerCore.HollywoodRush
             }
             foreach (ItemConfigData reward in rewards)
             {
-                Grant(reward);
+                rewardService.GrantItem(reward);
             }
             fameLeveledUpSignal.Dispatch(levels, rewards, startValue, playerStateModel.GetNormalizedFamePoints());
-        }
-
-        private void Grant(ItemConfigData reward)
-        {
-            if (reward.itemType == ItemType.Currency)
-            {
-                currencyStateModel.IncreaseCurrency(new GameElementData(GameElementType.Currency, reward.itemTypeKey, reward.quantity));
-            }
-            else
-            {
-                inventoryStateModel.IncreaseQuantity(reward.id, Math.Max(1, reward.quantity));
-            }
         }
     }
 }

@@ -85,13 +85,13 @@ namespace TabTale.RunnerCore.HollywoodRush
             segmentChanged = IdleSegment;
         }
 
-        public static void IdlePlayer(PlayerController player) { }
-        public static void IdleDeathType(DeathType deathType) { }
-        public static void IdleRunEndState(RunEndScreen.State state) { }
-        public static void IdleObjectiveProgress(int nextStar, float fraction, string text) { }
-        public static void IdleStopTrigger(StopTrigger trigger) { }
-        public static void IdleBox(Box box) { }
-        public static void IdleBuff(Buff buff) { }
-        public static void IdleSegment(TrackSegmentRuntimeData segment) { }
+        private static void IdlePlayer(PlayerController player) { }
+        private static void IdleDeathType(DeathType deathType) { }
+        private static void IdleRunEndState(RunEndScreen.State state) { }
+        private static void IdleObjectiveProgress(int nextStar, float fraction, string text) { }
+        private static void IdleStopTrigger(StopTrigger trigger) { }
+        private static void IdleBox(Box box) { }
+        private static void IdleBuff(Buff buff) { }
+        private static void IdleSegment(TrackSegmentRuntimeData segment) { }
     }
 }

@@ -24,13 +24,10 @@ namespace TabTale.RunnerCore.HollywoodRush
     public interface IActivatable
     {
         void Activate();
-        void Deactivate();
         bool Update();
     }
 
     public interface IToggleable
     {
-        void Show();
-        void Hide();
     }
 }

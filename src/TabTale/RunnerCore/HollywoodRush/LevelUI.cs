@@ -55,7 +55,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         public GameObject pauseButton;
         public GameObject screenLock;
         public Text countDownText;
-        public float countDownDuration = 3f;
+        private float countDownDuration = 3f;
         public ColorFader whiteFlash;
 
         [Header("Power-up icons")]
