@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Play;
-using strange.extensions.context.impl;
 using TabTale;
 using TabTale.RunnerCore;
 using TabTale.RunnerCore.HollywoodRush;
@@ -14,13 +12,6 @@ namespace Game.Tests
 {
     public class MenuTests : TestGame
     {
-        private Host host;
-
-        private static T Get<T>()
-        {
-            return Context.firstContext.injectionBinder.GetInstance<T>();
-        }
-
         private static int Coins
         {
             get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.SOFT); }
@@ -34,14 +25,6 @@ namespace Game.Tests
         private static string MagnetInUse
         {
             get { return Get<InventoryStateModel>().GetItemsByCategory(UpgradeItemCategories.MAGNET).Single(i => i.inUse).itemConfigId; }
-        }
-
-        /// <summary>First launch: the starter pick grants the starters and 1000 coins and runs level 1.</summary>
-        private void FirstLaunch()
-        {
-            host = new Host();
-            host.Execute("tap PickGirl");
-            host.Wait(2f);
         }
 
         private void OpenMap()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Play;
-using strange.extensions.context.impl;
 using TabTale;
 using TabTale.RunnerCore;
 using TabTale.RunnerCore.HollywoodRush;
@@ -12,19 +11,10 @@ namespace Game.Tests
 {
     public class RunTests : TestGame
     {
-        private Host host;
-
-        private static T Get<T>()
-        {
-            return Context.firstContext.injectionBinder.GetInstance<T>();
-        }
-
         /// <summary>First launch: the starter pick, then the given level from its start to the running state.</summary>
         private void StartRun(string level)
         {
-            host = new Host();
-            host.Execute("tap PickGirl");
-            host.Wait(2f);
+            FirstLaunch();
             Get<MatchStateModel>().StartMatchInLevel(level);
             SceneManager.LoadScene("Game");
             // The intro, then the objective banner, which closes itself from level 4 on.

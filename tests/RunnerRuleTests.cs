@@ -69,7 +69,7 @@ namespace Game.Tests
         public void AnAnalyticsEventLandsInTheLogWithItsParameters()
         {
             new GameObject("GameRoot").AddComponent<GameRoot>();
-            var events = strange.extensions.context.impl.Context.firstContext.injectionBinder.GetInstance<DeltaDNAManagerEvents>();
+            var events = Get<DeltaDNAManagerEvents>();
 
             events.GateUnlocekdEvent(3);
 

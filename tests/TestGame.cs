@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Play;
+using strange.extensions.context.impl;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -12,6 +14,7 @@ namespace Game.Tests
     public abstract class TestGame : IDisposable
     {
         protected readonly string saveDir;
+        protected Host host;
 
         protected TestGame()
         {
@@ -20,6 +23,20 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_SAVE_DIR", saveDir);
             Environment.SetEnvironmentVariable("GAME_SEED", "7");
             UnityEngine.Random.Reseed();
+        }
+
+        /// <summary>The game's bindings, as its views get them.</summary>
+        protected static T Get<T>()
+        {
+            return Context.firstContext.injectionBinder.GetInstance<T>();
+        }
+
+        /// <summary>First launch: the starter pick grants both starters and 1000 coins, then level 1's run loads.</summary>
+        protected void FirstLaunch()
+        {
+            host = new Host();
+            host.Execute("tap PickGirl");
+            host.Wait(2f);
         }
 
         public virtual void Dispose()

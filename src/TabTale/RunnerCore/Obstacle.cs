@@ -97,30 +97,17 @@ namespace TabTale.RunnerCore
         }
 
         /// <summary>
-        /// Looked up in the InteractionManager under this obstacle's id as listener and the other's
-        /// id; null when there is no such description or no player to reach the manager through.
+        /// The player looks interactions up (CorePlayerController.GetInteractionDescription); nothing asks an
+        /// interactable obstacle for one.
         /// </summary>
         public override InteractionDescription GetInteractionDescription(IInteractable other)
         {
-            if (PlayerController.player == null)
-            {
-                return null;
-            }
-
-            InteractionManager manager = PlayerController.player.interactionManager;
-            manager.Key.listenerId = id;
-            manager.Key.otherId = other.id;
-            return manager.GetInteractionDescription(manager.Key);
+            return null;
         }
 
         public override InteractionDescription GetInteractionDescription(string key)
         {
-            if (PlayerController.player == null)
-            {
-                return null;
-            }
-
-            return PlayerController.player.interactionManager.GetInteractionDescription(key);
+            return null;
         }
 
         /// <summary>
