@@ -29,31 +29,6 @@ namespace TabTale.RunnerCore
         {
             return id;
         }
-
-        public string ToLogString()
-        {
-            return string.Format("[CoreGameConfigData: id={0}, reviveCostMultiplier={1}, pointsPerUnit={2}, chaseDuration={3}, reviveDuration={4}, maxReviveCount={5}, gravity={6}]",
-                id, reviveCostMultiplier, pointsPerUnit, chaseDuration, reviveDuration, maxReviveCount, gravity);
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return new CoreGameConfigData()
-            {
-                id = id,
-                reviveCostMultiplier = reviveCostMultiplier,
-                pointsPerUnit = pointsPerUnit,
-                chaseDuration = chaseDuration,
-                reviveDuration = reviveDuration,
-                maxReviveCount = maxReviveCount,
-                gravity = gravity
-            };
-        }
     }
 
     /// <summary>

@@ -38,22 +38,6 @@ namespace TabTale.RunnerCore
         {
             return id;
         }
-
-        public string ToLogString()
-        {
-            return string.Format("[InteractionConfigData: id={0}, listenerEffect={1}, otherEffect={2}, sound={3}]",
-                id, listenerEffect, otherEffect, sound);
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return (IConfigData)MemberwiseClone();
-        }
     }
 
     /// <summary>

@@ -23,29 +23,6 @@ namespace TabTale.RunnerCore
         {
             return id;
         }
-
-        public string ToLogString()
-        {
-            return string.Format("[PlayerControllerConfigData: id={0}, jumpHeight={1}, jumpDuration={2}, slideSpeed={3}, rollDuration={4}]",
-                id, jumpHeight, jumpDuration, slideSpeed, rollDuration);
-        }
-
-        public bool IsBlob()
-        {
-            return false;
-        }
-
-        public IConfigData Clone()
-        {
-            return new PlayerControllerConfigData()
-            {
-                id = id,
-                jumpHeight = jumpHeight,
-                jumpDuration = jumpDuration,
-                slideSpeed = slideSpeed,
-                rollDuration = rollDuration
-            };
-        }
     }
 
     /// <summary>
