@@ -46,6 +46,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTutorialWaitsAtEachHintForItsOwnSwipe()
+        {
+            FirstLaunch();
+            host.Back();
+            host.Wait(2f);
+            Assert.Contains("Swipe up to", host.Screen());
+
+            host.Execute("swipe down");
+            host.Wait(1f);
+            Assert.Contains("Swipe up to", host.Screen());
+
+            host.Execute("swipe up");
+            host.Wait(3f);
+            Assert.Contains("Swipe down to", host.Screen());
+        }
+
+        [Fact]
         public void RunningScoresPointsPerUnitTimesTheWholeMultiplier()
         {
             StartRun("4");
