@@ -1,0 +1,148 @@
+using DarkTonic.MasterAudio;
+using TabTale;
+using TabTale.RunnerCore;
+using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class JobTests : TestGame
+    {
+        private static int Coins
+        {
+            get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.SOFT); }
+        }
+
+        private void OpenMap()
+        {
+            SceneManager.LoadScene("Map");
+            host.Wait(1f);
+        }
+
+        /// <summary>Level 4 from its start to the running state, as RunTests starts a run.</summary>
+        private void StartRun()
+        {
+            FirstLaunch();
+            Get<MatchStateModel>().StartMatchInLevel("4");
+            SceneManager.LoadScene("Game");
+            for (int frame = 0; frame < 30 * 20 && (LevelUI.instance == null || LevelUI.instance.state != LevelUI.State.RUN); frame++)
+            {
+                host.Frame();
+            }
+            Assert.Equal(LevelUI.State.RUN, LevelUI.instance.state);
+        }
+
+        /// <summary>Stars on levels 1 and 2, so level 3 is reached; the upgrades they earn are shown first.</summary>
+        private void OpenMapAtLevelThree()
+        {
+            FirstLaunch();
+            Get<LevelStateModel>().SetProgress("1", Objective.ProgressType.OBJECTIVE_STARS, 1, true);
+            Get<LevelStateModel>().SetProgress("2", Objective.ProgressType.OBJECTIVE_STARS, 1, true);
+            OpenMap();
+            for (int shown = 0; shown < 10 && host.Tap("CoolButton"); shown++)
+            {
+                host.Wait(1f);
+            }
+            host.Wait(2f);
+        }
+
+        [Fact]
+        public void TheSettingsTogglesTurnSoundAndMusicOffAndOn()
+        {
+            FirstLaunch();
+            OpenMap();
+            var settings = Get<SettingsStateModel>();
+            host.Execute("tap SettingsButton");
+
+            host.Execute("tap SoundButton");
+            string screen = host.Execute("tap MusicButton");
+            Assert.False(settings.SoundOn());
+            Assert.False(settings.MusicOn());
+            Assert.True(MasterAudio.IsBusMuted("Sound"));
+            Assert.True(MasterAudio.PlaylistMuted);
+            Assert.Contains("SoundOff: Sound: off", screen);
+
+            host.Execute("tap SoundButton");
+            host.Execute("tap MusicButton");
+            Assert.True(settings.SoundOn());
+            Assert.True(settings.MusicOn());
+            Assert.False(MasterAudio.IsBusMuted("Sound"));
+            Assert.False(MasterAudio.PlaylistMuted);
+        }
+
+        [Fact]
+        public void TheCoinsOfARunAreCreditedWhenItEnds()
+        {
+            StartRun();
+            int before = Coins;
+
+            for (int frame = 0; frame < 30 * 60 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
+            {
+                host.Frame();
+            }
+
+            Assert.Equal(LevelUI.State.RUN_OVER, LevelUI.instance.state);
+            Assert.True(GameRuntime.Runtime.softCurrencyCollected > 0);
+            Assert.Equal(before + GameRuntime.Runtime.softCurrencyCollected, Coins);
+        }
+
+        [Fact]
+        public void AFirstStarOnARateUsLevelOpensTheRateUsPanelAndLaterClosesIt()
+        {
+            // Level 3 is the first configured rate-us level: started from the map, then won with one star.
+            OpenMapAtLevelThree();
+            host.Execute("tap Level3");
+            host.Execute("tap PlayButton");
+            host.Wait(1f);
+            Get<LevelStateModel>().SetProgress("3", Objective.ProgressType.OBJECTIVE_STARS, 1, true);
+            OpenMap();
+
+            Assert.Contains("[RateLaterButton]", host.Screen());
+            host.Execute("tap RateLaterButton");
+            host.Wait(1f);
+
+            Assert.DoesNotContain("RateUsTitle", host.Screen());
+        }
+
+        [Fact]
+        public void TheMapGiftPaysOutThenCountsDownToTheNext()
+        {
+            OpenMapAtLevelThree();
+            var currency = Get<CurrencyStateModel>();
+            int before = Coins + currency.GetCurrencyAmount(Currency.Type.HARD);
+            Assert.Contains("[GiftButton]", host.Screen());
+
+            host.Execute("tap GiftButton");
+            host.Wait(3f);
+            host.Execute("tap TapToOpen");
+            host.Wait(3f);
+
+            Assert.True(Coins + currency.GetCurrencyAmount(Currency.Type.HARD) > before);
+            string screen = host.Screen();
+            Assert.DoesNotContain("[GiftButton]", screen);
+            Assert.Contains("GiftFreeIn: Free gift in", screen);
+            Assert.Matches("GiftCounter: 0[12]:[0-5][0-9]:[0-5][0-9]", screen);
+            Assert.DoesNotContain("GiftCounter: 00:00:00", screen);
+        }
+
+        [Fact]
+        public void AMagnetPickedUpInTheRunnersLaneActivates()
+        {
+            // Level 4's track spawns no power-up in the runner's lane before it crashes, so one is put 3 units ahead.
+            StartRun();
+            PlayerController player = PlayerController.player;
+            Pickup magnet = Pickup.Create("POW_Magnet");
+            magnet.ResetFromPool();
+            magnet.transform.parent = Track.currentSegmentData.rootObject;
+            magnet.transform.position = player.transform.position + Vector3.forward * 3f;
+            Assert.Equal(PowerupHandler.State.Inactive, player.powerupManager.handlers[Powerup.Type.MAGNET].state);
+
+            host.Wait(0.5f);
+
+            Assert.False(magnet.gameObject.activeSelf);
+            Assert.Equal(PowerupHandler.State.Active, player.powerupManager.handlers[Powerup.Type.MAGNET].state);
+        }
+    }
+}
