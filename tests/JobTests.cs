@@ -10,30 +10,6 @@ namespace Game.Tests
 {
     public class JobTests : TestGame
     {
-        private static int Coins
-        {
-            get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.SOFT); }
-        }
-
-        private void OpenMap()
-        {
-            SceneManager.LoadScene("Map");
-            host.Wait(1f);
-        }
-
-        /// <summary>Level 4 from its start to the running state, as RunTests starts a run.</summary>
-        private void StartRun()
-        {
-            FirstLaunch();
-            Get<MatchStateModel>().StartMatchInLevel("4");
-            SceneManager.LoadScene("Game");
-            for (int frame = 0; frame < 30 * 20 && (LevelUI.instance == null || LevelUI.instance.state != LevelUI.State.RUN); frame++)
-            {
-                host.Frame();
-            }
-            Assert.Equal(LevelUI.State.RUN, LevelUI.instance.state);
-        }
-
         /// <summary>Stars on levels 1 and 2, so level 3 is reached; the upgrades they earn are shown first.</summary>
         private void OpenMapAtLevelThree()
         {
@@ -75,7 +51,7 @@ namespace Game.Tests
         [Fact]
         public void TheCoinsOfARunAreCreditedWhenItEnds()
         {
-            StartRun();
+            StartRun("4");
             int before = Coins;
 
             for (int frame = 0; frame < 30 * 60 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
@@ -131,7 +107,7 @@ namespace Game.Tests
         public void AMagnetPickedUpInTheRunnersLaneActivates()
         {
             // Level 4's track spawns no power-up in the runner's lane before it crashes, so one is put 3 units ahead.
-            StartRun();
+            StartRun("4");
             PlayerController player = PlayerController.player;
             Pickup magnet = Pickup.Create("POW_Magnet");
             magnet.ResetFromPool();

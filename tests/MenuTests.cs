@@ -12,25 +12,9 @@ namespace Game.Tests
 {
     public class MenuTests : TestGame
     {
-        private static int Coins
-        {
-            get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.SOFT); }
-        }
-
-        private static int Edgars
-        {
-            get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.HARD); }
-        }
-
         private static string MagnetInUse
         {
             get { return Get<InventoryStateModel>().GetItemsByCategory(UpgradeItemCategories.MAGNET).Single(i => i.inUse).itemConfigId; }
-        }
-
-        private void OpenMap()
-        {
-            SceneManager.LoadScene("Map");
-            host.Wait(1f);
         }
 
         [Fact]

@@ -11,24 +11,12 @@ namespace Game.Tests
 {
     public class RunTests : TestGame
     {
-        /// <summary>First launch: the starter pick, then the given level from its start to the running state.</summary>
-        private void StartRun(string level)
+        /// <summary>A run of the given level past its objective banner, which closes itself from level 4 on.</summary>
+        private void StartRunPastTheBanner(string level)
         {
-            FirstLaunch();
-            Get<MatchStateModel>().StartMatchInLevel(level);
-            SceneManager.LoadScene("Game");
-            // The intro, then the objective banner, which closes itself from level 4 on.
+            StartRun(level);
             WaitForState(LevelUI.State.OBJECTIVE);
             WaitForState(LevelUI.State.RUN);
-        }
-
-        private void WaitForState(LevelUI.State state)
-        {
-            for (int frame = 0; frame < 30 * 20 && (LevelUI.instance == null || LevelUI.instance.state != state); frame++)
-            {
-                host.Frame();
-            }
-            Assert.Equal(state, LevelUI.instance.state);
         }
 
         [Fact]
@@ -65,7 +53,7 @@ namespace Game.Tests
         [Fact]
         public void RunningScoresPointsPerUnitTimesTheWholeMultiplier()
         {
-            StartRun("4");
+            StartRunPastTheBanner("4");
             host.Wait(2f);
             GameRuntime runtime = GameRuntime.Runtime;
             Assert.True(runtime.Score > 0);
@@ -80,7 +68,7 @@ namespace Game.Tests
         [Fact]
         public void RevivesCostMoreEachTimeUntilTheLimitEndsTheRun()
         {
-            StartRun("4");
+            StartRunPastTheBanner("4");
             var currency = Get<CurrencyStateModel>();
             currency.IncreaseCurrency(Currency.Type.HARD, 20);
             var paid = new List<int>();
@@ -103,7 +91,7 @@ namespace Game.Tests
         [Fact]
         public void BackPausesTheRunAndResumeCountsDownBackToRunning()
         {
-            StartRun("4");
+            StartRunPastTheBanner("4");
             int pauses = 0, resumes = 0;
             CoreEventManager.Events.runPause += () => pauses++;
             CoreEventManager.Events.runResume += () => resumes++;

@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using Play;
 using strange.extensions.context.impl;
+using TabTale;
+using TabTale.RunnerCore;
+using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,6 +41,40 @@ namespace Game.Tests
             host = new Host();
             host.Execute("tap PickGirl");
             host.Wait(2f);
+        }
+
+        protected static int Coins
+        {
+            get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.SOFT); }
+        }
+
+        protected static int Edgars
+        {
+            get { return Get<CurrencyStateModel>().GetCurrencyAmount(Currency.Type.HARD); }
+        }
+
+        protected void OpenMap()
+        {
+            SceneManager.LoadScene("Map");
+            host.Wait(1f);
+        }
+
+        /// <summary>First launch, then the given level from its start to the running state.</summary>
+        protected void StartRun(string level)
+        {
+            FirstLaunch();
+            Get<MatchStateModel>().StartMatchInLevel(level);
+            SceneManager.LoadScene("Game");
+            WaitForState(LevelUI.State.RUN);
+        }
+
+        protected void WaitForState(LevelUI.State state)
+        {
+            for (int frame = 0; frame < 30 * 20 && (LevelUI.instance == null || LevelUI.instance.state != state); frame++)
+            {
+                host.Frame();
+            }
+            Assert.Equal(state, LevelUI.instance.state);
         }
 
         public virtual void Dispose()
