@@ -78,6 +78,7 @@ namespace TabTale.Views
             cameraObject.transform.SetParent(mover.transform, false);
             controller.cameraMover = mover.transform;
             controller.gameCamera = cameraObject.AddComponent<Camera>();
+            CameraRenderManager.CameraSubscribe(controller.gameCamera, CameraRenderManager.Type.GAME_MAIN);
             return controller;
         }
 

@@ -25,6 +25,7 @@ namespace TabTale.Views
         {
             new GameObject("GameRoot").AddComponent<GameRoot>();
             Camera camera = MapWorld.BuildCamera();
+            CameraRenderManager.CameraSubscribe(camera, CameraRenderManager.Type.MAP_MAIN);
             MapManager map = MapWorld.Build(camera);
             MapGui.Build(map.GetComponent<MapGuiControl>(), map);
             MapStartLevel.Build(map);

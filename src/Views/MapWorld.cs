@@ -9,7 +9,8 @@ namespace TabTale.Views
     /// (MapManager finds the other two on its own object) over a strip of 110 placeholders along z, ten levels then
     /// a gate, ten times, as MapManager counts them (100 levels and 10 gates with a gate after every 10 levels). Each
     /// placeholder is a "LevelOnMap" collider with its LevelNumberScipt, a friend picture and a box anchor; MapManager
-    /// puts the buttons, gates, digits and boxes on them from the hidden prefabs under "MapPrefabs".
+    /// puts the buttons, gates, digits and boxes on them from the hidden prefabs under "MapPrefabs". The strip's node is
+    /// "The Map Model", which the first-launch character pick hides.
     /// </summary>
     internal static class MapWorld
     {
@@ -43,7 +44,7 @@ namespace TabTale.Views
             map.camera = camera;
             BuildPrefabs(map, root.transform);
 
-            Transform path = MapUi.Node("MapPath", root.transform).transform;
+            Transform path = MapUi.Node("The Map Model", root.transform).transform;
             map.levelPlaceholders = new Collider[Slots];
             int level = 0;
             int gate = 0;

@@ -48,6 +48,7 @@ namespace TabTale.Views
             screen.tryAgainButton = MapUi.Button("TryAgainButton", root, "TRY AGAIN", ui.ButtonRestart, art: "button", sized: false);
             screen.backToMapButton = MapUi.Button("BackToMapButton", root, "MAP", ui.ButtonBackToMenu, art: "button", sized: false);
             screen.tutorialMask = MapUi.Picture("ResultsTutorialMask", root, "tutorial_mask").gameObject;
+            BuildTutorialGift(screen.tutorialMask.transform);
             screen.tutorialMask.SetActive(false);
 
             root.gameObject.SetActive(false);
@@ -107,19 +108,46 @@ namespace TabTale.Views
 
         private static GiftButtonView BuildGift(RectTransform parent)
         {
-            Button button = MapUi.Button("GiftButton", parent, null, art: "button", sized: false);
-            button.GetComponent<RectTransform>().anchoredPosition = new Vector2(400f, -800f);
+            Image active, inactive, shine;
+            Button button = GiftButton("Gift", parent, out active, out inactive, out shine);
             GiftButtonView gift = button.gameObject.AddComponent<GiftButtonView>();
             gift.gift = button;
             button.onClick.AddListener(gift.GiveGift);
-            gift.iconActive = MapUi.Picture("GiftIconActive", button.transform, "gift_open");
-            gift.iconInActive = MapUi.Picture("GiftIconInactive", button.transform, "gift_closed");
-            gift.shine = MapUi.Picture("GiftShine", button.transform, "shine");
+            gift.iconActive = active;
+            gift.iconInActive = inactive;
+            gift.shine = shine;
             gift.freeText = MapUi.Label("GiftWaitLabel", button.transform, "FREE GIFT IN", sized: false);
             gift.freeText.enabled = false;
             gift.giftCounter = MapUi.Label("GiftCounter", button.transform, string.Empty, sized: false);
             gift.freeLabel = MapUi.Label("GiftFreeLabel", button.transform, "FREE GIFT!", sized: false);
             return gift;
+        }
+
+        /// <summary>
+        /// The tutorial mask's gift: level 1's first results point at it in place of the timed gift; it pays at once.
+        /// </summary>
+        private static void BuildTutorialGift(Transform mask)
+        {
+            Image active, inactive, shine;
+            Button button = GiftButton("TutorialGift", mask, out active, out inactive, out shine);
+            GiftButtonTutorial gift = button.gameObject.AddComponent<GiftButtonTutorial>();
+            gift.gift = button;
+            button.onClick.AddListener(gift.GiveGift);
+            gift.iconActive = active;
+            gift.iconInActive = inactive;
+            gift.shine = shine;
+            gift.giftCounter = MapUi.Label("TutorialGiftLabel", button.transform, "FREE GIFT!", sized: false);
+        }
+
+        /// <summary>A gift button at the lower right with its open and closed icons and its shine.</summary>
+        private static Button GiftButton(string name, Transform parent, out Image active, out Image inactive, out Image shine)
+        {
+            Button button = MapUi.Button(name + "Button", parent, null, art: "button", sized: false);
+            button.GetComponent<RectTransform>().anchoredPosition = new Vector2(400f, -800f);
+            active = MapUi.Picture(name + "IconActive", button.transform, "gift_open");
+            inactive = MapUi.Picture(name + "IconInactive", button.transform, "gift_closed");
+            shine = MapUi.Picture(name + "Shine", button.transform, "shine");
+            return button;
         }
     }
 }

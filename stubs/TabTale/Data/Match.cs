@@ -146,18 +146,19 @@ namespace TabTale
     {
         public LevelStateModel()
         {
-            GetLevel("1");
+            Saved("1");
         }
 
+        /// <summary>The level's results as they are now: a copy, so later results leave it as it was.</summary>
         public LevelStateData GetLevel(string id)
         {
-            LevelStateData level = Find(id);
-            if (level == null)
+            LevelStateData level = Find(id) ?? new LevelStateData { id = id };
+            return new LevelStateData
             {
-                level = new LevelStateData { id = id };
-                _data.levels.Add(level);
-            }
-            return level;
+                id = id,
+                score = level.score,
+                progress = level.progress.Select(p => new GameElementData(p.type, p.key, p.value)).ToList()
+            };
         }
 
         public GameElementData GetLevelProgress(string levelId, Enum type)
@@ -170,13 +171,13 @@ namespace TabTale
 
         public void OpenLevel(string id)
         {
-            GetLevel(id);
+            Saved(id);
             Save();
         }
 
         public void SetScore(string levelId, int score)
         {
-            LevelStateData level = GetLevel(levelId);
+            LevelStateData level = Saved(levelId);
             level.score = Math.Max(level.score, score);
             Save();
         }
@@ -184,7 +185,7 @@ namespace TabTale
         public void SetProgress(string levelId, Enum type, int value, bool keepBest)
         {
             string key = type.ToString();
-            LevelStateData level = GetLevel(levelId);
+            LevelStateData level = Saved(levelId);
             GameElementData saved = level.progress.FirstOrDefault(p => p.key == key);
             if (saved == null)
             {
@@ -200,6 +201,17 @@ namespace TabTale
         private LevelStateData Find(string id)
         {
             return _data.levels.FirstOrDefault(l => l.id == id);
+        }
+
+        private LevelStateData Saved(string id)
+        {
+            LevelStateData level = Find(id);
+            if (level == null)
+            {
+                level = new LevelStateData { id = id };
+                _data.levels.Add(level);
+            }
+            return level;
         }
     }
 

@@ -1,0 +1,48 @@
+using Play;
+using TabTale;
+using TabTale.RunnerCore.HollywoodRush;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MapResultsTests : TestGame
+    {
+        [Fact]
+        public void WhileTheStarterPickIsUpTheMapOpensNoLevel()
+        {
+            host = new Host();
+            Assert.Contains("[PickGirl]", host.Screen());
+
+            Assert.False(host.Tap("Level1"));
+            Assert.DoesNotContain("[PlayButton]", host.Screen());
+        }
+
+        [Fact]
+        public void TheFirstWinOfLevelOneShowsTheTutorialGiftAndPaysIt()
+        {
+            FirstLaunch();
+            host.Back();
+            host.Wait(2f);
+            foreach (string swipe in new[] { "up", "down", "left", "right" })
+            {
+                host.Execute("swipe " + swipe);
+                host.Wait(3f);
+            }
+            WaitForState(LevelUI.State.RUN_OVER);
+            host.Wait(3f);
+            Assert.Contains("[TutorialGiftButton]", host.Screen());
+            Assert.DoesNotContain("[GiftButton]", host.Screen());
+            int before = Coins + Edgars;
+
+            host.Execute("tap TutorialGiftButton");
+            host.Wait(3f);
+            host.Execute("tap TapToOpen");
+            host.Wait(3f);
+            host.Execute("tap NoThanksButton");
+            host.Wait(1f);
+
+            Assert.True(Coins + Edgars > before);
+            Assert.DoesNotContain("[TutorialGiftButton]", host.Screen());
+        }
+    }
+}
