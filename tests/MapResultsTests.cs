@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Play;
 using TabTale;
 using TabTale.RunnerCore.HollywoodRush;
@@ -43,6 +44,22 @@ namespace Game.Tests
 
             Assert.True(Coins + Edgars > before);
             Assert.DoesNotContain("[TutorialGiftButton]", host.Screen());
+        }
+
+        [Fact]
+        public void SignedInTheResultsBoardListsThePlayerWithTheRunsScore()
+        {
+            StartRun("4");
+            Get<ISocialNetworkService>().Login();
+            for (int frame = 0; frame < 30 * 60 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
+            {
+                host.Frame();
+            }
+            host.Wait(2f);
+
+            string screen = host.Screen();
+            Assert.Contains("Name: Me\nScore: " + GameRuntime.Runtime.totalScore + "\n", screen);
+            Assert.Single(Regex.Matches(screen, "Name: Me"));
         }
     }
 }

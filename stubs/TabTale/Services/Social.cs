@@ -95,7 +95,7 @@ namespace TabTale
     }
 
     /// <summary>
-    /// The local player as the social layer knows it; the player has no profile picture.
+    /// The local player as the social layer knows it; once signed in, the player's picture has an address of its own.
     /// </summary>
     public class SocialStateModel : StateModel<SocialStateData>
     {
@@ -120,7 +120,8 @@ namespace TabTale
 
         public AssetData GetProfileImage()
         {
-            return new AssetData { id = "profileImage", value = string.Empty };
+            string address = string.IsNullOrEmpty(_data.facebookId) ? string.Empty : "local://pictures/" + Uri.EscapeDataString(_data.facebookId);
+            return new AssetData { id = "profileImage", value = address };
         }
 
         /// <summary>Signs the local player in; the id is derived from the name.</summary>
@@ -300,11 +301,14 @@ namespace TabTale
     }
 
     /// <summary>
-    /// Refreshes from local data: the player's own level score, no friends. The update signals go out on the next
-    /// frame, as a server answer would, so callers that subscribe right after asking still hear them.
+    /// Refreshes from local data: the player's own level score, no friends. The update signals go out later, as a
+    /// server's answers would: one request at a time, each answer some frames after the one before it.
     /// </summary>
     public class LocalSocialSync : ISocialSync
     {
+        private const int AnswerFrames = 10;
+        private int answerFrame;
+
         [Inject]
         public ISocialNetworkService socialNetworkService { get; set; }
 
@@ -337,21 +341,25 @@ namespace TabTale
             RoutineManager.Core.startRoutine(Answer(relationshipsUpdateSignal.Dispatch));
         }
 
-        private static IEnumerable Answer(Action dispatch)
+        private IEnumerable Answer(Action dispatch)
         {
+            int due = answerFrame = Math.Max(answerFrame, Time.frameCount) + AnswerFrames;
+            while (Time.frameCount < due)
+            {
+                yield return null;
+            }
             dispatch();
-            yield break;
         }
     }
 
     /// <summary>
-    /// Remote pictures; nothing is downloaded here, so no picture is ever cached.
+    /// Remote pictures; nothing is downloaded here, so each address answers with a blank picture.
     /// </summary>
     public class RemoteImageService
     {
         public WWW getCachedWWW(string url)
         {
-            return null;
+            return new WWW();
         }
     }
 }
