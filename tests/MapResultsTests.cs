@@ -1,5 +1,9 @@
 using System.Text.RegularExpressions;
+using DarkTonic.MasterAudio;
 using Play;
+using TabTale.Publishing;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using TabTale;
 using TabTale.RunnerCore.HollywoodRush;
 using Xunit;
@@ -8,6 +12,23 @@ namespace Game.Tests
 {
     public class MapResultsTests : TestGame
     {
+        [Fact]
+        public void TheLaunchSyncShowsTheProgressDialogThenRemovesIt()
+        {
+            Engine.Reset();
+            Engine.Boot();
+            Engine.Frame();
+            Engine.Frame();
+            Assert.NotNull(GameObject.Find("UpdatingText"));
+
+            for (int frame = 0; frame < 30; frame++)
+            {
+                Engine.Frame();
+            }
+
+            Assert.Null(GameObject.Find("UpdatingText"));
+        }
+
         [Fact]
         public void WhileTheStarterPickIsUpTheMapOpensNoLevel()
         {
@@ -60,6 +81,28 @@ namespace Game.Tests
             string screen = host.Screen();
             Assert.Contains("Name: Me\nScore: " + GameRuntime.Runtime.totalScore + "\n", screen);
             Assert.Single(Regex.Matches(screen, "Name: Me"));
+        }
+
+        [Fact]
+        public void LeavingARunForTheMapShowsAnInterstitialWithTheMusicPaused()
+        {
+            StartRun("4");
+            for (int frame = 0; frame < 30 * 60 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
+            {
+                host.Frame();
+            }
+            host.Wait(2f);
+            ILocationManager ads = Get<ILocationManager>();
+            bool mutedWhileShown = false;
+            Get<RequestInterstitialSignal>().AddListener(() => mutedWhileShown = ads.IsViewVisible() && MasterAudio.EverythingMuted);
+
+            host.Execute("tap BackToMapButton");
+            host.Wait(1f);
+
+            Assert.True(mutedWhileShown);
+            Assert.Equal("Map", SceneManager.GetActiveScene().name);
+            Assert.False(ads.IsViewVisible());
+            Assert.False(MasterAudio.EverythingMuted);
         }
     }
 }

@@ -20,7 +20,9 @@ namespace TabTale
             }
             root = this;
             DontDestroyOnLoad(gameObject);
-            new GameContext(this);
+            GameContext context = new GameContext(this);
+            // Nothing asks for the save-game checker, which shows the progress dialog while the models sync.
+            context.injectionBinder.GetInstance<SaveGameChecker>();
         }
 
         protected override void OnDestroy()

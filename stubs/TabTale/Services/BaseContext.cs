@@ -1,5 +1,5 @@
 // Stand-in for the maker's base context (framework not available here): binds the framework's own models, services
-// and signals that the game injects and its GameContext does not bind, and starts the ads service.
+// and signals that the game injects and its GameContext does not bind, starts the ads service and the launch sync.
 using RewardCore;
 using strange.extensions.context.impl;
 using TabTale.Publishing;
@@ -25,7 +25,10 @@ namespace TabTale
             BindSignals();
         }
 
-        /// <summary>The ads service must listen from the start, as ad requests come as signals only.</summary>
+        /// <summary>
+        /// The ads service must listen from the start, as ad requests come as signals only. The models sync once at
+        /// launch.
+        /// </summary>
         protected override void postBindings()
         {
             base.postBindings();
@@ -33,6 +36,7 @@ namespace TabTale
             ads.Listen();
             injectionBinder.Bind<IRewardedAds>().ToValue(ads).CrossContext();
             injectionBinder.Bind<ILocationManager>().ToValue(ads).CrossContext();
+            injectionBinder.GetInstance<ModelSyncService>().Sync();
         }
 
         private void BindData()
@@ -67,6 +71,7 @@ namespace TabTale
             injectionBinder.Bind<AdsService>().ToSingleton().CrossContext();
             injectionBinder.Bind<RemoteImageService>().ToSingleton().CrossContext();
             injectionBinder.Bind<NetworkCheck>().ToSingleton().CrossContext();
+            injectionBinder.Bind<ModelSyncService>().ToSingleton().CrossContext();
             injectionBinder.Bind<ServerTime>().ToSingleton().CrossContext();
             injectionBinder.Bind<TickerService>().ToSingleton().CrossContext();
             injectionBinder.Bind<IRoutineRunner>().To<RoutineRunner>().ToSingleton().CrossContext();

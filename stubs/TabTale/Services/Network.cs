@@ -1,6 +1,7 @@
-// Stand-in for the maker's network check, server time and model sync signals (framework and server not available
-// here): always online, local clock.
+// Stand-in for the maker's network check, server time and model sync (framework and server not available here):
+// always online, local clock, and a sync at launch that changes nothing.
 using System;
+using System.Collections;
 using strange.extensions.signal.impl;
 
 namespace TabTale
@@ -13,6 +14,33 @@ namespace TabTale
     /// <summary>A sync of the models with the server ended.</summary>
     public class ModelSyncCompletedSignal : Signal
     {
+    }
+
+    /// <summary>
+    /// The models' sync with the server, run once when the game launches. There is no server here, so it changes no
+    /// data: it starts on the next frame and completes a moment later.
+    /// </summary>
+    public class ModelSyncService
+    {
+        private const float SyncSeconds = 0.5f;
+
+        [Inject]
+        public ModelSyncStartSignal modelSyncStartSignal { get; set; }
+
+        [Inject]
+        public ModelSyncCompletedSignal modelSyncCompletedSignal { get; set; }
+
+        public void Sync()
+        {
+            RoutineManager.Core.startRoutine(Run());
+        }
+
+        private IEnumerable Run()
+        {
+            modelSyncStartSignal.Dispatch();
+            yield return SyncSeconds;
+            modelSyncCompletedSignal.Dispatch();
+        }
     }
 
     /// <summary>

@@ -47,6 +47,12 @@ namespace TabTale.RunnerCore.HollywoodRush
         [Inject]
         public RewardedAdResultSignal rewardedAdResultSignal { get; set; }
 
+        [Inject]
+        public InterstitialChecker interstitialChecker { get; set; }
+
+        [Inject]
+        public RequestInterstitialSignal requestInterstitialSignal { get; set; }
+
         [Header("Screens")]
         public PauseScreen pauseScreen;
         public ReviveScreen reviveScreen;
@@ -308,10 +314,17 @@ namespace TabTale.RunnerCore.HollywoodRush
             objectiveProgressBar.Initialize();
         }
 
+        /// <summary>
+        /// On the way to the map an interstitial shows when the checker says so.
+        /// </summary>
         private void LeaveToMap()
         {
             Time.timeScale = 1f;
             CoreEventManager.Events.levelUnload();
+            if (interstitialChecker.ShouldDisplayInterstitial())
+            {
+                requestInterstitialSignal.Dispatch();
+            }
             LevelLoader.LoadCustomScene(MapScene);
         }
 
