@@ -104,5 +104,21 @@ namespace Game.Tests
             Assert.False(ads.IsViewVisible());
             Assert.False(MasterAudio.EverythingMuted);
         }
+
+        [Fact]
+        public void WithTheMapsDebugSwitchOnARunShowsItsSpeedAndSegments()
+        {
+            FirstLaunch();
+            OpenMap();
+            host.Execute("tap DebugButton");
+
+            host.Execute("tap Level1");
+            host.Execute("tap PlayButton");
+            WaitForState(LevelUI.State.RUN);
+
+            string screen = host.Screen();
+            Assert.Contains("DebugSpeed: Current Speed: ", screen);
+            Assert.Contains("DebugSegment0: Segment Name: tutorial", screen);
+        }
     }
 }

@@ -10,7 +10,8 @@ namespace TabTale.Views
     /// The run scene "Game": the game root, the two event hubs (before anything that subscribes to them), the
     /// runtime (before the track, whose registration reads it), the track with its three lane rails, the camera rig
     /// and the victory cutscene that the runtime finds by name, then the in-run UI (RunUI). The runner itself comes
-    /// from Resources ("PlayerPrefabs/...", loaded by GameRuntime).
+    /// from Resources ("PlayerPrefabs/...", loaded by GameRuntime). With the map's debug switch on ("debug_on"), the debug
+    /// overlay goes in last.
     /// </summary>
     public static class GameScene
     {
@@ -19,6 +20,7 @@ namespace TabTale.Views
         public static void Register()
         {
             UnityEngine.SceneManagement.SceneManager.RegisterScene("Game", Build);
+            Resources.Register("DebugCanvas", DebugCanvasPrefab.Build);
         }
 
         private static void Build()
@@ -32,6 +34,11 @@ namespace TabTale.Views
             CameraController camera = BuildCamera();
             BuildVictory(camera);
             RunUI.Build();
+            if (PlayerPrefs.GetInt("debug_on") == 1)
+            {
+                // The overlay loads itself on first use.
+                DebugLevelStats.Stats.gameObject.SetActive(true);
+            }
         }
 
         private static void BuildTrack()
