@@ -1,5 +1,6 @@
 // Stand-in for the maker's framework store (not available here): buying items and upgrade levels
-// with currency, and real-money items through the billing service; IAP products from iap_config.
+// with currency, and real-money items through the billing service, a paid one handed to the game's store resolver;
+// IAP products from iap_config.
 using System.Collections.Generic;
 using System.Linq;
 using RSG;
@@ -65,8 +66,9 @@ namespace TabTale
     }
 
     /// <summary>
-    /// Items with an iapConfigId are paid through billing, the others with their costs. A bought item
-    /// is handed out by RewardService.GrantItem. A group is either a pack (the PackCost item whose itemTypeKey
+    /// Items with an iapConfigId are paid through billing and, once paid, handed to the game's ITTStoreResolver
+    /// (set up once, with the store) to credit; the others are paid with their costs and handed out by
+    /// RewardService.GrantItem. A group is either a pack (the PackCost item whose itemTypeKey
     /// names it is bought) or a ladder of levels, where the level after the highest owned one is
     /// bought and put in use.
     /// </summary>
@@ -93,6 +95,15 @@ namespace TabTale
         [Inject]
         public RewardService rewardService { get; set; }
 
+        [Inject]
+        public ITTStoreResolver storeResolver { get; set; }
+
+        [PostConstruct]
+        public void PostConstruct()
+        {
+            storeResolver.Init();
+        }
+
         public IPromise<BuyItemResult> BuyItem(string itemConfigId)
         {
             ItemConfigData item = itemConfigModel.GetItem(itemConfigId);
@@ -107,7 +118,7 @@ namespace TabTale
                 BuyItemResult result = new BuyItemResult { resultCode = BuyItemResultCode.Failed, purchaseIAPResult = purchase };
                 if (purchase.result == GameServiceResult.Success)
                 {
-                    rewardService.GrantItem(item);
+                    storeResolver.OnPurchaseSuccesfullResolve(item.iapConfigId);
                     result.resultCode = BuyItemResultCode.Success;
                 }
                 promise.Resolve(result);

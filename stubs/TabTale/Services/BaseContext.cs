@@ -3,6 +3,7 @@
 using RewardCore;
 using strange.extensions.context.impl;
 using TabTale.Publishing;
+using TabTale.RunnerCore.HollywoodRush;
 using UnityEngine;
 
 namespace TabTale
@@ -64,6 +65,7 @@ namespace TabTale
             injectionBinder.Bind<RestrictionVerifier>().ToSingleton().CrossContext();
             injectionBinder.Bind<IStoreManager>().To<StoreManager>().ToSingleton().CrossContext();
             injectionBinder.Bind<IBillingService>().To<BillingService>().ToSingleton().CrossContext();
+            injectionBinder.Bind<ITTStoreResolver>().To<StoreResolver>().ToSingleton().CrossContext();
             injectionBinder.Bind<AdsService>().ToSingleton().CrossContext();
             injectionBinder.Bind<RemoteImageService>().ToSingleton().CrossContext();
             injectionBinder.Bind<NetworkCheck>().ToSingleton().CrossContext();

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using RSG;
+using TabTale;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StoreTests : TestGame
+    {
+        /// <summary>Billing that records the products asked for and answers as the test says: not paid, or paid.</summary>
+        private class TestBilling : BillingService, IBillingService
+        {
+            public readonly List<string> asked = new List<string>();
+            public bool pays;
+
+            public new IPromise<PurchaseIAPResult> PurchaseItem(string productId)
+            {
+                asked.Add(productId);
+                Promise<PurchaseIAPResult> promise = new Promise<PurchaseIAPResult>();
+                promise.Resolve(new PurchaseIAPResult { result = pays ? GameServiceResult.Success : GameServiceResult.Failed, purchasedItem = new PurchasedItemData() });
+                return promise;
+            }
+        }
+
+        /// <summary>The store's billing replaced by the test's own.</summary>
+        private static TestBilling UseTestBilling()
+        {
+            TestBilling billing = new TestBilling();
+            ((StoreManager)Get<IStoreManager>()).billingService = billing;
+            return billing;
+        }
+
+        [Fact]
+        public void PaidPacksAreCreditedOnceWithTheirAmountsAndUnpaidOnesNot()
+        {
+            FirstLaunch();
+            OpenMap();
+            host.Execute("tap ShopButton");
+            TestBilling billing = UseTestBilling();
+            string[] packs = { "Heap of Coins", "Bunch of Edgars", "Starter Pack" };
+
+            foreach (string pack in packs)
+            {
+                Assert.True(host.Tap("StoreListItem (" + pack + ")/PackBuyButton"));
+            }
+            Assert.Equal(1000, Coins);
+            Assert.Equal(0, Edgars);
+
+            billing.pays = true;
+            foreach (string pack in packs)
+            {
+                host.Tap("StoreListItem (" + pack + ")/PackBuyButton");
+            }
+            Assert.Equal(1000 + 5000 + 10000, Coins);
+            Assert.Equal(20 + 50, Edgars);
+        }
+    }
+}
