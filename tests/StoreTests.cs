@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using RSG;
 using TabTale;
+using TabTale.RunnerCore.HollywoodRush;
 using Xunit;
 
 namespace Game.Tests
@@ -53,6 +55,27 @@ namespace Game.Tests
             }
             Assert.Equal(1000 + 5000 + 10000, Coins);
             Assert.Equal(20 + 50, Edgars);
+        }
+
+        [Fact]
+        public void AReviveShortOfEdgarsAsksTheStoreForTheRecommendedPackAndRevivesOnlyOncePaid()
+        {
+            StartRun("4");
+            TestBilling billing = UseTestBilling();
+            WaitForState(LevelUI.State.REVIVE1);
+
+            host.Execute("tap ReviveButton");
+            Assert.Equal(new[] { "edgars_bunch" }, billing.asked);
+            Assert.Equal(LevelUI.State.REVIVE1, LevelUI.instance.state);
+            Assert.False(LevelUI.instance.screenLock.activeSelf);
+            Assert.Equal(0, Edgars);
+            Assert.Equal(0, GameRuntime.Runtime.reviveCount);
+
+            billing.pays = true;
+            host.Execute("tap ReviveButton");
+            Assert.Equal(LevelUI.State.RUN, LevelUI.instance.state);
+            Assert.Equal(20 - 1, Edgars);
+            Assert.Contains(File.ReadAllLines(Path.Combine(saveDir, "analytics.log")), l => l.Contains("\"revive\"") && l.Contains("\"fromStore\":true"));
         }
     }
 }

@@ -315,17 +315,45 @@ namespace TabTale.RunnerCore.HollywoodRush
             LevelLoader.LoadCustomScene(MapScene);
         }
 
+        [Inject]
+        public ITTStoreResolver storeResolver { get; set; }
+
+        [Inject]
+        public IStoreManager storeManager { get; set; }
+
         /// <summary>
-        /// The paid revive: charged only when the hard currency covers it.
+        /// The paid revive: charged only when the hard currency covers it. Short of it, the Edgar pack
+        /// that covers the shortfall is offered through the store, the screen locked while it answers.
         /// </summary>
         public void ButtonRevive()
         {
             if (!GameRuntime.Runtime.CheckHardCurrencyRequirements(out lastDeficiency))
             {
+                string pack = storeResolver.GetFirstReviveCurrencyRecomendedPack(lastDeficiency);
+                if (!string.IsNullOrEmpty(pack))
+                {
+                    ScreenLock(true);
+                    storeManager.BuyItem(pack).Done(OnRevivePack);
+                }
                 return;
             }
             GameRuntime.Runtime.BuyRevive();
             Revive();
+        }
+
+        /// <summary>
+        /// A paid pack that now covers the revive buys it; otherwise the revive screen stays as it was.
+        /// lastDeficiency keeps the shortfall of the attempt, for the revive report.
+        /// </summary>
+        private void OnRevivePack(BuyItemResult result)
+        {
+            ScreenUnlock();
+            int deficiency;
+            if (result.resultCode == BuyItemResultCode.Success && state == State.REVIVE1 && GameRuntime.Runtime.CheckHardCurrencyRequirements(out deficiency))
+            {
+                GameRuntime.Runtime.BuyRevive(true);
+                Revive();
+            }
         }
 
         /// <summary>
