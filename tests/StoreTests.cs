@@ -77,5 +77,26 @@ namespace Game.Tests
             Assert.Equal(20 - 1, Edgars);
             Assert.Contains(File.ReadAllLines(Path.Combine(saveDir, "analytics.log")), l => l.Contains("\"revive\"") && l.Contains("\"fromStore\":true"));
         }
+
+        [Fact]
+        public void AGiftsVideoDoublePaysTheGiftOnceMore()
+        {
+            // The results screen's gift, reached by letting the run's revive offer go.
+            StartRun("4");
+            WaitForState(LevelUI.State.REVIVE1);
+            host.Execute("tap SkipButton");
+            WaitForState(LevelUI.State.RUN_OVER);
+            host.Execute("tap GiftButton");
+            host.Wait(3f);
+            int before = Coins + Edgars;
+
+            host.Execute("tap TapToOpen");
+            host.Wait(1f);
+            int gift = Coins + Edgars - before;
+            host.Execute("tap VideoDoubleButton");
+
+            Assert.True(gift > 0);
+            Assert.Equal(before + 2 * gift, Coins + Edgars);
+        }
     }
 }

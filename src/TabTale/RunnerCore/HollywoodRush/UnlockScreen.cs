@@ -858,13 +858,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 
                 interstitialChecker.ResetPlaySessionCount();
 
-                // Only mystery boxes dispatch the reward for collection from here.
-                if (isMysteryBox)
-                {
-                    List<GameElementData> list = new List<GameElementData>();
-                    list.Add(reward);
-                    collectGameElementsSignal.Dispatch(list);
-                }
+                // The watched video pays the reward, a mystery box's or a gift's, once more.
+                List<GameElementData> list = new List<GameElementData>();
+                list.Add(reward);
+                collectGameElementsSignal.Dispatch(list);
 
                 // A repeated result restarts the count instead of running two counts at once.
                 if (countRoutine != null)
