@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using RSG;
 using TabTale;
 using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -97,6 +99,20 @@ namespace Game.Tests
 
             Assert.True(gift > 0);
             Assert.Equal(before + 2 * gift, Coins + Edgars);
+        }
+
+        [Fact]
+        public void ADoubledDailyRewardPaysTwiceThePlainCollect()
+        {
+            FirstLaunch();
+            // Another day of the month, as in the plain collect's test, which pays 100 coins.
+            PlayerPrefs.SetInt("presentDay", DateTime.Now.Day == 1 ? 2 : 1);
+            OpenMap();
+
+            host.Execute("tap DailyDoubleButton");
+            host.Wait(1f);
+
+            Assert.Equal(1000 + 2 * 100, Coins);
         }
     }
 }

@@ -47,6 +47,9 @@ namespace TabTale.RunnerCore.HollywoodRush
         [Inject]
         public RewardedAdResultSignal rewardedAdResultSignal { get; set; }
 
+        [Inject]
+        public CollectGameElementsSignal collectGameElementsSignal { get; set; }
+
 
         protected override void Start()
         {
@@ -163,8 +166,10 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             if (watch)
             {
-                // Only a fully watched ad grants the reward. A skipped ad grants nothing.
+                // Only a fully watched ad grants the reward, twice: the day's collect and its double.
+                // A skipped ad grants nothing.
                 rewardService.CollectReward(dailyRewardConfigID);
+                collectGameElementsSignal.Dispatch(new List<GameElementData> { presentReward });
 
                 eventReward.RVWatchedEvent("Daily_Reward_Double_Reward");
 
