@@ -53,6 +53,12 @@ namespace TabTale.RunnerCore.HollywoodRush
         [Inject]
         public RequestInterstitialSignal requestInterstitialSignal { get; set; }
 
+        [Inject]
+        public ITTStoreResolver storeResolver { get; set; }
+
+        [Inject]
+        public IStoreManager storeManager { get; set; }
+
         [Header("Screens")]
         public PauseScreen pauseScreen;
         public ReviveScreen reviveScreen;
@@ -327,12 +333,6 @@ namespace TabTale.RunnerCore.HollywoodRush
             }
             LevelLoader.LoadCustomScene(MapScene);
         }
-
-        [Inject]
-        public ITTStoreResolver storeResolver { get; set; }
-
-        [Inject]
-        public IStoreManager storeManager { get; set; }
 
         /// <summary>
         /// The paid revive: charged only when the hard currency covers it. Short of it, the Edgar pack
