@@ -10,20 +10,6 @@ namespace Game.Tests
 {
     public class JobTests : TestGame
     {
-        /// <summary>Stars on levels 1 and 2, so level 3 is reached; the upgrades they earn are shown first.</summary>
-        private void OpenMapAtLevelThree()
-        {
-            FirstLaunch();
-            Get<LevelStateModel>().SetProgress("1", Objective.ProgressType.OBJECTIVE_STARS, 1, true);
-            Get<LevelStateModel>().SetProgress("2", Objective.ProgressType.OBJECTIVE_STARS, 1, true);
-            OpenMap();
-            for (int shown = 0; shown < 10 && host.Tap("CoolButton"); shown++)
-            {
-                host.Wait(1f);
-            }
-            host.Wait(2f);
-        }
-
         [Fact]
         public void TheSettingsTogglesTurnSoundAndMusicOffAndOn()
         {
@@ -67,8 +53,9 @@ namespace Game.Tests
         [Fact]
         public void AFirstStarOnARateUsLevelOpensTheRateUsPanelAndLaterClosesIt()
         {
-            // Level 3 is the first configured rate-us level: started from the map, then won with one star.
-            OpenMapAtLevelThree();
+            // Level 3 is the first configured rate-us level: reached with stars on levels 1 and 2, started from the
+            // map, then won with one star.
+            OpenMapWithAStarOnLevels(2);
             host.Execute("tap Level3");
             host.Execute("tap PlayButton");
             host.Wait(1f);
@@ -85,7 +72,8 @@ namespace Game.Tests
         [Fact]
         public void TheMapGiftPaysOutThenCountsDownToTheNext()
         {
-            OpenMapAtLevelThree();
+            // Stars on levels 1 and 2, so level 3 is reached.
+            OpenMapWithAStarOnLevels(2);
             var currency = Get<CurrencyStateModel>();
             int before = Coins + currency.GetCurrencyAmount(Currency.Type.HARD);
             Assert.Contains("[GiftButton]", host.Screen());

@@ -112,7 +112,10 @@ namespace Game.Tests
         [Fact]
         public void TwentyEdgarsOpenTheFirstGateShortOfStars()
         {
-            OpenTheFirstGateShortOfStarsWith(20);
+            // Ten stars, short of the gate's twenty.
+            OpenMapWithAStarOnLevels(10);
+            Get<CurrencyStateModel>().IncreaseCurrency(Currency.Type.HARD, 20);
+            host.Execute("tap Gate1");
             host.Execute("tap UnlockGateButton");
             host.Wait(2f);
 
@@ -123,7 +126,10 @@ namespace Game.Tests
         [Fact]
         public void AGateShortOfStarsAndEdgarsStaysLockedAndOpensTheStore()
         {
-            OpenTheFirstGateShortOfStarsWith(19);
+            // Ten stars, short of the gate's twenty.
+            OpenMapWithAStarOnLevels(10);
+            Get<CurrencyStateModel>().IncreaseCurrency(Currency.Type.HARD, 19);
+            host.Execute("tap Gate1");
             string screen = host.Execute("tap UnlockGateButton");
 
             Assert.Equal(19, Edgars);
@@ -132,25 +138,6 @@ namespace Game.Tests
             Assert.Equal(2550f, TTShop.instance.currentView.rootPanel.localPosition.y);
             // The locked gate's panel stays open under the store.
             Assert.Contains("GateLockedStars: 10/20", screen);
-        }
-
-        /// <summary>One star on each of the first ten levels, the Edgars given, then a tap on the first gate.</summary>
-        private void OpenTheFirstGateShortOfStarsWith(int edgars)
-        {
-            FirstLaunch();
-            for (int level = 1; level <= 10; level++)
-            {
-                Get<LevelStateModel>().SetProgress(level.ToString(), Objective.ProgressType.OBJECTIVE_STARS, 1, true);
-            }
-            Get<CurrencyStateModel>().IncreaseCurrency(Currency.Type.HARD, edgars);
-            OpenMap();
-            // The upgrades these stars earned are shown first; then the map scrolls to the gate.
-            for (int shown = 0; shown < 10 && host.Tap("CoolButton"); shown++)
-            {
-                host.Wait(1f);
-            }
-            host.Wait(2f);
-            host.Execute("tap Gate1");
         }
     }
 }

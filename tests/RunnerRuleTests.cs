@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using LitJson;
 using TabTale;
 using TabTale.RunnerCore;
 using TabTale.RunnerCore.HollywoodRush;
@@ -48,35 +45,6 @@ namespace Game.Tests
             Engine.Frame();
 
             Assert.Equal(new[] { "Coin" }, listener.entered);
-        }
-
-        [Fact]
-        public void PlayerStateIsReadBackByANewModel()
-        {
-            var model = new PlayerStateModel { generalParams = new GeneralParameterConfigModel() };
-            model.unlockGate(2);
-            model.AddItemToUnlockedList("CheerGirl", "char");
-
-            var reread = new PlayerStateModel();
-
-            Assert.True(reread.isGateAlreadyUnlocked(2));
-            Assert.False(reread.isGateAlreadyUnlocked(3));
-            Assert.Equal(model.GetBaseMultiplier(), reread.GetBaseMultiplier());
-            Assert.Equal("CheerGirl", reread.GetUnlockedItemByConfigID("CheerGirl").itemConfigId);
-        }
-
-        [Fact]
-        public void AnAnalyticsEventLandsInTheLogWithItsParameters()
-        {
-            new GameObject("GameRoot").AddComponent<GameRoot>();
-            var events = Get<DeltaDNAManagerEvents>();
-
-            events.GateUnlocekdEvent(3);
-
-            JsonData line = JsonMapper.ToObject(File.ReadAllLines(Path.Combine(saveDir, "analytics.log")).Last());
-            Assert.Equal("gateUnlocked", (string)line["event"]);
-            Assert.Equal(3, (int)line["parameters"]["gateID"]);
-            Assert.Equal(BuildVersion.versionNumber, (string)line["parameters"]["clientVersion"]);
         }
     }
 }

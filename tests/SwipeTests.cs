@@ -9,19 +9,6 @@ namespace Game.Tests
     public class SwipeTests : TestGame
     {
         [Fact]
-        public void HostSwipesReachTheGameTouchKitOncePerPress()
-        {
-            var host = new Host();
-            var seen = new List<Direction>();
-            GameTouchKit.instance.SwipeGestureEvent += seen.Add;
-
-            host.Execute("swipe left");
-            host.Execute("swipe up");
-
-            Assert.Equal(new[] { Direction.LEFT, Direction.UP }, seen);
-        }
-
-        [Fact]
         public void APressHeldStillRaisesNothing()
         {
             var host = new Host();

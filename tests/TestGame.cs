@@ -59,6 +59,25 @@ namespace Game.Tests
             host.Wait(1f);
         }
 
+        /// <summary>
+        /// First launch and a star on each of the first levels, then the map, once the upgrades those stars earned
+        /// were shown.
+        /// </summary>
+        protected void OpenMapWithAStarOnLevels(int levels)
+        {
+            FirstLaunch();
+            for (int level = 1; level <= levels; level++)
+            {
+                Get<LevelStateModel>().SetProgress(level.ToString(), Objective.ProgressType.OBJECTIVE_STARS, 1, true);
+            }
+            OpenMap();
+            for (int shown = 0; shown < 10 && host.Tap("CoolButton"); shown++)
+            {
+                host.Wait(1f);
+            }
+            host.Wait(2f);
+        }
+
         /// <summary>First launch, then the given level from its start to the running state.</summary>
         protected void StartRun(string level)
         {

@@ -66,19 +66,6 @@ namespace TabTale.RunnerCore
             }
         }
 
-        /// <summary>
-        /// A prefab that does not wire its top rail gets the one among its children.
-        /// </summary>
-        public override void SetupComponents()
-        {
-            base.SetupComponents();
-
-            if (waypoint == null)
-            {
-                waypoint = GetComponentInChildren<Waypoint>();
-            }
-        }
-
         protected virtual void Start()
         {
         }

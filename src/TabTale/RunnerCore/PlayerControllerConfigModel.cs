@@ -9,10 +9,10 @@ namespace TabTale.RunnerCore
     public class PlayerControllerConfigData : IConfigData
     {
         public string id;
-        public float jumpHeight = 2f;
-        public float jumpDuration = 0.6f;
-        public float slideSpeed = 1f;
-        public float rollDuration = 0.8f;
+        public float jumpHeight;
+        public float jumpDuration;
+        public float slideSpeed;
+        public float rollDuration;
 
         public string GetTableName()
         {
