@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Play;
 using TabTale;
 using TabTale.RunnerCore;
@@ -108,6 +110,49 @@ namespace Game.Tests
             Assert.Equal(LevelUI.State.RUN, LevelUI.instance.state);
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(1, resumes);
+        }
+
+        [Fact]
+        public void ASwipeDuringTheIntroChangesNothingAndThrowsNothing()
+        {
+            FirstLaunch();
+            var log = new StringWriter();
+            TextWriter error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                host.Execute("swipe left");
+                host.Execute("swipe up");
+                host.Wait(0.2f);
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+
+            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.False(PlayerController.player.playerHasState(PlayerState.JUMP));
+            Assert.Equal(LevelUI.State.START, LevelUI.instance.state);
+        }
+
+        [Fact]
+        public void ASwipeAfterTryAgainBeforeTheRunStartsMakesNoJump()
+        {
+            StartRun("4");
+            for (int frame = 0; frame < 30 * 120 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
+            {
+                if (LevelUI.instance.state == LevelUI.State.REVIVE1)
+                {
+                    host.Execute("tap SkipButton");
+                }
+                host.Frame();
+            }
+
+            host.Execute("tap TryAgainButton");
+            host.Execute("swipe up");
+
+            Assert.Equal(LevelUI.State.START, LevelUI.instance.state);
+            Assert.False(PlayerController.player.playerHasState(PlayerState.JUMP));
         }
     }
 }

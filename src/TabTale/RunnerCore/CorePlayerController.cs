@@ -484,6 +484,7 @@ namespace TabTale.RunnerCore
 		{
 			state = PlayerState.NONE;
 			state = state.Add(PlayerState.ALIVE);
+			state = state.Add(PlayerState.INPUT_DISABLED);
 			verticalForce = 0;
 
 			_lastJumpCurveEvaluation = 0;
@@ -530,6 +531,7 @@ namespace TabTale.RunnerCore
 			CommonReset();
 
 			state = PlayerState.IDLE;
+			state = state.Add(PlayerState.INPUT_DISABLED);
 		}
 		
 		public bool playerHasState(PlayerState whichState)
