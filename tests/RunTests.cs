@@ -154,5 +154,23 @@ namespace Game.Tests
             Assert.Equal(LevelUI.State.START, LevelUI.instance.state);
             Assert.False(PlayerController.player.playerHasState(PlayerState.JUMP));
         }
+
+        [Fact]
+        public void APowerUpPickedUpShowsItsBarWhichEmptiesOverItsDuration()
+        {
+            StartRun("4");
+            Pickup candy = Pickup.Create("POW_Candy");
+            candy.ResetFromPool();
+            candy.transform.parent = Track.currentSegmentData.rootObject;
+            candy.transform.position = PlayerController.player.transform.position + Vector3.forward * 3f;
+            host.Wait(0.5f);
+            Assert.Contains("PowerupBar", host.Screen());
+
+            float duration = GameRuntime.Runtime.GetPowerupDuration(Powerup.Type.BUBBLE);
+            host.Wait(duration / 2f);
+            Assert.InRange(LevelUI.instance.powerupBar.bar.rect.width, PowerupBar.BarWidth / 4f, PowerupBar.BarWidth * 3f / 4f);
+            host.Wait(duration / 2f);
+            Assert.DoesNotContain("PowerupBar", host.Screen());
+        }
     }
 }

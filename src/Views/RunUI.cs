@@ -5,10 +5,11 @@ namespace TabTale.Views
     using UnityEngine.UI;
 
     /// <summary>
-    /// The run scene's UI canvas: LevelUI with the HUD (pause button, objective bar), the count-down, tips, the
-    /// tutorial hints, the pause and revive screens, the results (RunUIResults), the white flash and the screen lock;
-    /// then the fan tweet canvas. What LevelUI shows by state is built hidden: the views among it are injected when
-    /// first shown (the pause screen needs its services only once awake; the results are registered by LevelUI).
+    /// The run scene's UI canvas: LevelUI with the HUD (pause button, objective bar, power-up bar), the count-down,
+    /// tips, the tutorial hints, the pause and revive screens, the results (RunUIResults), the white flash and the
+    /// screen lock; then the fan tweet canvas. What LevelUI shows by state is built hidden: the views among it are
+    /// injected when first shown (the pause screen needs its services only once awake; the results are registered by
+    /// LevelUI).
     /// </summary>
     internal static class RunUI
     {
@@ -29,6 +30,7 @@ namespace TabTale.Views
             RectTransform hudAnchor = MapUi.Rect("HudObjectiveAnchor", hud, new Vector2(0f, 820f));
             ObjectiveProgressBar objectiveBar = BuildObjectiveBar(hudAnchor);
             ui.objectiveProgressBar = objectiveBar;
+            ui.powerupBar = BuildPowerupBar(hud);
 
             ui.countDownText = MapUi.Label("CountDownText", canvas, "3", sized: false);
             ui.countDownText.gameObject.SetActive(false);
@@ -102,6 +104,26 @@ namespace TabTale.Views
             bar.gotItButton.gameObject.SetActive(false);
             bar.banner.gameObject.SetActive(false);
             return bar;
+        }
+
+        /// <summary>
+        /// The running power-up's icon, its shine and a bar 320 wide that empties over the power-up's time; built
+        /// hidden. Its root is an empty text, so the host lists the bar while it shows.
+        /// </summary>
+        private static PowerupBar BuildPowerupBar(RectTransform hud)
+        {
+            RectTransform root = MapUi.Label("PowerupBar", hud, string.Empty, sized: false).rectTransform;
+            root.anchoredPosition = new Vector2(0f, 640f);
+            PowerupBar powerupBar = new PowerupBar
+            {
+                rootPanel = root,
+                shine = MapUi.Picture("PowerupShine", root, "shine").rectTransform,
+                icon = MapUi.Picture("PowerupIcon", root),
+                bar = MapUi.Picture("PowerupBarFill", root, "powerup_bar").rectTransform
+            };
+            powerupBar.bar.sizeDelta = new Vector2(PowerupBar.BarWidth, 40f);
+            root.gameObject.SetActive(false);
+            return powerupBar;
         }
 
         private static ObjectiveStar Star(int number, RectTransform parent)

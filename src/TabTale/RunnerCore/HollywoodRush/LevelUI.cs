@@ -57,6 +57,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         public Text countDownText;
         private float countDownDuration = 3f;
         public ColorFader whiteFlash;
+        public PowerupBar powerupBar;
 
         [Header("Power-up icons")]
         public Sprite carIcon;
@@ -104,6 +105,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             backButtonManager.AddBackButtonHandler(pauseScreen.OnBackButton);
 
             CoreEventManager.Events.runStart += OnRunStart;
+            CoreEventManager.Events.powerupCollected += OnPowerupCollected;
             GameEventManager.Events.playerDeath += OnPlayerDeath;
             GameEventManager.Events.runEnd += OnRunEnd;
             GameEventManager.Events.endIdle += OnEndIdle;
@@ -114,6 +116,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         protected override void OnDestroy()
         {
             CoreEventManager.Events.runStart -= OnRunStart;
+            CoreEventManager.Events.powerupCollected -= OnPowerupCollected;
             GameEventManager.Events.playerDeath -= OnPlayerDeath;
             GameEventManager.Events.runEnd -= OnRunEnd;
             GameEventManager.Events.endIdle -= OnEndIdle;
@@ -150,6 +153,11 @@ namespace TabTale.RunnerCore.HollywoodRush
                 {
                     _activatables.RemoveAt(i);
                 }
+            }
+
+            if (powerupBar.rootPanel.gameObject.activeSelf && powerupBar.Update())
+            {
+                powerupBar.Hide();
             }
         }
 
@@ -210,6 +218,16 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             Enter(State.RUN);
             _objectiveBannerDue = true;
+        }
+
+        /// <summary>
+        /// The bar shows the power-up just started, full for its duration.
+        /// </summary>
+        private void OnPowerupCollected(int type)
+        {
+            powerupBar.type = (Powerup.Type)type;
+            powerupBar.duration = GameRuntime.Runtime.GetPowerupDuration(powerupBar.type);
+            powerupBar.Show();
         }
 
         private void CountDown()
@@ -387,6 +405,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                 Context.firstContext.AddView(runEndScreen);
             }
             runEndScreen.SetScreen(result, GameRuntime.Runtime.Score, GameRuntime.Runtime.IsHighScore());
+            powerupBar.Hide();
             Enter(State.RUN_OVER);
             GameEventManager.Events.levelEnd(result);
         }
