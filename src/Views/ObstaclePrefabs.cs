@@ -26,6 +26,7 @@ namespace TabTale.Views
             RegisterRamp();
             RegisterBouncer("Manhole", 0.2f, 1f, 3.5f, 1f);
             RegisterBouncer("Giant_Wind_Fan", 0.5f, 1.5f, 6f, 1.6f);
+            RegisterTriggered();
 
             // The runner stops this far before the obstacle's front: a jump or slide started there clears it.
             RegisterObstacle("Tutorial_Barrier", 0f, 1f, 0.4f, DeathType.NORMAL, PlayerCommands.JUMP, 2f);
@@ -99,6 +100,48 @@ namespace TabTale.Views
                 bouncer.jumpDuration = jumpDuration;
                 return bouncer.gameObject;
             });
+        }
+
+        /// <summary>
+        /// Obstacles set off by an ObstacleTrigger box across the three lanes as the runner enters it. The trigger
+        /// starts ahead of the moving ones by their trigger distance (ObstacleTrigger.Awake) and they start that much
+        /// further on (Initialize), so a car driving toward the runner, or a bouncer sliding toward it, meets it
+        /// about where the segment lays it; the timed barrier's animation plays timeOffset seconds before the runner
+        /// is on it.
+        /// </summary>
+        private static void RegisterTriggered()
+        {
+            Resources.Register("Obstacles/Moving_Car", () =>
+            {
+                MovingObstacle car = Build<MovingObstacle>("Moving_Car", "Obstacle", 0f, 1.6f, 4f, false);
+                car.deathType = DeathType.SPLAT;
+                AddTrigger(car);
+                return car.gameObject;
+            });
+            Resources.Register("Obstacles/Moving_Trampoline", () =>
+            {
+                MovingBouncer pad = Build<MovingBouncer>("Moving_Trampoline", Bouncer.LayerName, 0f, 0.2f, 1f, true);
+                pad.jumpHeight = 3.5f;
+                pad.jumpDuration = 1f;
+                AddTrigger(pad);
+                return pad.gameObject;
+            });
+            Resources.Register("Obstacles/Timed_Barrier", () =>
+            {
+                TimedTriggerableObstacle barrier = Build<TimedTriggerableObstacle>("Timed_Barrier", "Obstacle", 0f, 1f, 0.4f, true);
+                barrier.timeOffset = 0.5f;
+                barrier.triggerObject = AddTrigger(barrier);
+                return barrier.gameObject;
+            });
+        }
+
+        private static Transform AddTrigger(TriggerableObstacle target)
+        {
+            GameObject zone = new GameObject("ObstacleTrigger");
+            zone.transform.SetParent(target.transform, false);
+            RunPrefabs.TriggerBox(zone, BaseTrigger.LayerName, new Vector3(0f, 0.9f, 0f), new Vector3(6f, 1.8f, 0.5f));
+            zone.AddComponent<ObstacleTrigger>().target = target;
+            return zone.transform;
         }
 
         private static T Build<T>(string name, string layer, float bottom, float top, float depth, bool animated) where T : Obstacle

@@ -63,6 +63,11 @@ namespace TabTale.RunnerCore.HollywoodRush
             GameEventManager.Events.endIdle += Stop;
         }
 
+        void Update()
+        {
+            updater();
+        }
+
         public override void Trigger(Collider other, float compensation)
         {
             if (animator != null)
