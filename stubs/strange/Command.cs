@@ -8,30 +8,15 @@ using strange.extensions.signal.impl;
 namespace strange.extensions.command.impl
 {
     /// <summary>
-    /// A unit of work run on a signal's Dispatch. Retain keeps it alive after Execute until Release.
+    /// A unit of work run on a signal's Dispatch.
     /// </summary>
     public class Command
     {
         public InjectionBinder injectionBinder { get; set; }
         public CommandBinder commandBinder { get; set; }
-        public bool retain { get; private set; }
 
         public virtual void Execute()
         {
-        }
-
-        public virtual void Retain()
-        {
-            retain = true;
-        }
-
-        public virtual void Release()
-        {
-            retain = false;
-            if (commandBinder != null)
-            {
-                commandBinder.ReleaseCommand(this);
-            }
         }
     }
 
@@ -58,7 +43,6 @@ namespace strange.extensions.command.impl
         private readonly InjectionBinder injectionBinder;
         private readonly Dictionary<Type, CommandBinding> bindings = new Dictionary<Type, CommandBinding>();
         private readonly List<KeyValuePair<BaseSignal, Action<object[]>>> hooks = new List<KeyValuePair<BaseSignal, Action<object[]>>>();
-        private readonly List<Command> retained = new List<Command>();
 
         internal CommandBinder(InjectionBinder injectionBinder)
         {
@@ -92,11 +76,6 @@ namespace strange.extensions.command.impl
             return binding;
         }
 
-        internal void ReleaseCommand(Command command)
-        {
-            retained.Remove(command);
-        }
-
         /// <summary>Detaches every binding from its signal (the context is going away).</summary>
         internal void UnbindAll()
         {
@@ -122,10 +101,6 @@ namespace strange.extensions.command.impl
                 command.commandBinder = this;
                 injectionBinder.Inject(command, values);
                 command.Execute();
-                if (command.retain)
-                {
-                    retained.Add(command);
-                }
             }
         }
     }

@@ -15,13 +15,13 @@ namespace strange.extensions.context.impl
     public class Context
     {
         private static readonly List<Context> live = new List<Context>();
-        private static Dictionary<(Type, object), InjectionBinding> crossContextBindings;
+        private static Dictionary<Type, InjectionBinding> crossContextBindings;
 
         public Context(MonoBehaviour view)
         {
             if (live.Count == 0)
             {
-                crossContextBindings = new Dictionary<(Type, object), InjectionBinding>();
+                crossContextBindings = new Dictionary<Type, InjectionBinding>();
             }
             live.Add(this);
             ContextView holder = view as ContextView;

@@ -2,21 +2,11 @@
 using System;
 
 /// <summary>
-/// Marks a property or field to be filled by the injector, optionally with a named binding.
+/// Marks a property or field to be filled by the injector.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
 public class InjectAttribute : Attribute
 {
-    public InjectAttribute()
-    {
-    }
-
-    public InjectAttribute(object name)
-    {
-        this.name = name;
-    }
-
-    public object name { get; set; }
 }
 
 /// <summary>

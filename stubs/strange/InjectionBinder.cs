@@ -1,4 +1,4 @@
-// Stand-in for StrangeIoC's injection binder and injector (library not available here): bindings by type and name,
+// Stand-in for StrangeIoC's injection binder and injector (library not available here): bindings by type,
 // singletons, values, cross-context bindings, and [Inject]/[PostConstruct] injection.
 using System;
 using System.Collections.Generic;
@@ -18,16 +18,16 @@ namespace strange.extensions.injector.impl
     }
 
     /// <summary>
-    /// One binding: a key type (and name) mapped to a concrete type, a singleton or a value.
+    /// One binding: a key type mapped to a concrete type, a singleton or a value.
     /// </summary>
     public class InjectionBinding
     {
         internal readonly InjectionBinder owner;
-        internal Dictionary<(Type, object), InjectionBinding> table;
+        internal Dictionary<Type, InjectionBinding> table;
         internal object instance;
         internal bool isValue;
 
-        internal InjectionBinding(InjectionBinder owner, Type key, Dictionary<(Type, object), InjectionBinding> table)
+        internal InjectionBinding(InjectionBinder owner, Type key, Dictionary<Type, InjectionBinding> table)
         {
             this.owner = owner;
             this.key = key;
@@ -35,7 +35,6 @@ namespace strange.extensions.injector.impl
         }
 
         public Type key { get; private set; }
-        public object name { get; private set; }
         public Type concrete { get; private set; }
         public bool isSingleton { get; private set; }
 
@@ -56,17 +55,6 @@ namespace strange.extensions.injector.impl
         public InjectionBinding ToSingleton()
         {
             isSingleton = true;
-            return this;
-        }
-
-        public InjectionBinding ToName(object name)
-        {
-            if (table != null)
-            {
-                table.Remove((key, this.name));
-                table[(key, name)] = this;
-            }
-            this.name = name;
             return this;
         }
 
@@ -92,10 +80,10 @@ namespace strange.extensions.injector.impl
         private static readonly Dictionary<Type, Plan> plans = new Dictionary<Type, Plan>();
         private static readonly ConditionalWeakTable<object, object> injected = new ConditionalWeakTable<object, object>();
 
-        private readonly Dictionary<(Type, object), InjectionBinding> bindings = new Dictionary<(Type, object), InjectionBinding>();
-        private readonly Dictionary<(Type, object), InjectionBinding> crossContext;
+        private readonly Dictionary<Type, InjectionBinding> bindings = new Dictionary<Type, InjectionBinding>();
+        private readonly Dictionary<Type, InjectionBinding> crossContext;
 
-        internal InjectionBinder(Dictionary<(Type, object), InjectionBinding> crossContext)
+        internal InjectionBinder(Dictionary<Type, InjectionBinding> crossContext)
         {
             this.crossContext = crossContext;
         }
@@ -108,12 +96,12 @@ namespace strange.extensions.injector.impl
         public InjectionBinding Bind(Type type)
         {
             InjectionBinding shared;
-            if (bindings.ContainsKey((type, null)) || (crossContext.TryGetValue((type, null), out shared) && shared.owner == this))
+            if (bindings.ContainsKey(type) || (crossContext.TryGetValue(type, out shared) && shared.owner == this))
             {
                 throw new InjectionException("Binding conflict: " + type + " is already bound (use ReBind to replace it).");
             }
             InjectionBinding binding = new InjectionBinding(this, type, bindings);
-            bindings[(type, null)] = binding;
+            bindings[type] = binding;
             return binding;
         }
 
@@ -124,34 +112,34 @@ namespace strange.extensions.injector.impl
         }
 
         /// <summary>Removes this context's binding for the key, cross-context ones included.</summary>
-        public void Unbind(Type type, object name = null)
+        public void Unbind(Type type)
         {
             InjectionBinding shared;
-            bindings.Remove((type, name));
-            if (crossContext.TryGetValue((type, name), out shared) && shared.owner == this)
+            bindings.Remove(type);
+            if (crossContext.TryGetValue(type, out shared) && shared.owner == this)
             {
-                crossContext.Remove((type, name));
+                crossContext.Remove(type);
             }
         }
 
-        public InjectionBinding GetBinding(Type type, object name = null)
+        public InjectionBinding GetBinding(Type type)
         {
             InjectionBinding binding;
-            if (bindings.TryGetValue((type, name), out binding) || crossContext.TryGetValue((type, name), out binding))
+            if (bindings.TryGetValue(type, out binding) || crossContext.TryGetValue(type, out binding))
             {
                 return binding;
             }
             return null;
         }
 
-        public T GetInstance<T>(object name = null)
+        public T GetInstance<T>()
         {
-            return (T)GetInstance(typeof(T), name);
+            return (T)GetInstance(typeof(T));
         }
 
-        public object GetInstance(Type type, object name = null)
+        public object GetInstance(Type type)
         {
-            return Resolve(type, name, null);
+            return Resolve(type, null);
         }
 
         /// <summary>Fills the target's [Inject] members from the bindings, then calls its [PostConstruct] methods.</summary>
@@ -160,7 +148,7 @@ namespace strange.extensions.injector.impl
             Inject(target, null);
         }
 
-        /// <summary>As Inject; unnamed members whose type is a key of <paramref name="values"/> get that value instead.</summary>
+        /// <summary>As Inject; members whose type is a key of <paramref name="values"/> get that value instead.</summary>
         internal void Inject(object target, Dictionary<Type, object> values)
         {
             injected.AddOrUpdate(target, null);
@@ -168,9 +156,9 @@ namespace strange.extensions.injector.impl
             foreach (Point point in plan.points)
             {
                 object value;
-                if (point.name != null || values == null || !values.TryGetValue(point.type, out value))
+                if (values == null || !values.TryGetValue(point.type, out value))
                 {
-                    value = Resolve(point.type, point.name, target.GetType().Name + "." + point.member.Name);
+                    value = Resolve(point.type, target.GetType().Name + "." + point.member.Name);
                 }
                 PropertyInfo property = point.member as PropertyInfo;
                 if (property != null)
@@ -191,7 +179,7 @@ namespace strange.extensions.injector.impl
         internal void MoveToCrossContext(InjectionBinding binding)
         {
             InjectionBinding existing;
-            (Type, object) key = (binding.key, binding.name);
+            Type key = binding.key;
             binding.table.Remove(key);
             if (crossContext.TryGetValue(key, out existing) && existing.owner != this)
             {
@@ -202,13 +190,12 @@ namespace strange.extensions.injector.impl
             binding.table = crossContext;
         }
 
-        private object Resolve(Type type, object name, string injectee)
+        private object Resolve(Type type, string injectee)
         {
-            InjectionBinding binding = GetBinding(type, name);
+            InjectionBinding binding = GetBinding(type);
             if (binding == null)
             {
-                throw new InjectionException("No binding for " + type + (name != null ? " named " + name : "")
-                    + (injectee != null ? ", needed by " + injectee : "") + ".");
+                throw new InjectionException("No binding for " + type + (injectee != null ? ", needed by " + injectee : "") + ".");
             }
             if (binding.isValue)
             {
@@ -250,12 +237,11 @@ namespace strange.extensions.injector.impl
                     {
                         continue;
                     }
-                    InjectAttribute inject = member.GetCustomAttribute<InjectAttribute>(false);
-                    if (inject != null && seen.Add(member.Name))
+                    if (member.IsDefined(typeof(InjectAttribute), false) && seen.Add(member.Name))
                     {
                         PropertyInfo property = member as PropertyInfo;
                         Type memberType = property != null ? property.PropertyType : ((FieldInfo)member).FieldType;
-                        plan.points.Add(new Point { member = member, type = memberType, name = inject.name });
+                        plan.points.Add(new Point { member = member, type = memberType });
                     }
                 }
                 foreach (MethodInfo method in t.GetMethods(Members))
@@ -286,7 +272,6 @@ namespace strange.extensions.injector.impl
         {
             public MemberInfo member;
             public Type type;
-            public object name;
         }
     }
 }

@@ -90,11 +90,6 @@ namespace strange.extensions.signal.impl
             Add(listener);
         }
 
-        public void AddOnce(Action listener)
-        {
-            AddOnceListener(listener);
-        }
-
         public void RemoveListener(Action listener)
         {
             Remove(listener);
@@ -160,11 +155,6 @@ namespace strange.extensions.signal.impl
             Add(listener);
         }
 
-        public void AddOnce(Action<T, U> listener)
-        {
-            AddOnceListener(listener);
-        }
-
         public void RemoveListener(Action<T, U> listener)
         {
             Remove(listener);
@@ -193,11 +183,6 @@ namespace strange.extensions.signal.impl
         public void AddListener(Action<T, U, V, W> listener)
         {
             Add(listener);
-        }
-
-        public void AddOnce(Action<T, U, V, W> listener)
-        {
-            AddOnceListener(listener);
         }
 
         public void RemoveListener(Action<T, U, V, W> listener)

@@ -39,10 +39,12 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
+        /// <summary>Equal when every channel is within a small tolerance of the other's.</summary>
         public static bool operator ==(Color x, Color y)
         {
-            float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
+            const float tolerance = 1e-5f;
+            return Math.Abs(x.r - y.r) < tolerance && Math.Abs(x.g - y.g) < tolerance && Math.Abs(x.b - y.b) < tolerance
+                && Math.Abs(x.a - y.a) < tolerance;
         }
 
         public static bool operator !=(Color x, Color y)
@@ -67,7 +69,7 @@ namespace UnityEngine
 
         public override int GetHashCode()
         {
-            return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
+            return HashCode.Combine(r, g, b, a);
         }
 
         public override string ToString()

@@ -60,7 +60,7 @@ namespace UnityEngine
 
         public override int GetHashCode()
         {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2);
+            return HashCode.Combine(x, y);
         }
 
         public override string ToString()
