@@ -1,7 +1,7 @@
+using strange.extensions.context.impl;
+
 namespace TabTale
 {
-    using strange.extensions.context.impl;
-
     /// <summary>
     /// The start: the context view whose Awake makes the GameContext. The first one is kept across scene loads; one
     /// that a reloaded scene brings along destroys its object before making a context. It must sit on its own root

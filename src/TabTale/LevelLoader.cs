@@ -1,8 +1,8 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 namespace TabTale
 {
-    using UnityEngine;
-    using UnityEngine.SceneManagement;
-
     /// <summary>
     /// Loads the game's scenes, and keeps the rate-us "never show" choice (saved in PlayerPrefs). Every level runs in
     /// the one run scene, which reads the started match's level itself. The single instance is made on first use and

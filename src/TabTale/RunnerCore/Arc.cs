@@ -1,9 +1,9 @@
+using System.Collections.Generic;
+using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine;
+
 namespace TabTale.RunnerCore
 {
-    using System.Collections.Generic;
-    using TabTale.RunnerCore.HollywoodRush;
-    using UnityEngine;
-
     /// <summary>
     /// Lays a line of coins as its own children, in its local space (z along the way, y up), so
     /// the coins follow wherever the arc is placed afterwards: a jump arc over an obstacle, the

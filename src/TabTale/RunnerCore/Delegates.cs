@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore
 {
-    using UnityEngine;
-
     public delegate void VoidDelegate();
     public delegate void IntDelegate(int value);
     public delegate void FloatDelegate(float value);

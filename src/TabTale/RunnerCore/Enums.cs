@@ -1,7 +1,7 @@
+using System;
+
 namespace TabTale.RunnerCore
 {
-    using System;
-
     /// <summary>
     /// The runner's state flags; NONE is contained in every state.
     /// </summary>

@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore
 {
-    using UnityEngine;
-
     public interface ITransformable
     {
         Transform selfTransform { get; }

@@ -1,8 +1,8 @@
+using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine;
+
 namespace TabTale.RunnerCore
 {
-    using TabTale.RunnerCore.HollywoodRush;
-    using UnityEngine;
-
     /// <summary>
     /// Something on the track the runner can stand on, bump into or die against. All obstacles
     /// share one pool, keyed by prefab name under "Obstacles/"; CoreTrack sets the layer, mask and

@@ -1,8 +1,8 @@
+using System.Collections;
+using UnityEngine;
+
 namespace TabTale.RunnerCore
 {
-    using System.Collections;
-    using UnityEngine;
-
     /// <summary>
     /// Anything the runner collects. All pickups share one pool, keyed by prefab name under
     /// "Pickups/"; CoreTrack sets the layer, mask and pool in its Awake.

@@ -1,8 +1,8 @@
+using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine;
+
 namespace TabTale.RunnerCore
 {
-    using TabTale.RunnerCore.HollywoodRush;
-    using UnityEngine;
-
     /// <summary>
     /// An obstacle that acts when an ObstacleTrigger ahead of it sees the runner: the base plays
     /// its animator trigger. Its animation stops with the run (death, third star, end idle) and

@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore
 {
-    using UnityEngine;
-
     /// <summary>
     /// A rail the runner moves on: it runs along its transform's forward, its surface lies at its
     /// transform's height (normal = its up), and its right points to the next lane. CONTROLLER

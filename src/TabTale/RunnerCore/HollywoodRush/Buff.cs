@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using UnityEngine;
-
     /// <summary>
     /// A fan (tourist) by the track: collecting it raises the score multiplier by offset and shows
     /// the avatar's tweet. Tourist prefabs are named "Tourist_&lt;Avatar&gt;_&lt;Left|Right&gt;".

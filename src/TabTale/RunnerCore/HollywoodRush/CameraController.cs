@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using UnityEngine;
-
     /// <summary>
     /// The run camera rig. This object follows the runner (sideways and up smoothly, forward exactly); cameraMover, its
     /// child, holds the camera's offset and leans: toward the new lane on a lane change, lower during a slide. The

@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using UnityEngine;
-
     /// <summary>
     /// The root of a character's selection prefab ("CharacterData/&lt;path&gt;_Selection"); the start screen keeps its
     /// preview model.

@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using UnityEngine;
-
     /// <summary>
     /// A spawn timer measured on game time: the first wait comes from the initial range, each later one from the
     /// cooldown range.

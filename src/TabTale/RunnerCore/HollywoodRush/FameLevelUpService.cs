@@ -1,9 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
+using strange.extensions.signal.impl;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using System.Collections.Generic;
-    using System.Linq;
-    using strange.extensions.signal.impl;
-
     /// <summary>
     /// Fame levels reached since the last check, the reward items granted for them, and the fame bar's fill before
     /// and after (0..1).

@@ -1,8 +1,8 @@
+using TabTale;
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using TabTale;
-    using UnityEngine;
-
     public delegate GameElementData GameElementDataDelegate();
 
     /// <summary>

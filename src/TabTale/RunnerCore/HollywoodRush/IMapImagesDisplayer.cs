@@ -1,7 +1,7 @@
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using UnityEngine;
-
     /// <summary>
     /// Shows a picture at a level of the map.
     /// </summary>

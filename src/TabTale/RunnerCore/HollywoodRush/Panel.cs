@@ -1,8 +1,8 @@
+using System;
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using System;
-    using UnityEngine;
-
     /// <summary>
     /// A part of the in-run UI shown and hidden by switching its root object.
     /// </summary>

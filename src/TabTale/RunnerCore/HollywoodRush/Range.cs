@@ -1,8 +1,8 @@
+using System;
+using UnityEngine;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using System;
-    using UnityEngine;
-
     /// <summary>
     /// A float interval that config rows hold; GetRandom picks a value inside it.
     /// </summary>

@@ -1,9 +1,9 @@
+using System;
+using strange.extensions.command.impl;
+using strange.extensions.signal.impl;
+
 namespace TabTale.RunnerCore.HollywoodRush
 {
-    using System;
-    using strange.extensions.command.impl;
-    using strange.extensions.signal.impl;
-
     /// <summary>
     /// A level was won for the first time; the payload is its number.
     /// </summary>
