@@ -72,10 +72,7 @@ namespace Game.Tests
         {
             StartRun("4");
             Get<ISocialNetworkService>().Login();
-            for (int frame = 0; frame < 30 * 60 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
-            {
-                host.Frame();
-            }
+            WaitForState(LevelUI.State.RUN_OVER);
             host.Wait(2f);
 
             string screen = host.Screen();
@@ -87,10 +84,7 @@ namespace Game.Tests
         public void LeavingARunForTheMapShowsAnInterstitialWithTheMusicPaused()
         {
             StartRun("4");
-            for (int frame = 0; frame < 30 * 60 && LevelUI.instance.state != LevelUI.State.RUN_OVER; frame++)
-            {
-                host.Frame();
-            }
+            WaitForState(LevelUI.State.RUN_OVER);
             host.Wait(2f);
             ILocationManager ads = Get<ILocationManager>();
             bool mutedWhileShown = false;
