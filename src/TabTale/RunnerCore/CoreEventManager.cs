@@ -64,11 +64,12 @@ namespace TabTale.RunnerCore
             // Each delegate starts with a no-op so callers can invoke without a null check.
             gameInitialized = IdleVoid;
 
-            // runWillStart, levelRestart and levelRestartCompleted get no default and stay null
-            // until something subscribes.
+            runWillStart = IdleVoid;
             runStart = IdleVoid;
             runPause = IdleVoid;
             runResume = IdleVoid;
+            levelRestart = IdleVoid;
+            levelRestartCompleted = IdleVoid;
 
             gameSpeedUp = IdleVoid;
             trackZoneChange = IdleVoid;
