@@ -81,8 +81,9 @@ namespace TabTale.RunnerCore
                 gestureDuration += Time.deltaTime;
 
                 // More than 2 changes between neighbouring samples means the pointer moved on at
-                // least 3 recent frames; a finger held still produces no swipe.
-                if (!triggeredGesture && GetAnomaliesCount() > 2)
+                // least 3 recent frames; a finger held still, or moved less than
+                // swipeRecognitionDistance from the press, produces no swipe.
+                if (!triggeredGesture && GetAnomaliesCount() > 2 && (Input.mousePosition - gestureStartPos).magnitude >= swipeRecognitionDistance)
                 {
                     Direction direction = Direction.RIGHT;
                     // The sign comes from net displacement since press, while the axis comes from
@@ -129,7 +130,7 @@ namespace TabTale.RunnerCore
 
                 // Release gets one last chance to recognise a swipe that was not caught while the
                 // button was held.
-                if (!triggeredGesture && GetAnomaliesCount() > 2)
+                if (!triggeredGesture && GetAnomaliesCount() > 2 && (Input.mousePosition - gestureStartPos).magnitude >= swipeRecognitionDistance)
                 {
 
                     Direction direction = Direction.RIGHT;
