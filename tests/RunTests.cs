@@ -172,5 +172,23 @@ namespace Game.Tests
             host.Wait(duration / 2f);
             Assert.DoesNotContain("PowerupBar", host.Screen());
         }
+
+        [Fact]
+        public void ASecondCostumeWhileFlyingLeavesThePlayerNoWiderOnceItEnds()
+        {
+            StartRunPastTheBanner("4");
+            var body = (CapsuleCollider)PlayerController.player.selfCollider;
+            float radius = body.radius;
+
+            // As a costume pickup does, twice, the second while the first still flies.
+            PlayerController.player.powerupManager.ActivatePowerup(Powerup.Type.SUPER_COSTUME, 6f);
+            host.Wait(1f);
+            PlayerController.player.powerupManager.ActivatePowerup(Powerup.Type.SUPER_COSTUME, 6f);
+            Assert.Equal(radius * 2f, body.radius);
+            host.Wait(7f);
+
+            Assert.False(PlayerController.player.playerHasState(PlayerState.FLY));
+            Assert.Equal(radius, body.radius);
+        }
     }
 }

@@ -163,6 +163,7 @@ namespace TabTale.RunnerCore
 			colliderHeightRoll = colliderHeightDefault / 2f;
 			colliderPosDefaultY = ((CapsuleCollider)interactableCollisionDetector._selfCollider).center;
 			colliderPosRollY = colliderPosDefaultY / 2f;
+			colliderRadiusDefault = ((CapsuleCollider)interactableCollisionDetector._selfCollider).radius;
 		}
 
 		protected abstract void AirWalking();
@@ -211,7 +212,7 @@ namespace TabTale.RunnerCore
 			// Removing before adding keeps Fly in the delegate only once if fly is re-entered.
 			updater -= Fly;
 			updater += Fly;
-			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius *= 2f;
+			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius = colliderRadiusDefault * 2f;
 		}
 		protected virtual void Fly()
 		{
@@ -229,7 +230,7 @@ namespace TabTale.RunnerCore
 			skyline.FreeAll();
 
 			updater -= Fly;
-			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius *= 0.5f;
+			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius = colliderRadiusDefault;
 		}
 
 		protected Vector3 sideStep;
@@ -295,6 +296,7 @@ namespace TabTale.RunnerCore
 		protected float colliderHeightRoll;
 		protected Vector3 colliderPosDefaultY;
 		protected Vector3 colliderPosRollY;
+		protected float colliderRadiusDefault;
 
 		public List<Collider> potentialJumpOver = new List<Collider>();
 
@@ -490,6 +492,7 @@ namespace TabTale.RunnerCore
 			_lastJumpCurveEvaluation = 0;
 			
 			updater = CoreEventManager.IdleVoid;
+			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius = colliderRadiusDefault;
 
 			visual.localRotation = Quaternion.Euler(Vector3.zero);
 
