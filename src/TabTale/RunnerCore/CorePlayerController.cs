@@ -139,9 +139,13 @@ namespace TabTale.RunnerCore
 
 			CommonReset();
 
-			// Hooks the swipe handler once per Start. The lambda is never removed, so it keeps
-			// firing after this object is gone.
+			// Hooks the swipe handler once per Start; OnDestroy unhooks it.
 			ProcessInputMobile();
+		}
+		protected override void OnDestroy()
+		{
+			GameTouchKit.instance.SwipeGestureEvent -= swipeGesture;
+			base.OnDestroy();
 		}
 		protected float _runChangeTimer = 5.0f;
 		protected virtual void Update()
@@ -307,6 +311,7 @@ namespace TabTale.RunnerCore
 
 		protected VoidDelegate updater;
 		public CommandDelegate receiveCommand;
+		protected GameTouchKit.SwipeGesture swipeGesture;
 
 		/// <summary>
 		/// Keyboard input. Nothing shown here calls it; a subclass would have to call it every
@@ -330,7 +335,7 @@ namespace TabTale.RunnerCore
 		}
 		protected virtual void ProcessInputMobile()
 		{
-			GameTouchKit.instance.SwipeGestureEvent +=
+			swipeGesture =
 			
 			(Direction direction)
 			=>
@@ -347,6 +352,7 @@ namespace TabTale.RunnerCore
 				if(direction == Direction.DOWN)
 					receiveCommand(PlayerCommands.ROLL);
 			};
+			GameTouchKit.instance.SwipeGestureEvent += swipeGesture;
 		}
 
 		/// <summary>
