@@ -15,10 +15,15 @@ namespace TabTale.RunnerCore
         private void Start()
         {
             btn = gameObject.GetComponent<Button>();
-            // The handlers are never removed here, so the touch kit keeps calling this component
-            // after it is destroyed.
+            // Removed again in OnDestroy, so the touch kit stops calling this component.
             TTouchKit.instance.DragGestureEvent += DisableInteraction;
             TTouchKit.instance.DragGestureEndEvent += EnableInteraction;
+        }
+
+        private void OnDestroy()
+        {
+            TTouchKit.instance.DragGestureEvent -= DisableInteraction;
+            TTouchKit.instance.DragGestureEndEvent -= EnableInteraction;
         }
 
         public void DisableInteraction(Vector3 v, Vector3 u)
