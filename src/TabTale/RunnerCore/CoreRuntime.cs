@@ -289,6 +289,7 @@ namespace TabTale.RunnerCore
         {
             if (_speedUp)
             {
+                updater -= SpeedUpCooldownUpdate;
                 updater += SpeedUpCooldownUpdate;
             }
 
