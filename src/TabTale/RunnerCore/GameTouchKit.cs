@@ -50,6 +50,15 @@ namespace TabTale.RunnerCore
             }
         }
 
+        void Awake()
+        {
+            // One placed in the scene is the instance, so the getter creates none beside it.
+            if (_instance == null)
+            {
+                _instance = this;
+            }
+        }
+
         void Start()
         {
         }
