@@ -139,9 +139,13 @@ namespace TabTale.RunnerCore
 
 			CommonReset();
 
-			// Hooks the swipe handler once per Start. The lambda is never removed, so it keeps
-			// firing after this object is gone.
+			// Hooks the swipe handler once per Start; OnDestroy unhooks it.
 			ProcessInputMobile();
+		}
+		protected override void OnDestroy()
+		{
+			GameTouchKit.instance.SwipeGestureEvent -= swipeGesture;
+			base.OnDestroy();
 		}
 		protected float _runChangeTimer = 5.0f;
 		protected virtual void Update()
@@ -163,6 +167,7 @@ namespace TabTale.RunnerCore
 			colliderHeightRoll = colliderHeightDefault / 2f;
 			colliderPosDefaultY = ((CapsuleCollider)interactableCollisionDetector._selfCollider).center;
 			colliderPosRollY = colliderPosDefaultY / 2f;
+			colliderRadiusDefault = ((CapsuleCollider)interactableCollisionDetector._selfCollider).radius;
 		}
 
 		protected abstract void AirWalking();
@@ -211,7 +216,7 @@ namespace TabTale.RunnerCore
 			// Removing before adding keeps Fly in the delegate only once if fly is re-entered.
 			updater -= Fly;
 			updater += Fly;
-			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius *= 2f;
+			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius = colliderRadiusDefault * 2f;
 		}
 		protected virtual void Fly()
 		{
@@ -229,7 +234,7 @@ namespace TabTale.RunnerCore
 			skyline.FreeAll();
 
 			updater -= Fly;
-			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius *= 0.5f;
+			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius = colliderRadiusDefault;
 		}
 
 		protected Vector3 sideStep;
@@ -295,6 +300,7 @@ namespace TabTale.RunnerCore
 		protected float colliderHeightRoll;
 		protected Vector3 colliderPosDefaultY;
 		protected Vector3 colliderPosRollY;
+		protected float colliderRadiusDefault;
 
 		public List<Collider> potentialJumpOver = new List<Collider>();
 
@@ -305,6 +311,7 @@ namespace TabTale.RunnerCore
 
 		protected VoidDelegate updater;
 		public CommandDelegate receiveCommand;
+		protected GameTouchKit.SwipeGesture swipeGesture;
 
 		/// <summary>
 		/// Keyboard input. Nothing shown here calls it; a subclass would have to call it every
@@ -328,7 +335,7 @@ namespace TabTale.RunnerCore
 		}
 		protected virtual void ProcessInputMobile()
 		{
-			GameTouchKit.instance.SwipeGestureEvent +=
+			swipeGesture =
 			
 			(Direction direction)
 			=>
@@ -345,6 +352,7 @@ namespace TabTale.RunnerCore
 				if(direction == Direction.DOWN)
 					receiveCommand(PlayerCommands.ROLL);
 			};
+			GameTouchKit.instance.SwipeGestureEvent += swipeGesture;
 		}
 
 		/// <summary>
@@ -490,6 +498,7 @@ namespace TabTale.RunnerCore
 			_lastJumpCurveEvaluation = 0;
 			
 			updater = CoreEventManager.IdleVoid;
+			((CapsuleCollider)interactableCollisionDetector._selfCollider).radius = colliderRadiusDefault;
 
 			visual.localRotation = Quaternion.Euler(Vector3.zero);
 
