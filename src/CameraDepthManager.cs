@@ -53,9 +53,14 @@ public class CamDepthController : MonoBehaviour
             return;
         }
 
-        // Keys match by reference, since CamDepthData does not override Equals.
+        // Keys match by reference, since CamDepthData does not override Equals. A camera destroyed
+        // since the save is skipped here and dropped below.
         foreach (KeyValuePair<CamDepthData, CamDepthData> cd in savedStates[savedStates.Count - 1].cameras)
         {
+            if (cd.Key.camera == null)
+            {
+                continue;
+            }
             cd.Key.active = cd.Value.active;
             cd.Key.UpdateCamera();
         }
@@ -77,7 +82,10 @@ public class CamDepthController : MonoBehaviour
     {
         for (int i = 0; i < permaCams.Count; i++)
         {
-           permaCams[i].active = permaCams[i].camera.gameObject.activeInHierarchy;
+           if (permaCams[i].camera != null)
+           {
+               permaCams[i].active = permaCams[i].camera.gameObject.activeInHierarchy;
+           }
         }
     }
 
@@ -109,7 +117,10 @@ public class CamDepthController : MonoBehaviour
 
         for(int i = 0; i < permaCams.Count; i++)
         {
-            permaCams[i].camera.gameObject.SetActive(false);
+            if (permaCams[i].camera != null)
+            {
+                permaCams[i].camera.gameObject.SetActive(false);
+            }
         }
 
         // Subscribing after the switch-off loop keeps the new cameras out of that loop.
