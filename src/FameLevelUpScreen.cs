@@ -80,6 +80,10 @@ public class FameLevelUpScreen : TabTale.GameView
 	
 	public void Show(int newLevel, string title, string flavor, List<ItemConfigData> rewards, int levelsGained)
 	{
+		if (starDoingRoutine != null)
+		{
+			RoutineManager.Core.destroyRoutine(starDoingRoutine);
+		}
 		if (screenTween != null)
 		{
 			RoutineManager.Core.destroyRoutine(screenTween);
@@ -176,6 +180,11 @@ public class FameLevelUpScreen : TabTale.GameView
 		base.OnDestroy();
 		screenActive = false;
 		backButtonManager.RemoveBackButtonHandler (OnButtonBackAndroid);	// Handle with removal.
+		// The routines run outside this object, so a destroy that skips Close stops them here.
+		if (starDoingRoutine != null)
+			RoutineManager.Core.destroyRoutine(starDoingRoutine);
+		if (screenTween != null)
+			RoutineManager.Core.destroyRoutine(screenTween);
 	}
 	
 	/// <summary>
