@@ -42,9 +42,7 @@ public class LeaderboardsExpandScript : MonoBehaviour {
 
 	public void setExpandable (bool expa) {
 		expandable = expa;
-		if (!expandable) {
-			Arrow.SetActive (false);
-		}
+		Arrow.SetActive (expandable);
 	}
 	
 	// Update is called once per frame
@@ -92,6 +90,7 @@ public class LeaderboardsExpandScript : MonoBehaviour {
 	/// Snaps the panel shut straight away, with no animation.
 	/// </summary>
 	public void CheckSize() {
+		autoExpand = false;
 		if (expanded) {
 			Arrow.transform.localScale = new Vector3 (1f, 1f, 1f);
 			expanded = false;
