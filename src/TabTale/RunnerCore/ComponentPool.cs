@@ -181,7 +181,7 @@ namespace TabTale.RunnerCore
             foreach (KeyValuePair<string, PoolBuffer> kvp in _pool)
             {
                 // Head is the top free index, so the free count is Head + 1.
-                result += string.Format("\n{0} - {1}", kvp.Key, kvp.Value.Head);
+                result += string.Format("\n{0} - {1}", kvp.Key, kvp.Value.Head + 1);
             }
 
             return result;
