@@ -182,9 +182,13 @@ public class FameLevelUpScreen : TabTale.GameView
 		backButtonManager.RemoveBackButtonHandler (OnButtonBackAndroid);	// Handle with removal.
 		// The routines run outside this object, so a destroy that skips Close stops them here.
 		if (starDoingRoutine != null)
+		{
 			RoutineManager.Core.destroyRoutine(starDoingRoutine);
+		}
 		if (screenTween != null)
+		{
 			RoutineManager.Core.destroyRoutine(screenTween);
+		}
 	}
 	
 	/// <summary>
