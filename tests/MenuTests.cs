@@ -110,6 +110,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASecondSlapOfTheFameLevelNumberEndsAtItsNormalSize()
+        {
+            FirstLaunch();
+            OpenMap();
+            Transform number = GameObject.Find("MapFameBar").GetComponent<FameBar>().fameLevelNum.transform;
+            // The L key slaps the number, here a second time before the first slap has ended.
+            for (int press = 0; press < 2; press++)
+            {
+                Input.SetKey(KeyCode.L, true);
+                host.Frame();
+                Input.SetKey(KeyCode.L, false);
+                host.Wait(0.2f);
+            }
+            host.Wait(1f);
+
+            Assert.Equal(Vector3.one, number.localScale);
+        }
+
+        [Fact]
         public void TwentyEdgarsOpenTheFirstGateShortOfStars()
         {
             // Ten stars, short of the gate's twenty.

@@ -178,6 +178,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 			}
 			
 			glowRoot.gameObject.SetActive(false);
+			// The width is restored so the next glow starts from the same size.
+			deltaSize.x = startSizeX;
+			glowImage.rectTransform.sizeDelta = deltaSize;
 		}
 		
 		
@@ -251,7 +254,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				RoutineManager.Core.flushRoutine(levelNumTween);
 			}
 			
-			RoutineManager.Core.startRoutine(LevelNumberSlapRoutine());
+			levelNumTween = RoutineManager.Core.startRoutine(LevelNumberSlapRoutine());
 		}
 		
 		IEnumerable LevelNumberSlapRoutine()
