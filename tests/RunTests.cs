@@ -68,6 +68,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStarReachedWhileTheObjectiveBannerIsUpLetsTheBannerCloseItself()
+        {
+            // Level 5's first star is one use of the magnet, put 3 units ahead as the banner opens.
+            StartRun("5");
+            WaitForState(LevelUI.State.OBJECTIVE);
+            Pickup magnet = Pickup.Create("POW_Magnet");
+            magnet.ResetFromPool();
+            magnet.transform.parent = Track.currentSegmentData.rootObject;
+            magnet.transform.position = PlayerController.player.transform.position + Vector3.forward * 3f;
+            host.Wait(0.5f);
+            Assert.True(LevelUI.instance.objectiveProgressBar.isStarAchieved);
+
+            host.Wait(3f);
+
+            Assert.Equal(LevelUI.State.RUN, LevelUI.instance.state);
+            Assert.False(LevelUI.instance.objectiveProgressBar.banner.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ARestartBeforeAnyRunHasEndedGoesBackToTheStart()
+        {
+            StartRunPastTheBanner("4");
+
+            // The run-end screen's try again, here from a run that has not ended.
+            LevelUI.instance.ButtonRestart();
+
+            Assert.Equal(LevelUI.State.START, LevelUI.instance.state);
+            WaitForState(LevelUI.State.RUN);
+        }
+
+        [Fact]
         public void RevivesCostMoreEachTimeUntilTheLimitEndsTheRun()
         {
             StartRunPastTheBanner("4");

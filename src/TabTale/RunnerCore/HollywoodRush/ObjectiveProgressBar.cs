@@ -292,9 +292,10 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             starReached.gameObject.SetActive(true);
             starReached.localScale = Vector3.one * 0.1f;
-            // Replaces the whole updater chain, so any banner or slow-down handler attached at
-            // that moment is dropped.
-            updater = LabelUpdater;
+            // Joins the updater chain, so a banner or slow-down handler attached at that moment
+            // keeps running.
+            updater -= LabelUpdater;
+            updater += LabelUpdater;
         }
 
         void LabelUpdater()
@@ -305,7 +306,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             if (_labelTimer <= 0)
             {
                 _labelTimer = 3;
-                updater = CoreEventManager.IdleVoid;
+                updater -= LabelUpdater;
                 starReached.gameObject.SetActive(false);
             }
         }
@@ -370,8 +371,8 @@ namespace TabTale.RunnerCore.HollywoodRush
             selfRectTransform.anchoredPosition = Vector2.zero;
             progress.color = (state == RunEndScreen.State.WIN ? win : lose);
 
-            // The Shadow components are cached on the first run end. OnLevelReset reads this
-            // cache, so it expects a run end to have happened before it.
+            // The Shadow components are cached on the first run end. Before it OnLevelReset finds
+            // no cache and nothing disabled.
             if (_progressEffects == null)
             {
                 _progressEffects = progress.GetComponents<Shadow>();
@@ -428,7 +429,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             progress.color = Color.white;
 
-            for (int i = 0, l = _progressEffects.Length; i < l; i++)
+            for (int i = 0, l = _progressEffects == null ? 0 : _progressEffects.Length; i < l; i++)
             {
                 Shadow effect = _progressEffects[i];
                 effect.enabled = true;
