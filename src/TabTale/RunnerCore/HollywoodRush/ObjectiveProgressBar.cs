@@ -200,8 +200,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         }
 
         /// <summary>
-        /// Returns null for objective types or powerup types with no case here. The
-        /// coin-using-powerup branch has no SHOES case.
+        /// Returns null for objective types or powerup types with no case here.
         /// </summary>
         public Sprite GetObjectiveIcon()
         {
@@ -271,6 +270,9 @@ namespace TabTale.RunnerCore.HollywoodRush
                             break;
                         case Powerup.Type.MAGNET:
                             icon = powerupCoinMagnet;
+                            break;
+                        case Powerup.Type.SHOES:
+                            icon = powerupCoinRocket;
                             break;
                     }
                     break;
