@@ -241,9 +241,11 @@ namespace TabTale.RunnerCore.HollywoodRush {
                 UnityEngine.Debug.Log("nema obdzektiva");
             }
 			
-			// Tutorial levels show the street zone background and leave the other zones untouched.
+			// Tutorial levels show the street zone background alone.
 			if(levelData.startingZone == TrackSegmentZone.TUTORIAL)
 			{
+					for(int i = 0; i < Zones.Length; i++)
+						Zones[i].gameObject.SetActive(false);
 					Zones[(int)TrackSegmentZone.STREET].gameObject.SetActive(true);
 			}
 			else
@@ -297,7 +299,7 @@ namespace TabTale.RunnerCore.HollywoodRush {
             int levelStars = 0;
             if (levelId != null)
             {
-                levelStars = levelStateModel.GetLevelProgress(levelId, Objective.ProgressType.OBJECTIVE_STARS).value;
+                levelStars = playerState.GetLevelStars(levelId);
             }
 
             int starCount = stars.Length;
@@ -345,7 +347,7 @@ namespace TabTale.RunnerCore.HollywoodRush {
                 {
                     stars[i].Fill(1);
                 }
-                stars[2].Fill((float)(currentProgress - objectiveDesc.twoStarAmount)/(float)(objectiveDesc.threeStarAmount - objectiveDesc.twoStarAmount));
+                stars[2].Fill(0);
             }
             else if(currentProgress >= objectiveDesc.oneStarAmount)
             {
