@@ -363,8 +363,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 
                 case GameElementType.Item:
                     var itemdef = itemConfigModel.GetItem(content.key);
-                    // Only currency items set the label and prefab here. The displayed amount
-                    // comes from the item definition's quantity, not from content.value.
+                    // Only currency items set the label here, other items only their prefab, named
+                    // after the key as for state rewards. The displayed amount comes from the item
+                    // definition's quantity, not from content.value.
                     if (itemdef.itemType == ItemType.Currency)
                     {
                         currencyType = (Currency.Type)Enum.Parse(typeof(Currency.Type), itemdef.itemTypeKey);
@@ -375,6 +376,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                         textSuffix = FormatUtility.GetCurrencyName(currencyType, itemdef.quantity);
                         name.text = textPrefix + textAmount + textSuffix;
                     }
+                    else itemConfigID = content.key + "_Unlock";
                     break;
 
                 case GameElementType.State:
