@@ -82,7 +82,9 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             int index = mapManager.lastFoundLevel;
             // Wins every level from lastFoundLevel through 100, whatever the real level count. Any
-            // lastFoundLevel below 1 starts the loop at that index.
+            // lastFoundLevel below 1, including the -1 left by CheatClear, starts at level 1.
+            if (index < 1)
+                index = 1;
             int last = 100;
             for (int i = index; i <= last; ++i)
                 CheatSetLevel(mapManager.gameObject.GetComponent<MapLevelsManager>().levelName(i), 3, MatchStatus.Won);
