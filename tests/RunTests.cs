@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Play;
 using TabTale;
@@ -153,6 +154,29 @@ namespace Game.Tests
 
             Assert.Equal(LevelUI.State.START, LevelUI.instance.state);
             Assert.False(PlayerController.player.playerHasState(PlayerState.JUMP));
+        }
+
+        [Fact]
+        public void AnUpgradesDecimalDurationReadsTheSameUnderACommaCulture()
+        {
+            FirstLaunch();
+            Get<InventoryStateModel>().IncreaseQuantity("Magnet0", 1);
+            Get<InventoryStateModel>().SetItemInUse("Magnet0");
+            Get<ItemConfigModel>().GetItem("Magnet0").properties.Find(p => p.id == "duration").value = "12.5";
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Get<MatchStateModel>().StartMatchInLevel("4");
+                SceneManager.LoadScene("Game");
+                WaitForState(LevelUI.State.RUN);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(12.5f, GameRuntime.Runtime.GetPowerupDuration(Powerup.Type.MAGNET));
         }
 
         [Fact]

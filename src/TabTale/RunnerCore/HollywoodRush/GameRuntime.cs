@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -216,7 +217,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                     EnableDouble();
                     _doubleDuration =
                         float.Parse(
-                            inventory.itemConfigModel.GetItem(items[i].itemConfigId).properties.FirstOrDefault(x => x.id == "duration").value);
+                            inventory.itemConfigModel.GetItem(items[i].itemConfigId).properties.FirstOrDefault(x => x.id == "duration").value, CultureInfo.InvariantCulture);
                 }
                 else
                     if (items[i].category == "MAGNET")
@@ -225,7 +226,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                         _magnetDuration =
                             float.Parse(
                                 inventory.itemConfigModel.GetItem(items[i].itemConfigId).properties.FirstOrDefault(x => x.id == "duration")
-                                    .value);
+                                    .value, CultureInfo.InvariantCulture);
                     }
                     else
                         if (items[i].category == "SUPERGIRL")
@@ -234,7 +235,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                             _costumeDuration =
                                 float.Parse(
                                     inventory.itemConfigModel.GetItem(items[i].itemConfigId).properties.FirstOrDefault(
-                                        x => x.id == "duration").value);
+                                        x => x.id == "duration").value, CultureInfo.InvariantCulture);
                         }
                         else
                             if (items[i].category == "BOUNCY_SHOES")
@@ -243,7 +244,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                                 _shoesDuration =
                                     float.Parse(
                                         inventory.itemConfigModel.GetItem(items[i].itemConfigId).properties.FirstOrDefault(
-                                            x => x.id == "duration").value);
+                                            x => x.id == "duration").value, CultureInfo.InvariantCulture);
                             }
                             else
                                 if (items[i].category == "FAME_BOOSTER")
@@ -252,7 +253,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                                     _fameBoostDuration =
                                         float.Parse(
                                             inventory.itemConfigModel.GetItem(items[i].itemConfigId).properties.FirstOrDefault(
-                                                x => x.id == "duration").value);
+                                                x => x.id == "duration").value, CultureInfo.InvariantCulture);
                                 }
                                 else
                                     if (items[i].itemConfigId == "PermaDoubleCoin")
