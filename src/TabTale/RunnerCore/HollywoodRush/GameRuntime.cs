@@ -159,7 +159,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         public float magnetForce { get { return _magnetForce; } }
         public float bubbleBounceHeight { get { return _bubbleBounceHeight; } }
         public float bubbleBounceDuration { get { return _bubbleBounceDuration; } }
-        public float bubbleCoinWaitTime { get { return 0.0f; } }
+        public float bubbleCoinWaitTime { get { return _bubbleCoinWaitTime; } }
         public float shoesJumpHeightModifier { get { return _shoesJumpHeightModifier; } }
         public float shoesJumpDurationModifier { get { return _shoesJumpDurationModifier; } }
         public float fameBoostDuration { get { return _fameBoostDuration; } }
