@@ -13,6 +13,8 @@ namespace TabTale.RunnerCore.HollywoodRush
         protected bool _isSubscribed = false;
 
         List<T> _movables = new List<T>();
+        // The movables a death stopped, kept for the revive that hides them.
+        List<T> _stopped = new List<T>();
 
         public Mover()
         {
@@ -91,6 +93,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
         void OnPlayerDeath(PlayerController player)
         {
+            _stopped.AddRange(_movables);
             StopAll();
             // Removing before adding keeps a single revive handler when several deaths happen
             // before a revive.
@@ -102,21 +105,23 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             GameEventManager.Events.playerRevive -= OnPlayerRevive;
 
-            // After a revive, stopped movables are hidden instead of restarted, and the list is
-            // emptied.
-            foreach (var movable in _movables)
+            // After a revive, the movables stopped at death are hidden instead of restarted, and
+            // the lists are emptied.
+            foreach (var movable in _stopped)
             {
                 movable.Clear();
             }
 
+            _stopped.Clear();
             _movables.Clear();
         }
 
         void OnLevelRestart()
         {
-            // A restart drops any pending revive handler so an old death cannot clear the new
-            // run's movables.
+            // A restart drops any pending revive handler and the movables it would hide, so an old
+            // death cannot clear the new run's movables.
             GameEventManager.Events.playerRevive -= OnPlayerRevive;
+            _stopped.Clear();
         }
 
         void OnStarAchieved(int milestone)
