@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using TabTale;
 using TabTale.RunnerCore;
@@ -107,6 +108,27 @@ namespace Game.Tests
 
             Assert.False(magnet.gameObject.activeSelf);
             Assert.Equal(PowerupHandler.State.Active, player.powerupManager.handlers[Powerup.Type.MAGNET].state);
+        }
+
+        [Fact]
+        public void ShoesPickedUpAgainWhileActiveKeepTheMagnetFieldOnTheRunner()
+        {
+            StartRun("4", "BouncyShoes0");
+            PowerupManager powerups = PlayerController.player.powerupManager;
+            var field = (CapsuleCollider)powerups.selfCollider;
+            var centres = new List<Vector3>();
+            for (int pickup = 0; pickup < 2; pickup++)
+            {
+                Pickup shoes = Pickup.Create("POW_Shoes");
+                shoes.ResetFromPool();
+                shoes.transform.parent = Track.currentSegmentData.rootObject;
+                shoes.transform.position = PlayerController.player.transform.position + Vector3.forward * 3f;
+                host.Wait(0.5f);
+                Assert.Equal(PowerupHandler.State.Active, powerups.handlers[Powerup.Type.SHOES].state);
+                centres.Add(field.center);
+            }
+
+            Assert.Equal(centres[0], centres[1]);
         }
     }
 }

@@ -160,8 +160,6 @@ namespace Game.Tests
         public void AnUpgradesDecimalDurationReadsTheSameUnderACommaCulture()
         {
             FirstLaunch();
-            Get<InventoryStateModel>().IncreaseQuantity("Magnet0", 1);
-            Get<InventoryStateModel>().SetItemInUse("Magnet0");
             Get<ItemConfigModel>().GetItem("Magnet0").properties.Find(p => p.id == "duration").value = "12.5";
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");

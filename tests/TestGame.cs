@@ -78,10 +78,15 @@ namespace Game.Tests
             host.Wait(2f);
         }
 
-        /// <summary>First launch, then the given level from its start to the running state.</summary>
-        protected void StartRun(string level)
+        /// <summary>First launch, then the given level from its start to the running state, with an upgrade in use if given.</summary>
+        protected void StartRun(string level, string upgrade = null)
         {
             FirstLaunch();
+            if (upgrade != null)
+            {
+                Get<InventoryStateModel>().IncreaseQuantity(upgrade, 1);
+                Get<InventoryStateModel>().SetItemInUse(upgrade);
+            }
             Get<MatchStateModel>().StartMatchInLevel(level);
             SceneManager.LoadScene("Game");
             WaitForState(LevelUI.State.RUN);

@@ -164,9 +164,10 @@ namespace TabTale.RunnerCore.HollywoodRush
         public void SetShoesCollider()
         {
             _capsuleCollider.height = GameRuntime.Runtime.magnetRadius;
-            // Lowers the centre by half the new height minus 0.6. For example, with a magnetRadius
-            // of 4 the centre drops by 1.4 along the player's up axis.
-            _capsuleCollider.center -= _selfTransform.up * (GameRuntime.Runtime.magnetRadius * 0.5f - 0.6f);
+            // Puts the centre half the new height minus 0.6 below the resting zero centre, however
+            // often it is called. For example, with a magnetRadius of 4 the centre sits 1.4 down
+            // the player's up axis.
+            _capsuleCollider.center = -_selfTransform.up * (GameRuntime.Runtime.magnetRadius * 0.5f - 0.6f);
         }
 
         public override void CollisionEnter (Collider detector, Collider other)
