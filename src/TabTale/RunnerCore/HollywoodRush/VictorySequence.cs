@@ -32,7 +32,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		void Start()
 		{
-			// Star progress can start the cutscene, and a level restart hides it.
+			// Star progress can start the cutscene, and a level restart stops and hides it.
 			GameEventManager.Events.objectiveStarReached += OnStarAchieved;
 			CoreEventManager.Events.levelRestart += OnLevelRestart;
 		}
@@ -72,7 +72,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void OnLevelRestart()
 		{
+			// A running sequence is stopped so it neither shows again nor ends the new run, and the
+			// camera controller it disabled is turned back on.
+			if (victoryRoutineNode != null)
+				RoutineManager.Core.destroyRoutine (victoryRoutineNode);
 			holder.gameObject.SetActive (false);
+			camController.gameObject.SetActive (true);
 		}
 
 		public void PlayVictory()
