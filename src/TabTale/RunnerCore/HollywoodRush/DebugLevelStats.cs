@@ -45,6 +45,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 			CoreEventManager.Events.runStart += OnRunStart;
 		}
 
+		void OnDestroy()
+		{
+			GameEventManager.Events.segmentChanged -= OnSegmentChanged;
+			CoreEventManager.Events.runStart -= OnRunStart;
+		}
+
 		void Update()
 		{
 			// The "##.#" format prints nothing before the point for values under 1, so 0.5 shows

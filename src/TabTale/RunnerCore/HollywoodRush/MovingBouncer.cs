@@ -63,6 +63,18 @@ namespace TabTale.RunnerCore.HollywoodRush
             GameEventManager.Events.endIdle += Stop;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (GameEventManager.Events != null)
+            {
+                GameEventManager.Events.playerDeath -= OnPlayerDeath;
+                GameEventManager.Events.objectiveStarReached -= OnStarAchieved;
+                GameEventManager.Events.endIdle -= Stop;
+                GameEventManager.Events.playerRevive -= OnPlayerRevive;
+            }
+        }
+
         void Update()
         {
             updater();

@@ -91,6 +91,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		protected override void OnDestroy() {
 			player	= null;
+			Unsubscribe();
+			GameEventManager.Events.tutorialCommandFilter	-= SetTutorialFilterCommand;
 			base.OnDestroy();
 		}
 

@@ -36,6 +36,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			CoreEventManager.Events.levelRestart += OnLevelRestart;
 		}        
+
+		private void OnDestroy()
+		{
+			CoreEventManager.Events.levelRestart -= OnLevelRestart;
+		}
         		
 		/// <summary>
 		/// Counts down waitDuration once, then raises runStart and unsubscribes, so it fires once
