@@ -24,8 +24,8 @@ namespace TabTale.RunnerCore.HollywoodRush
             Show();
             _head = 0;
             image.color = colors[_head];
-            // Four colours over 2 seconds gives 0.5 seconds per step.
-            _stepDuration = fadeDuration / colors.Length;
+            // Four colours make three steps, so over 1.5 seconds each step takes 0.5 seconds.
+            _stepDuration = fadeDuration / (colors.Length - 1);
             _timeStamp = Time.unscaledTime + _stepDuration;
         }
 

@@ -115,7 +115,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			if (tipIndex >= 0 && tipIndex < GameRuntime.Runtime.currentLevelConfig.tips.Count)
 			{
 				msg = GameRuntime.Runtime.currentLevelConfig.tips[tipIndex];
-				EnterShowState(msg);
+				EnterShowState("TEMP", msg);
 			}
 		}
 		

@@ -1041,7 +1041,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                     MasterAudio.PlaySound(isMale ? "death_body_boy" : "girl_death");
 					break; 		
 				case DeathType.SLIDE:
-					MasterAudio.PlaySound(isMale ? "death_head_boy" : "death_body_girl");
+					MasterAudio.PlaySound(isMale ? "death_head_boy" : "death_head_girl");
 					break; 		
 				case DeathType.SPLAT:
 					MasterAudio.PlaySound(isMale ? "death_hit_screen_boy" : "death_hit_screen_girl");
@@ -1185,12 +1185,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 		    this.blackboardedPitch = 1f;
 			float direction = 0f;
 			if (state.Has(PlayerState.TURNING_LEFT)) {
-				// Goes back through receiveCommand, so the reverse turn follows StartCommandTurn's
-				// reverse-turn handling.
-				receiveCommand(PlayerCommands.TURN_RIGHT);
+				// Goes through ReceiveCommand, past the tutorial's filter, so the reverse turn
+				// follows StartCommandTurn's reverse-turn handling.
+				ReceiveCommand(PlayerCommands.TURN_RIGHT);
 				direction = -1f;
 			} else if (state.Has(PlayerState.TURNING_RIGHT)) {
-				receiveCommand(PlayerCommands.TURN_LEFT);
+				ReceiveCommand(PlayerCommands.TURN_LEFT);
 				direction = 1f;
 			}
 

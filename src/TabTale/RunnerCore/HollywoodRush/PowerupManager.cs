@@ -234,8 +234,8 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             get
             {
-                // The double-stars collider takes priority while it is enabled.
-                if (doubleFieldDetector._selfCollider.enabled) return doubleFieldDetector._selfCollider;
+                // The double-stars collider takes priority while its field is active.
+                if (doubleFieldDetector.gameObject.activeSelf) return doubleFieldDetector._selfCollider;
                 return magnetFieldDetector._selfCollider;
             }
         }
