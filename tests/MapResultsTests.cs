@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using DarkTonic.MasterAudio;
 using Play;
@@ -78,6 +79,22 @@ namespace Game.Tests
             string screen = host.Screen();
             Assert.Contains("Name: Me\nScore: " + GameRuntime.Runtime.totalScore + "\n", screen);
             Assert.Single(Regex.Matches(screen, "Name: Me"));
+        }
+
+        [Fact]
+        public void AScoresAnswerDuringThePlayersPhotoDownloadLeavesOneMeRow()
+        {
+            FirstLaunch();
+            Get<ISocialNetworkService>().Login();
+            OpenMap();
+            host.Execute("tap Level1");
+            host.Wait(1f);
+
+            GameObject.Find("LevelBoard").GetComponent<MapPlayerLeaderboardView>().CheckLoginAndShowleaderboard(1);
+            Get<RelationshipsScoresUpdateSignal>().Dispatch(new HashSet<string> { "1" });
+            host.Wait(1f);
+
+            Assert.Single(Regex.Matches(host.Screen(), "Name: Me"));
         }
 
         [Fact]

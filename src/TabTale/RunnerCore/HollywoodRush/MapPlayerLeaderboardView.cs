@@ -74,6 +74,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		/// Rows are rebuilt on every refresh; the list is cleared before each new build.
 		/// </summary>
 		private List<FBFriendListElement> meAndFriendsItems = new List<FBFriendListElement>(30);
+
+		private Coroutine showRoutine;
 		
 		/// <summary>
 		/// Logged in: ask for fresh scores and redraw when they arrive. Logged out: wait for login.
@@ -138,13 +140,23 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 			int count = relationshipStateModel.GetFriendCount();
 
+			// A build still waiting on the player's photo is stopped, and its rows not yet placed
+			// under parent go with it.
+			if (showRoutine != null)
+			{
+				StopCoroutine(showRoutine);
+			}
+			foreach (FBFriendListElement item in meAndFriendsItems)
+			{
+				Destroy(item.gameObject);
+			}
 			meAndFriendsItems.Clear();
 
 			// Inertia stays off while rows are rebuilt and comes back on just before scrolling to
 			// the player.
 			scrollRect.inertia = false;
 
-			StartCoroutine(ShowFBFriendsLeaderboard(ids, level));
+			showRoutine = StartCoroutine(ShowFBFriendsLeaderboard(ids, level));
 			
 			Debug.Log("MapPlayerLeaderboardView: Showing FB friends leaderboard panel for level " + level + string.Empty);
 		}
