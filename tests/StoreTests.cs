@@ -26,6 +26,15 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>A store that fails every purchase with an error.</summary>
+        private class FailingStore : IStoreManager, IPromise<BuyItemResult>
+        {
+            public IPromise<BuyItemResult> BuyItem(string itemConfigId) { return this; }
+            public IPromise<BuyItemResult> BuyItemGroup(string itemGroupConfigId) { return this; }
+            public void Done(Action<BuyItemResult> onResolved) { }
+            public void Done(Action<BuyItemResult> onResolved, Action<Exception> onRejected) { onRejected(new Exception("store error")); }
+        }
+
         /// <summary>The store's billing replaced by the test's own.</summary>
         private static TestBilling UseTestBilling()
         {
@@ -57,6 +66,22 @@ namespace Game.Tests
             }
             Assert.Equal(1000 + 5000 + 10000, Coins);
             Assert.Equal(20 + 50, Edgars);
+        }
+
+        [Fact]
+        public void AStoreErrorTakesTheContactingOverlayDown()
+        {
+            FirstLaunch();
+            OpenMap();
+            host.Execute("tap ShopButton");
+            host.Execute("tap StoreTab");
+            TTShop.instance.storeManager = new FailingStore();
+
+            foreach (string button in new[] { "PermaDoubleButton", "StoreListItem (Heap of Coins)/PackBuyButton", "StoreListItem (Starter Pack)/PackBuyButton" })
+            {
+                Assert.True(host.Tap(button));
+                Assert.DoesNotContain("ContactingStore", host.Screen());
+            }
         }
 
         [Fact]

@@ -818,6 +818,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 			storeManager.BuyItem(icd.id).Done(delegate(BuyItemResult result)
 			{
 				OnIAPStoreItemResolved(result, icd);
+			}, delegate
+			{
+				ContactingStorePanel.gameObject.SetActive(false);
 			});
 		}
 
@@ -881,6 +884,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 			storeManager.BuyItemGroup(igcd.id).Done(delegate(BuyItemResult result)
 			{
 				OnIAPStoreItemResolved(result, igcd);
+			}, delegate
+			{
+				ContactingStorePanel.gameObject.SetActive(false);
 			});
 		}
 
@@ -1314,6 +1320,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 					OnResolvedPermaDoubleUpgrade(result);
 				}, delegate
 				{
+					ContactingStorePanel.gameObject.SetActive(false);
 					Debug.LogWarning("DEBUG>>>> FailedResolve perma double");
 				});
 			}
