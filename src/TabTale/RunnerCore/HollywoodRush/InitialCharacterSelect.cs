@@ -201,13 +201,14 @@ namespace TabTale.RunnerCore.HollywoodRush
         #region Button handlers
         public void onGirlClickHandler()
         {
-            // Selection is ignored while a model sync runs, but every control is still disabled.
+            // Selection is ignored while a model sync runs, and the controls stay enabled for a
+            // later press.
             if (allowProgress){
                 MasterAudio.PlaySound("menu_press");
                 SetInInventoryPlayerChar(girlID);
                 deltaDNAManagerEvents.InitialCharacterSelectEvent(girlConfigData.name);
+                DisableAllSelectables();
             }
-            DisableAllSelectables();
         }
 
         public void onBoyClickHandler()
@@ -217,8 +218,8 @@ namespace TabTale.RunnerCore.HollywoodRush
                 MasterAudio.PlaySound("menu_press");
                 SetInInventoryPlayerChar(boyID);
                 deltaDNAManagerEvents.InitialCharacterSelectEvent(boyConfigData.name);
+                DisableAllSelectables();
             }
-            DisableAllSelectables();
         }
         #endregion
 
