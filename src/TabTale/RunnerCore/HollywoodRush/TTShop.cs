@@ -1273,6 +1273,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 			networkCheck.networkConnectionChangedSignal.RemoveListener(OnGotInternetConnection);
 			backButtonManager.RemoveBackButtonHandler(OnButtonBackTapAndroid);
 			unlockScreenCompletedSignal.RemoveListener(UpdateShopAfterUnlock);
+			TTouchKit.instance.DragGestureEvent -= OnDragGesture;
+			TTouchKit.instance.DragGestureEndEvent -= OnDragEnd;
 		}
 
 		public void InitPermaDouble()
