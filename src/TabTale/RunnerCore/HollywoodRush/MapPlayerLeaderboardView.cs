@@ -152,8 +152,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			}
 			meAndFriendsItems.Clear();
 
-			// Inertia stays off while rows are rebuilt and comes back on just before scrolling to
-			// the player.
+			// Inertia stays off while rows are rebuilt and comes back on once they are placed.
 			scrollRect.inertia = false;
 
 			showRoutine = StartCoroutine(ShowFBFriendsLeaderboard(ids, level));
@@ -299,6 +298,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				}
 			}
 			
+			scrollRect.inertia = true;
 		    // scroll to my position
 			if (meIndex > -1)
 			{
@@ -317,7 +317,6 @@ namespace TabTale.RunnerCore.HollywoodRush
 					    position = countFriends * 143f - screenSize;
 					}
 					
-					scrollRect.inertia = true;
 					// Waits one frame so the layout settles before the content is placed.
 					yield return null;
 
