@@ -108,7 +108,8 @@ namespace TabTale.RunnerCore.HollywoodRush
                         if (jackpot != null)
                         {
                             jackpotAmount.text = FormatUtility.GetCommaFormatedPrice(config.quantity.ToString()) + " COINS!";
-                            jackpotDesc.text = config.properties.FirstOrDefault(x => x.id == "Desc").value;
+                            var desc = config.properties.FirstOrDefault(x => x.id == "Desc");
+                            jackpotDesc.text = desc == null ? string.Empty : desc.value;
                         }
 
                         var inPrizeList = config.properties.FirstOrDefault(x => x.id == "InPrizeList");
@@ -249,6 +250,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
         public void Set(Sprite icon, string text)
         {
+            root.gameObject.SetActive(true);
             if (icon != null)
                 this.icon.sprite = icon;
 
