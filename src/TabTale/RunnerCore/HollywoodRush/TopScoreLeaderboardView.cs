@@ -162,6 +162,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				needsDisplay = true;
 				return;
 			}
+			needsDisplay = false;
 
 			backButtonManager.AddBackButtonHandler (HandleBackButton);
 
