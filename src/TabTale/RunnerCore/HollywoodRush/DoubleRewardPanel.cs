@@ -41,8 +41,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 
 
-        protected void Awake()
+        protected override void Awake()
         {
+           base.Awake();
            // Registered in Awake, so the handler exists before Start runs.
            backButtonManager.AddBackButtonHandler(HandleBackButton);
         }
@@ -126,6 +127,12 @@ namespace TabTale.RunnerCore.HollywoodRush
             MasterAudio.PlaySound("menu_back");
             backButtonManager.RemoveBackButtonHandler(HandleBackButton);
             Destroy(DoubleRewardScreenObj, 0.2f);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            rewardedAdResultSignal.RemoveListener(CollectDoubleReward);
         }
 
         public void OnVideoWatchClickButton()
