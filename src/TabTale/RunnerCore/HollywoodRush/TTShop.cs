@@ -818,6 +818,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 			storeManager.BuyItem(icd.id).Done(delegate(BuyItemResult result)
 			{
 				OnIAPStoreItemResolved(result, icd);
+			}, delegate
+			{
+				ContactingStorePanel.gameObject.SetActive(false);
 			});
 		}
 
@@ -881,6 +884,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 			storeManager.BuyItemGroup(igcd.id).Done(delegate(BuyItemResult result)
 			{
 				OnIAPStoreItemResolved(result, igcd);
+			}, delegate
+			{
+				ContactingStorePanel.gameObject.SetActive(false);
 			});
 		}
 
@@ -1267,6 +1273,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 			networkCheck.networkConnectionChangedSignal.RemoveListener(OnGotInternetConnection);
 			backButtonManager.RemoveBackButtonHandler(OnButtonBackTapAndroid);
 			unlockScreenCompletedSignal.RemoveListener(UpdateShopAfterUnlock);
+			TTouchKit.instance.DragGestureEvent -= OnDragGesture;
+			TTouchKit.instance.DragGestureEndEvent -= OnDragEnd;
 		}
 
 		public void InitPermaDouble()
@@ -1314,6 +1322,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 					OnResolvedPermaDoubleUpgrade(result);
 				}, delegate
 				{
+					ContactingStorePanel.gameObject.SetActive(false);
 					Debug.LogWarning("DEBUG>>>> FailedResolve perma double");
 				});
 			}
