@@ -335,8 +335,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             int segmentsCreated = 0;
             while (nonTimedSegmentGroups.Count > 0)
             {
-                // segmentOverrideIndex is not reset between groups, so it is read as the position
-                // within whichever group is at the head of the queue.
+                // segmentOverrideIndex is the position within the group at the head of the queue.
                 TrackSegmentConfigData data = trackConfigModel.nameToTrackSegmentConfig[nonTimedSegmentGroups[0].segmentNames[segmentOverrideIndex++]];
                 CreateTrackSegment(data, true);
                 segmentsCreated++;
@@ -347,11 +346,11 @@ namespace TabTale.RunnerCore.HollywoodRush
                     CreateTrackSegment(data, true);
                 }
 
-                // A group is removed only when the count of segments created matches its length,
-                // which holds only for the first group and only when it was used in full.
-                if (segmentsCreated == nonTimedSegmentGroups[0].segmentNames.Count)
+                // A group is removed once it was used in full, and the next one starts at its first name.
+                if (segmentOverrideIndex == nonTimedSegmentGroups[0].segmentNames.Count)
                 {
                     nonTimedSegmentGroups.RemoveAt(0);
+                    segmentOverrideIndex = 0;
                 }
 
                 // If we have no more exact ordered groups change to random pick. OR if we have no more exact ordered or random picked groups change to normal mode
@@ -375,10 +374,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             // fill the rest normally
             List<TrackSegmentConfigData> segmentsOfType = null;
+            Dictionary<TrackSegmentType, List<TrackSegmentConfigData>> overridesOfZone = null;
             if (segmentsCreated == 0)
             {
-                // This index lookup throws when overrides exist but none cover the starting zone.
-                if (overrideSegmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.START, out segmentsOfType))
+                // Overrides may cover other zones only, and then the starting zone uses the full config.
+                if (overrideSegmentsByZoneAndType.TryGetValue(GameRuntime.Runtime.currentLevelConfig.startingZone, out overridesOfZone) && overridesOfZone.TryGetValue(TrackSegmentType.START, out segmentsOfType))
                 {
                     CreateTrackSegment(segmentsOfType[Random.Range(0, segmentsOfType.Count)], true);
                 }
@@ -392,13 +392,10 @@ namespace TabTale.RunnerCore.HollywoodRush
             if (segmentsCreated < 4)
             {
                 segmentsOfType = null;
-                if (overrideSegmentsByZoneAndType.Count > 0)
+                if (!overrideSegmentsByZoneAndType.TryGetValue(GameRuntime.Runtime.currentLevelConfig.startingZone, out overridesOfZone) || !overridesOfZone.TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType))
                 {
-                    if (!overrideSegmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType))
-                    {
-                        Debug.Log("<color=red><b>Track:</b></color> Create initial segments. Did not find viable override, using normal NORMAL segments");
-                        trackConfigModel.segmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType);
-                    }
+                    Debug.Log("<color=red><b>Track:</b></color> Create initial segments. Did not find viable override, using normal NORMAL segments");
+                    trackConfigModel.segmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType);
                 }
 
                 if (segmentsOfType != null)
@@ -456,6 +453,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 
                 if( currentSegmentGroup.segmentOrderingType == SegmentGroup.SegmentOrderingType.EXACT_ORDER_FROM_GROUP )
                 {
+                    // The group goes to the head of the exact-order queue and starts at its first name.
+                    nonTimedSegmentGroups.Insert( 0, currentSegmentGroup );
                     segmentCreationType = SegmentCreationType.OVERRIDE_EXACT_ORDER;
                     segmentOverrideIndex = 0;
                 }

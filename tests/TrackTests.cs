@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TabTale;
+using TabTale.RunnerCore;
+using TabTale.RunnerCore.HollywoodRush;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Range = TabTale.RunnerCore.HollywoodRush.Range;
+
+namespace Game.Tests
+{
+    public class TrackTests : TestGame
+    {
+        /// <summary>Each segment laid so far, by where it was laid, with the most pickups of the watched kind seen on it.</summary>
+        private readonly SortedDictionary<float, KeyValuePair<string, int>> laid = new SortedDictionary<float, KeyValuePair<string, int>>();
+
+        private static SegmentGroup Group(SegmentGroup.SegmentOrderingType ordering, float startsAfter, params string[] names)
+        {
+            return new SegmentGroup
+            {
+                segmentOrderingType = ordering,
+                segmentGroupUsageType = SegmentGroup.SegmentGroupUsageType.ADD_TO_OTHER_SEGMENTS,
+                timeUntilGroupIsValid = new Range(startsAfter, startsAfter),
+                segmentNames = new List<string>(names)
+            };
+        }
+
+        /// <summary>First launch, then level 4 with the given change to the configs, past its objective banner.</summary>
+        private void RunLevelFour(Action<LevelConfigData> change)
+        {
+            FirstLaunch();
+            change(Get<LevelConfigModel>().GetConfig("4"));
+            Get<MatchStateModel>().StartMatchInLevel("4");
+            SceneManager.LoadScene("Game");
+            WaitForState(LevelUI.State.OBJECTIVE);
+            WaitForState(LevelUI.State.RUN);
+        }
+
+        /// <summary>Runs frames, noting each segment the track lays and the most pickups of the given kind seen on it.</summary>
+        private void Watch(float seconds, string kind)
+        {
+            for (int frame = 0; frame < seconds * 30; frame++)
+            {
+                host.Frame();
+                foreach (TrackSegmentRuntimeData segment in Track.instance.trackSegmentsDataInUse)
+                {
+                    float z = segment.rootObject.position.z;
+                    int count = segment.pickups.Count(pickup => pickup.name.StartsWith(kind));
+                    KeyValuePair<string, int> before;
+                    if (!laid.TryGetValue(z, out before) || before.Value < count)
+                    {
+                        laid[z] = new KeyValuePair<string, int>(segment.segmentData.id, count);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void ExactOrderGroupsAreLaidInTurnAndATimedOneWhenItsTimeComes()
+        {
+            RunLevelFour(level => level.segmentGroups.AddRange(new[]
+            {
+                Group(SegmentGroup.SegmentOrderingType.EXACT_ORDER_FROM_GROUP, 0f, "monster_start"),
+                Group(SegmentGroup.SegmentOrderingType.EXACT_ORDER_FROM_GROUP, 0f, "street_start", "street_relief"),
+                Group(SegmentGroup.SegmentOrderingType.EXACT_ORDER_FROM_GROUP, 1f, "street_relief")
+            }));
+            Watch(5f, "Tourist_");
+
+            List<string> ids = laid.Values.Select(segment => segment.Key).ToList();
+            Assert.Equal(new[] { "monster_start", "street_start", "street_relief" }, ids.Take(3));
+            Assert.All(ids.Skip(3).Take(2), id => Assert.Contains(id, new[] { "monster_jump", "monster_slide" }));
+            Assert.Equal("street_relief", ids[5]);
+        }
+    }
+}
