@@ -72,5 +72,17 @@ namespace Game.Tests
             Assert.All(ids.Skip(3).Take(2), id => Assert.Contains(id, new[] { "monster_jump", "monster_slide" }));
             Assert.Equal("street_relief", ids[5]);
         }
+
+        [Fact]
+        public void ARandomGroupOfAnotherZoneLaysTheStartingZonesSegmentsAndIsMergedOncePerTry()
+        {
+            RunLevelFour(level => level.segmentGroups.Add(Group(SegmentGroup.SegmentOrderingType.RANDOM_FROM_GROUP, 0f, "street_relief")));
+            WaitForState(LevelUI.State.RUN_OVER);
+            host.Execute("tap TryAgainButton");
+            host.Wait(1f);
+
+            Assert.Equal("monster_start", Track.instance.trackSegmentsDataInUse[0].segmentData.id);
+            Assert.Single(Track.instance.overrideSegmentsByZoneAndType[TrackSegmentZone.STREET][TrackSegmentType.RELIEF]);
+        }
     }
 }

@@ -232,8 +232,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             // Go through all of the segment groups in the level and add them to either timed
             // or non timed segment groups lists.
+            allSegmentGroups.Clear();
             timedSegmentGroups.Clear();
             nonTimedSegmentGroups.Clear();
+            overrideSegmentsByZoneAndType.Clear();
 
             int                             count       = GameRuntime.Runtime.currentLevelConfig.segmentGroups.Count;
             SegmentGroup                    segmentGroup;
@@ -241,7 +243,6 @@ namespace TabTale.RunnerCore.HollywoodRush
             for( int i = 0; i < count; i++ )
             {
                 segmentGroup = GameRuntime.Runtime.currentLevelConfig.segmentGroups[ i ];
-                // allSegmentGroups is never cleared here, so it keeps growing each time this runs.
                 allSegmentGroups.Add( segmentGroup );
 
                 // Check the minimum or maximum time for segment validity. If one or the other is not 0, it is a 
