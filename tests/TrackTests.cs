@@ -84,5 +84,15 @@ namespace Game.Tests
             Assert.Equal("monster_start", Track.instance.trackSegmentsDataInUse[0].segmentData.id);
             Assert.Single(Track.instance.overrideSegmentsByZoneAndType[TrackSegmentZone.STREET][TrackSegmentType.RELIEF]);
         }
+
+        [Fact]
+        public void ASegmentStillWaitingIsNotLaidAgainAndKeepsItsCount()
+        {
+            RunLevelFour(level => Get<TrackSegmentConfigModel>().GetTrackSegmentConfigById("monster_slide").generalParameters.waitCycleLength = 10);
+
+            List<string> ids = Track.instance.trackSegmentsDataInUse.Select(segment => segment.segmentData.id).ToList();
+            Assert.Single(ids, "monster_slide");
+            Assert.Equal(1, Track.instance.segmentStates["monster_slide"].spawnCount);
+        }
     }
 }

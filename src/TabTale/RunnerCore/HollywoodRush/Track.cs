@@ -668,11 +668,16 @@ namespace TabTale.RunnerCore.HollywoodRush
                             segmentStates[data.id].Skip();
                         }
                     }
-                    // Otherwise give it a fresh state and add it
-                    else
+                    // Otherwise give a new or never used one a fresh state and add it
+                    else if (state == null || state.state == TrackSegmentState.State.ADDED)
                     {
                         segmentStates[data.id] = new TrackSegmentState(data);
                         viableSegments.Add(data);
+                    }
+                    // A used one waiting longer than the minimum keeps its state and waits on
+                    else
+                    {
+                        state.Skip();
                     }
                 }
             }
