@@ -94,5 +94,20 @@ namespace Game.Tests
             Assert.Single(ids, "monster_slide");
             Assert.Equal(1, Track.instance.segmentStates["monster_slide"].spawnCount);
         }
+
+        /// <summary>Level 1 laid with eight segments that each hold an Edgar marker, run past the intro.</summary>
+        [Fact]
+        public void LevelOneLaysOneEdgarAheadOfItsTimer()
+        {
+            FirstLaunch();
+            Get<LevelConfigModel>().GetConfig("1").segmentGroups[0].segmentNames = Enumerable.Repeat("street_relief", 8).ToList();
+            SceneManager.LoadScene("Game");
+            host.Wait(1f);
+            host.Back();
+            Watch(15f, "HardCurrency");
+
+            Assert.False(GameRuntime.Runtime.hardCurrency.isReady);
+            Assert.Equal(1, laid.Values.Sum(segment => segment.Value));
+        }
     }
 }

@@ -993,8 +993,8 @@ namespace TabTale.RunnerCore.HollywoodRush
             }
 
             Debug.Log("<color=red><b>Track:</b></color> BY FRAME EDGARS");
-            // _spawnOneTimer lets level 1 spawn currency before three stars are earned, and then
-            // always as plain HardCurrency, never a mystery box.
+            // _spawnOneTimer lets level 1 spawn one currency ahead of the timer before three stars are
+            // earned, as plain HardCurrency, never a mystery box.
             if (trackRtData.segmentData.hardCurrencyDescriptions.Count > 0 && ( GameRuntime.Runtime.hardCurrency.isReady || _spawnOneTimer ) )
             {
                 float chance = Range.clamp01.GetRandom();
@@ -1027,6 +1027,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                     }
 
                     CoreEventManager.Events.spawnHardCurrency();
+                    _spawnOneTimer = false;
 
                     yield return null;
                 }
