@@ -109,5 +109,15 @@ namespace Game.Tests
             Assert.False(GameRuntime.Runtime.hardCurrency.isReady);
             Assert.Equal(1, laid.Values.Sum(segment => segment.Value));
         }
+
+        /// <summary>Eight start segments with a tourist marker each: a first cooldown of 5 s, then 10 to 20 s.</summary>
+        [Fact]
+        public void TouristsWaitForTheirCooldown()
+        {
+            RunLevelFour(level => level.segmentGroups.Add(Group(SegmentGroup.SegmentOrderingType.EXACT_ORDER_FROM_GROUP, 0f, Enumerable.Repeat("monster_start", 8).ToArray())));
+            Watch(15f, "Tourist_");
+
+            Assert.Equal(1, laid.Values.Sum(segment => segment.Value));
+        }
     }
 }

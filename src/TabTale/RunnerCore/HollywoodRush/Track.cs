@@ -921,11 +921,14 @@ namespace TabTale.RunnerCore.HollywoodRush
                 Pickup pickup = Pickup.Create(desc.prefabName);
 
                 Buff tourist = pickup as Buff;
-                // While the tourist timer is ready, tourist pickups are returned to the pool and
-                // their markers saved, so at most one is spawned by PickTourist.
-                if (tourist != null && GameRuntime.Runtime.tourist.isReady)
+                // Tourist pickups are returned to the pool, and while the tourist timer is ready
+                // their markers are saved, so at most one is spawned by PickTourist.
+                if (tourist != null)
                 {
-                    _tempTouristList.Add(desc);
+                    if (GameRuntime.Runtime.tourist.isReady)
+                    {
+                        _tempTouristList.Add(desc);
+                    }
                     pickup.gameObject.SetActive(false);
                     Pickup.FreeToPool(pickup);
                 }
