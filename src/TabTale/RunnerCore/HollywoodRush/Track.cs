@@ -150,8 +150,11 @@ namespace TabTale.RunnerCore.HollywoodRush
             CoreEventManager.Events.levelRestart -= OnLevelRestart;
             CoreEventManager.Events.levelRestartCompleted -= OnLevelRestartCompleted;
             GameEventManager.Events.playerRevive -= OnPlayerRevive;
+            GameEventManager.Events.playerDeath -= OnPlayerDeath;
 
             CoreEventManager.Events.powerupCollected -= OnPowerupCollected;
+            CoreEventManager.Events.gameInitialized -= OnGameInitialized;
+            CoreEventManager.Events.requestParticle -= OnParticleRequested;
         }
 
         protected override void OnRegister()
