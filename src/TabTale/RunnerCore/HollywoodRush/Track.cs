@@ -427,6 +427,8 @@ namespace TabTale.RunnerCore.HollywoodRush
         // Clears all segments
         protected override void ClearTrack()
         {
+            // A segment still being built frame by frame would go on filling freed segment data.
+            RoutineManager.Core.destroyRoutine(_segmentCreationNode);
             for (int i = trackSegmentsDataInUse.Count - 1; i >= 0; i--)
             {
                 DeleteRuntimeSegment(trackSegmentsDataInUse[i]);
