@@ -580,11 +580,14 @@ namespace TabTale.RunnerCore.HollywoodRush
             else if (segmentCreationType == SegmentCreationType.OVERRIDE_PICK_RANDOM)
             {
                 // When no override covers the selected zone, all segments of that zone are used
-                // instead.
+                // instead, or those of every zone when the zone has none.
                 if (!overrideSegmentsByZoneAndType.TryGetValue(selectedZone, out segmentsByType))
                 {
                     Debug.Log("<color=red><b>Track:</b></color> Create runtime segments. Did not find viable override, using ALL segments instead of PICK RANDOM FROM OVERRIDE GROUP");
-                    trackConfigModel.segmentsByZoneAndType.TryGetValue(selectedZone, out segmentsByType);
+                    if (!trackConfigModel.segmentsByZoneAndType.TryGetValue(selectedZone, out segmentsByType))
+                    {
+                        segmentsByType = trackConfigModel.trackTypeToConfigs;
+                    }
                 }
             }
             else if (segmentCreationType == SegmentCreationType.NORMAL)
