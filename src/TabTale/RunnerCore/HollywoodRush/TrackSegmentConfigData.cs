@@ -264,8 +264,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				return;
 			}
 			
-			// The name map is not cleared here, so entries for removed configs stay in it after a
-			// rebuild.
+			nameToTrackSegmentConfig.Clear();
 			trackTypeToConfigs.Clear();
 		
 			segmentsByZoneAndType.Clear();
