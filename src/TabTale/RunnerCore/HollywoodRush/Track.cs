@@ -428,7 +428,10 @@ namespace TabTale.RunnerCore.HollywoodRush
         protected override void ClearTrack()
         {
             // A segment still being built frame by frame would go on filling freed segment data.
-            RoutineManager.Core.destroyRoutine(_segmentCreationNode);
+            if (_segmentCreationNode != null)
+            {
+                RoutineManager.Core.destroyRoutine(_segmentCreationNode);
+            }
             for (int i = trackSegmentsDataInUse.Count - 1; i >= 0; i--)
             {
                 DeleteRuntimeSegment(trackSegmentsDataInUse[i]);
