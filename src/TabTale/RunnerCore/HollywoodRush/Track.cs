@@ -150,8 +150,11 @@ namespace TabTale.RunnerCore.HollywoodRush
             CoreEventManager.Events.levelRestart -= OnLevelRestart;
             CoreEventManager.Events.levelRestartCompleted -= OnLevelRestartCompleted;
             GameEventManager.Events.playerRevive -= OnPlayerRevive;
+            GameEventManager.Events.playerDeath -= OnPlayerDeath;
 
             CoreEventManager.Events.powerupCollected -= OnPowerupCollected;
+            CoreEventManager.Events.gameInitialized -= OnGameInitialized;
+            CoreEventManager.Events.requestParticle -= OnParticleRequested;
         }
 
         protected override void OnRegister()
@@ -232,8 +235,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             // Go through all of the segment groups in the level and add them to either timed
             // or non timed segment groups lists.
+            allSegmentGroups.Clear();
             timedSegmentGroups.Clear();
             nonTimedSegmentGroups.Clear();
+            overrideSegmentsByZoneAndType.Clear();
 
             int                             count       = GameRuntime.Runtime.currentLevelConfig.segmentGroups.Count;
             SegmentGroup                    segmentGroup;
@@ -241,7 +246,6 @@ namespace TabTale.RunnerCore.HollywoodRush
             for( int i = 0; i < count; i++ )
             {
                 segmentGroup = GameRuntime.Runtime.currentLevelConfig.segmentGroups[ i ];
-                // allSegmentGroups is never cleared here, so it keeps growing each time this runs.
                 allSegmentGroups.Add( segmentGroup );
 
                 // Check the minimum or maximum time for segment validity. If one or the other is not 0, it is a 
@@ -335,8 +339,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             int segmentsCreated = 0;
             while (nonTimedSegmentGroups.Count > 0)
             {
-                // segmentOverrideIndex is not reset between groups, so it is read as the position
-                // within whichever group is at the head of the queue.
+                // segmentOverrideIndex is the position within the group at the head of the queue.
                 TrackSegmentConfigData data = trackConfigModel.nameToTrackSegmentConfig[nonTimedSegmentGroups[0].segmentNames[segmentOverrideIndex++]];
                 CreateTrackSegment(data, true);
                 segmentsCreated++;
@@ -347,11 +350,11 @@ namespace TabTale.RunnerCore.HollywoodRush
                     CreateTrackSegment(data, true);
                 }
 
-                // A group is removed only when the count of segments created matches its length,
-                // which holds only for the first group and only when it was used in full.
-                if (segmentsCreated == nonTimedSegmentGroups[0].segmentNames.Count)
+                // A group is removed once it was used in full, and the next one starts at its first name.
+                if (segmentOverrideIndex == nonTimedSegmentGroups[0].segmentNames.Count)
                 {
                     nonTimedSegmentGroups.RemoveAt(0);
+                    segmentOverrideIndex = 0;
                 }
 
                 // If we have no more exact ordered groups change to random pick. OR if we have no more exact ordered or random picked groups change to normal mode
@@ -375,10 +378,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             // fill the rest normally
             List<TrackSegmentConfigData> segmentsOfType = null;
+            Dictionary<TrackSegmentType, List<TrackSegmentConfigData>> overridesOfZone = null;
             if (segmentsCreated == 0)
             {
-                // This index lookup throws when overrides exist but none cover the starting zone.
-                if (overrideSegmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.START, out segmentsOfType))
+                // Overrides may cover other zones only, and then the starting zone uses the full config.
+                if (overrideSegmentsByZoneAndType.TryGetValue(GameRuntime.Runtime.currentLevelConfig.startingZone, out overridesOfZone) && overridesOfZone.TryGetValue(TrackSegmentType.START, out segmentsOfType))
                 {
                     CreateTrackSegment(segmentsOfType[Random.Range(0, segmentsOfType.Count)], true);
                 }
@@ -392,13 +396,10 @@ namespace TabTale.RunnerCore.HollywoodRush
             if (segmentsCreated < 4)
             {
                 segmentsOfType = null;
-                if (overrideSegmentsByZoneAndType.Count > 0)
+                if (!overrideSegmentsByZoneAndType.TryGetValue(GameRuntime.Runtime.currentLevelConfig.startingZone, out overridesOfZone) || !overridesOfZone.TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType))
                 {
-                    if (!overrideSegmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType))
-                    {
-                        Debug.Log("<color=red><b>Track:</b></color> Create initial segments. Did not find viable override, using normal NORMAL segments");
-                        trackConfigModel.segmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType);
-                    }
+                    Debug.Log("<color=red><b>Track:</b></color> Create initial segments. Did not find viable override, using normal NORMAL segments");
+                    trackConfigModel.segmentsByZoneAndType[GameRuntime.Runtime.currentLevelConfig.startingZone].TryGetValue(TrackSegmentType.NORMAL, out segmentsOfType);
                 }
 
                 if (segmentsOfType != null)
@@ -426,6 +427,11 @@ namespace TabTale.RunnerCore.HollywoodRush
         // Clears all segments
         protected override void ClearTrack()
         {
+            // A segment still being built frame by frame would go on filling freed segment data.
+            if (_segmentCreationNode != null)
+            {
+                RoutineManager.Core.destroyRoutine(_segmentCreationNode);
+            }
             for (int i = trackSegmentsDataInUse.Count - 1; i >= 0; i--)
             {
                 DeleteRuntimeSegment(trackSegmentsDataInUse[i]);
@@ -456,6 +462,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 
                 if( currentSegmentGroup.segmentOrderingType == SegmentGroup.SegmentOrderingType.EXACT_ORDER_FROM_GROUP )
                 {
+                    // The group goes to the head of the exact-order queue and starts at its first name.
+                    nonTimedSegmentGroups.Insert( 0, currentSegmentGroup );
                     segmentCreationType = SegmentCreationType.OVERRIDE_EXACT_ORDER;
                     segmentOverrideIndex = 0;
                 }
@@ -575,11 +583,14 @@ namespace TabTale.RunnerCore.HollywoodRush
             else if (segmentCreationType == SegmentCreationType.OVERRIDE_PICK_RANDOM)
             {
                 // When no override covers the selected zone, all segments of that zone are used
-                // instead.
+                // instead, or those of every zone when the zone has none.
                 if (!overrideSegmentsByZoneAndType.TryGetValue(selectedZone, out segmentsByType))
                 {
                     Debug.Log("<color=red><b>Track:</b></color> Create runtime segments. Did not find viable override, using ALL segments instead of PICK RANDOM FROM OVERRIDE GROUP");
-                    trackConfigModel.segmentsByZoneAndType.TryGetValue(selectedZone, out segmentsByType);
+                    if (!trackConfigModel.segmentsByZoneAndType.TryGetValue(selectedZone, out segmentsByType))
+                    {
+                        segmentsByType = trackConfigModel.trackTypeToConfigs;
+                    }
                 }
             }
             else if (segmentCreationType == SegmentCreationType.NORMAL)
@@ -668,11 +679,16 @@ namespace TabTale.RunnerCore.HollywoodRush
                             segmentStates[data.id].Skip();
                         }
                     }
-                    // Otherwise give it a fresh state and add it
-                    else
+                    // Otherwise give a new or never used one a fresh state and add it
+                    else if (state == null || state.state == TrackSegmentState.State.ADDED)
                     {
                         segmentStates[data.id] = new TrackSegmentState(data);
                         viableSegments.Add(data);
+                    }
+                    // A used one waiting longer than the minimum keeps its state and waits on
+                    else
+                    {
+                        state.Skip();
                     }
                 }
             }
@@ -916,11 +932,14 @@ namespace TabTale.RunnerCore.HollywoodRush
                 Pickup pickup = Pickup.Create(desc.prefabName);
 
                 Buff tourist = pickup as Buff;
-                // While the tourist timer is ready, tourist pickups are returned to the pool and
-                // their markers saved, so at most one is spawned by PickTourist.
-                if (tourist != null && GameRuntime.Runtime.tourist.isReady)
+                // Tourist pickups are returned to the pool, and while the tourist timer is ready
+                // their markers are saved, so at most one is spawned by PickTourist.
+                if (tourist != null)
                 {
-                    _tempTouristList.Add(desc);
+                    if (GameRuntime.Runtime.tourist.isReady)
+                    {
+                        _tempTouristList.Add(desc);
+                    }
                     pickup.gameObject.SetActive(false);
                     Pickup.FreeToPool(pickup);
                 }
@@ -988,8 +1007,8 @@ namespace TabTale.RunnerCore.HollywoodRush
             }
 
             Debug.Log("<color=red><b>Track:</b></color> BY FRAME EDGARS");
-            // _spawnOneTimer lets level 1 spawn currency before three stars are earned, and then
-            // always as plain HardCurrency, never a mystery box.
+            // _spawnOneTimer lets level 1 spawn one currency ahead of the timer before three stars are
+            // earned, as plain HardCurrency, never a mystery box.
             if (trackRtData.segmentData.hardCurrencyDescriptions.Count > 0 && ( GameRuntime.Runtime.hardCurrency.isReady || _spawnOneTimer ) )
             {
                 float chance = Range.clamp01.GetRandom();
@@ -1022,6 +1041,7 @@ namespace TabTale.RunnerCore.HollywoodRush
                     }
 
                     CoreEventManager.Events.spawnHardCurrency();
+                    _spawnOneTimer = false;
 
                     yield return null;
                 }
