@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using TabTale;
 using TabTale.RunnerCore;
@@ -71,6 +72,34 @@ namespace Game.Tests
             Assert.Equal(new[] { "monster_start", "street_start", "street_relief" }, ids.Take(3));
             Assert.All(ids.Skip(3).Take(2), id => Assert.Contains(id, new[] { "monster_jump", "monster_slide" }));
             Assert.Equal("street_relief", ids[5]);
+        }
+
+        [Fact]
+        public void LeavingForTheMapWhileASegmentIsBuiltStopsTheBuild()
+        {
+            RunLevelFour(level => { });
+            PlayerController.player.powerupManager.ActivatePowerup(Powerup.Type.BUBBLE, 30f);
+            TrackSegmentRuntimeData segment = Track.currentSegmentData;
+            for (int frame = 0; frame < 30 * 20 && Track.currentSegmentData == segment; frame++)
+            {
+                host.Frame();
+            }
+            var log = new StringWriter();
+            TextWriter error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                host.Back();
+                host.Execute("tap MenuButton");
+                host.Wait(2f);
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+
+            Assert.Equal("Map", SceneManager.GetActiveScene().name);
+            Assert.DoesNotContain("NullReferenceException", log.ToString());
         }
 
         [Fact]

@@ -155,6 +155,12 @@ namespace TabTale.RunnerCore.HollywoodRush
             CoreEventManager.Events.powerupCollected -= OnPowerupCollected;
             CoreEventManager.Events.gameInitialized -= OnGameInitialized;
             CoreEventManager.Events.requestParticle -= OnParticleRequested;
+
+            // A segment still being built frame by frame would go on into the next scene.
+            if (_segmentCreationNode != null)
+            {
+                RoutineManager.Core.destroyRoutine(_segmentCreationNode);
+            }
         }
 
         protected override void OnRegister()
