@@ -37,11 +37,22 @@ namespace TabTale.RunnerCore.HollywoodRush
 		private Routine glowTween;
 		private Routine levelUpTween;
 		private Routine levelNumTween;
+		private Routine idleTween;
 		
 		
 		protected void Start()
 		{
 			base.Start ();
+		}
+		
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			// The idle routine runs outside this object and never ends, so it stops here.
+			if (idleTween != null)
+			{
+				RoutineManager.Core.destroyRoutine(idleTween);
+			}
 		}
 		
 		protected void Update()
@@ -289,7 +300,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void Idle()
 		{
-			RoutineManager.Core.startRoutine(IdleRoutine());
+			idleTween = RoutineManager.Core.startRoutine(IdleRoutine());
 		}
 
 		IEnumerable IdleRoutine()
