@@ -1038,7 +1038,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 					
 					break; 		
 				case DeathType.NORMAL:
-                    MasterAudio.PlaySound(isMale ? "death_body_boy" : "girl_death");
+                    MasterAudio.PlaySound(isMale ? "death_body_boy" : "death_body_girl");
 					break; 		
 				case DeathType.SLIDE:
 					MasterAudio.PlaySound(isMale ? "death_head_boy" : "death_head_girl");
