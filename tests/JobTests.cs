@@ -98,10 +98,7 @@ namespace Game.Tests
             // Level 4's track spawns no power-up in the runner's lane before it crashes, so one is put 3 units ahead.
             StartRun("4");
             PlayerController player = PlayerController.player;
-            Pickup magnet = Pickup.Create("POW_Magnet");
-            magnet.ResetFromPool();
-            magnet.transform.parent = Track.currentSegmentData.rootObject;
-            magnet.transform.position = player.transform.position + Vector3.forward * 3f;
+            Pickup magnet = LayPickupAhead("POW_Magnet");
             Assert.Equal(PowerupHandler.State.Inactive, player.powerupManager.handlers[Powerup.Type.MAGNET].state);
 
             host.Wait(0.5f);
@@ -119,10 +116,7 @@ namespace Game.Tests
             var centres = new List<Vector3>();
             for (int pickup = 0; pickup < 2; pickup++)
             {
-                Pickup shoes = Pickup.Create("POW_Shoes");
-                shoes.ResetFromPool();
-                shoes.transform.parent = Track.currentSegmentData.rootObject;
-                shoes.transform.position = PlayerController.player.transform.position + Vector3.forward * 3f;
+                LayPickupAhead("POW_Shoes");
                 host.Wait(0.5f);
                 Assert.Equal(PowerupHandler.State.Active, powerups.handlers[Powerup.Type.SHOES].state);
                 centres.Add(field.center);

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using Play;
 using TabTale;
 using TabTale.RunnerCore;
@@ -74,10 +72,7 @@ namespace Game.Tests
             // Level 5's first star is one use of the magnet, put 3 units ahead as the banner opens.
             StartRun("5");
             WaitForState(LevelUI.State.OBJECTIVE);
-            Pickup magnet = Pickup.Create("POW_Magnet");
-            magnet.ResetFromPool();
-            magnet.transform.parent = Track.currentSegmentData.rootObject;
-            magnet.transform.position = PlayerController.player.transform.position + Vector3.forward * 3f;
+            LayPickupAhead("POW_Magnet");
             host.Wait(0.5f);
             Assert.True(LevelUI.instance.objectiveProgressBar.isStarAchieved);
 
@@ -148,21 +143,14 @@ namespace Game.Tests
         public void ASwipeDuringTheIntroChangesNothingAndThrowsNothing()
         {
             FirstLaunch();
-            var log = new StringWriter();
-            TextWriter error = Console.Error;
-            Console.SetError(log);
-            try
+            string log = ErrorLogOf(() =>
             {
                 host.Execute("swipe left");
                 host.Execute("swipe up");
                 host.Wait(0.2f);
-            }
-            finally
-            {
-                Console.SetError(error);
-            }
+            });
 
-            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.DoesNotContain("Exception", log);
             Assert.False(PlayerController.player.playerHasState(PlayerState.JUMP));
             Assert.Equal(LevelUI.State.START, LevelUI.instance.state);
         }
@@ -212,10 +200,7 @@ namespace Game.Tests
         public void APowerUpPickedUpShowsItsBarWhichEmptiesOverItsDuration()
         {
             StartRun("4");
-            Pickup candy = Pickup.Create("POW_Candy");
-            candy.ResetFromPool();
-            candy.transform.parent = Track.currentSegmentData.rootObject;
-            candy.transform.position = PlayerController.player.transform.position + Vector3.forward * 3f;
+            LayPickupAhead("POW_Candy");
             host.Wait(0.5f);
             Assert.Contains("PowerupBar", host.Screen());
 

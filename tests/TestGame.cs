@@ -92,6 +92,33 @@ namespace Game.Tests
             WaitForState(LevelUI.State.RUN);
         }
 
+        /// <summary>A pickup laid 3 ahead of the runner in its lane, as the track lays one.</summary>
+        protected static Pickup LayPickupAhead(string prefab)
+        {
+            Pickup pickup = Pickup.Create(prefab);
+            pickup.ResetFromPool();
+            pickup.transform.parent = Track.currentSegmentData.rootObject;
+            pickup.transform.position = PlayerController.player.transform.position + UnityEngine.Vector3.forward * 3f;
+            return pickup;
+        }
+
+        /// <summary>What the game writes to standard error while the steps run.</summary>
+        protected static string ErrorLogOf(Action steps)
+        {
+            var log = new StringWriter();
+            TextWriter error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+            return log.ToString();
+        }
+
         protected void WaitForState(LevelUI.State state)
         {
             for (int frame = 0; frame < 30 * 20 && (LevelUI.instance == null || LevelUI.instance.state != state); frame++)

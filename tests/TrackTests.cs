@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using TabTale;
 using TabTale.RunnerCore;
@@ -84,22 +83,15 @@ namespace Game.Tests
             {
                 host.Frame();
             }
-            var log = new StringWriter();
-            TextWriter error = Console.Error;
-            Console.SetError(log);
-            try
+            string log = ErrorLogOf(() =>
             {
                 host.Back();
                 host.Execute("tap MenuButton");
                 host.Wait(2f);
-            }
-            finally
-            {
-                Console.SetError(error);
-            }
+            });
 
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
-            Assert.DoesNotContain("NullReferenceException", log.ToString());
+            Assert.DoesNotContain("NullReferenceException", log);
         }
 
         [Fact]
