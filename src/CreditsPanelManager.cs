@@ -37,7 +37,7 @@ public class CreditsPanelManager : GameView {
 
         // The prefab path is under Resources, so it must stay at "Credits/CreditsPanel".
         prefabCredits = Resources.Load("Credits/CreditsPanel") as GameObject;
-        CreditsPanelGameObj = Instantiate(prefabCredits) as GameObject;
+        CreditsPanelGameObj = Instantiate(prefabCredits);
         CreditsPanelGameObj.name = "CreditsPanel";
 
 

@@ -216,7 +216,7 @@ public class FameLevelUpScreen : TabTale.GameView
 	public void ShowRewards(List<ItemConfigData> rewards, int levelsGained)
 	{
 		int count = rewards.Count;
-		GameObject go = (GameObject)Instantiate(listItemPrefab);
+		GameObject go = Instantiate(listItemPrefab);
 		go.SetActive(true);
 		RectTransform rt = go.GetComponent<RectTransform>();
 		rt.SetParent(scrollViewContentRoot);
@@ -230,7 +230,7 @@ public class FameLevelUpScreen : TabTale.GameView
 
 			if (rewards[i].itemType == ItemType.Currency)
 			{
-				go = (GameObject)Instantiate(listItemPrefab);
+				go = Instantiate(listItemPrefab);
 				go.SetActive(true);
 				rt = go.GetComponent<RectTransform>();
 				rt.SetParent(scrollViewContentRoot);

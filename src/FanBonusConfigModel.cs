@@ -62,21 +62,21 @@ public class FanBonusConfigModel : ConfigModel<FanBonusConfigData> {
         get {
 			// Throws a NullReferenceException when no config is loaded, because FirstOrDefault
 			// then returns null.
-			return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as FanBonusConfigData).usernames;
+			return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).usernames;
         }
     }
 
     public Dictionary<string, List<string>> messages {
         get
         {
-			return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as FanBonusConfigData).messages;
+			return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).messages;
         }
     }
 
     public Dictionary<string, string> globalTips {
         get
         {
-			return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as FanBonusConfigData).globalTips;
+			return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).globalTips;
         }
     }
 }

@@ -30,8 +30,7 @@ public class IdleBreaker : MonoBehaviour {
 			   interval = UnityEngine.Random.Range(minInterval, maxInterval);
 			   // The integer Range excludes its max, giving 0..100; with chanceToPlay 50, 51 of
 			   // 101 outcomes play.
-			   int num = UnityEngine.Random.Range(0, 101);
-			   if (num <= chanceToPlay){
+			   if (UnityEngine.Random.Range(0, 101) <= chanceToPlay){
 					PlayRandomAnimation();
 			   }
 		}
@@ -39,14 +38,12 @@ public class IdleBreaker : MonoBehaviour {
 
 	public void PlayRandomAnimation(){
 		// The integer max is exclusive, so the ID is 1 or 2.
-		int num = UnityEngine.Random.Range (1, 3);
-		animator.SetFloat ("IdleBreakerID", num);
+		animator.SetFloat ("IdleBreakerID", UnityEngine.Random.Range (1, 3));
 		animator.SetTrigger ("IdleBreaker");
 	}
 
 	public void PlayShowoffAnimation(){
-		int num = 1;
-		animator.SetFloat ("IdleBreakerID", num);
+		animator.SetFloat ("IdleBreakerID", 1);
 		animator.SetTrigger ("IdleBreaker");
 	}
 }

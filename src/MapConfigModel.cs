@@ -74,7 +74,7 @@ public class MapConfigModel: ConfigModel<MapConfigData> {
     {
         get
         {
-            return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as MapConfigData).gateAfterEveryXLevels;
+            return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).gateAfterEveryXLevels;
         }
     }
 
@@ -82,7 +82,7 @@ public class MapConfigModel: ConfigModel<MapConfigData> {
     {
         get
         {
-            return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as MapConfigData).starsRequiredToUnlockEachGate;
+            return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).starsRequiredToUnlockEachGate;
         }
     }
 
@@ -90,7 +90,7 @@ public class MapConfigModel: ConfigModel<MapConfigData> {
     {
         get
         {
-            return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as MapConfigData).levelStringNames;
+            return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).levelStringNames;
         }
     }
 
@@ -118,7 +118,7 @@ public class MapConfigModel: ConfigModel<MapConfigData> {
     {
         get
         {
-            return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as MapConfigData).fameLevels;
+            return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).fameLevels;
         }
     }
 }

@@ -55,13 +55,13 @@ public class TitleConfigModel: ConfigModel<TitleConfigData> {
 
     public List<string> titles {
         get {
-            return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as TitleConfigData).titles;
+            return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).titles;
         }
     }
 
     public List<string> descriptions {
         get {
-            return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as TitleConfigData).descriptions;
+            return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).descriptions;
         }
     }
 }

@@ -60,23 +60,19 @@ namespace TabTale.RunnerCore
             {
                 // Throws if the resource failed to load; instances start inactive and take the
                 // prefab name.
-                GameObject gameObj = GameObject.Instantiate(_resource) as GameObject;
+                GameObject gameObj = GameObject.Instantiate(_resource);
                 gameObj.name = _resource.name;
                 gameObj.SetActive(false);
 
-                T component = gameObj.GetComponent<T>();
-                PoolableObjectDescriptor<T> descriptor = new PoolableObjectDescriptor<T>(component);
-
-                return descriptor;
+                return new PoolableObjectDescriptor<T>(gameObj.GetComponent<T>());
             }
             private PoolableObjectDescriptor<T> PopulateDescriptor(PoolableObjectDescriptor<T> descriptor)
             {
-                GameObject gameObj = GameObject.Instantiate(_resource) as GameObject;
+                GameObject gameObj = GameObject.Instantiate(_resource);
                 gameObj.SetActive(false);
                 gameObj.name = _resource.name;
 
-                T component = gameObj.GetComponent<T>();
-                descriptor.component = component;
+                descriptor.component = gameObj.GetComponent<T>();
 
                 return descriptor;
             }

@@ -569,16 +569,12 @@ namespace TabTale.RunnerCore
 			interactionManager.Key.listenerId = id;
 			interactionManager.Key.otherId = other.id;
 
-			InteractionDescription description = interactionManager.GetInteractionDescription(interactionManager.Key);
-			
-			return description;
+			return interactionManager.GetInteractionDescription(interactionManager.Key);
 		}
 		
 		public InteractionDescription GetInteractionDescription(string key)
 		{
-			InteractionDescription description = interactionManager.GetInteractionDescription(key);
-			
-			return description;
+			return interactionManager.GetInteractionDescription(key);
 		}
 
 		public void InteractSelf(InteractionDescription description)

@@ -160,8 +160,7 @@ namespace TabTale.RunnerCore
             powerupTotalWeights = 0;
             for (int i = 0, l = availablePowerups.Count; i < l; i++)
             {
-                WeightedItem current = availablePowerups[i];
-                powerupTotalWeights += current.weight;
+                powerupTotalWeights += availablePowerups[i].weight;
             }
         }
     }

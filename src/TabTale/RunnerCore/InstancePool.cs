@@ -21,8 +21,7 @@ namespace TabTale.RunnerCore
 
         public InstancePoolBuffer<T> PreloadObject(T resource, int count)
         {
-            InstancePoolBuffer<T> buffer = new InstancePoolBuffer<T>(resource, count);
-            return buffer;
+            return new InstancePoolBuffer<T>(resource, count);
         }
 
         public void Free(T component)
@@ -76,8 +75,7 @@ namespace TabTale.RunnerCore
                 var result = Object.Instantiate(_resource);
                 result.gameObject.name = _resource.name;
                 result.gameObject.SetActive(false);
-                var descriptor = new PoolableObjectDescriptor<T1>(result);
-                return descriptor;
+                return new PoolableObjectDescriptor<T1>(result);
             }
 
             PoolableObjectDescriptor<T1> PopulateDescriptor(PoolableObjectDescriptor<T1> descriptor)
