@@ -18,7 +18,7 @@ public class FeelGoodScroller : MonoBehaviour {
 
     public bool Dragging { get; set; }
 
-    public bool b;
+    public bool wasDragging;
 
     public RectTransform closestNode;
 
@@ -86,7 +86,7 @@ public class FeelGoodScroller : MonoBehaviour {
             translatedValues[i] = (scrollPanel.anchoredPosition.x + nodes[i].anchoredPosition.x) / 200;
         }
 
-        b = Dragging;
+        wasDragging = Dragging;
     }
 
     void LerpToPosition(float xPos)

@@ -26,7 +26,7 @@ namespace TabTale.RunnerCore
             TTouchKit.instance.DragGestureEndEvent -= EnableInteraction;
         }
 
-        public void DisableInteraction(Vector3 v, Vector3 u)
+        public void DisableInteraction(Vector3 currentPos, Vector3 prevPos)
         {
             int anomalyCount = TTouchKit.instance.GetAnomaliesCount();
             if (anomalyCount > 3)
@@ -38,7 +38,7 @@ namespace TabTale.RunnerCore
             }
         }
 
-        public void EnableInteraction(Vector3 v, Vector3 u, float t)
+        public void EnableInteraction(Vector3 currentPos, Vector3 prevPos, float duration)
         {
             btn.interactable = true;
             // Re-hooked when the drag ends; if the handler was never removed, it is now attached

@@ -314,7 +314,7 @@ namespace TabTale.RunnerCore
 		protected GameTouchKit.SwipeGesture swipeGesture;
 
 		/// <summary>
-		/// Keyboard input. Nothing shown here calls it; a subclass would have to call it every
+		/// Keyboard input. Nothing calls it; a subclass would have to call it every
 		/// frame.
 		/// </summary>
 		protected virtual void ProcessInput()
