@@ -120,13 +120,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["androidRegistrationID"] = "testValue";
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			// The (int) cast truncates any fractional part of the currency value. For example,
-			// 12.9 is sent as 12. Every coinBalance and statueBalance below does the same.
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["dataVersion"] = "testValue";
 			eventParams ["pushNotificationToken"] = "testValue";
 			eventParams ["serverVersion"] = "testValue";
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = 2;
 			eventParams ["userLocale"] = "testValue";
 			eventParams ["userScore"] = "testValue";
@@ -156,7 +154,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["characterChosen"] = characterChosen;
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["isTutorial"] = isTutorial;
 			eventParams ["levelObjectivePrimary"] = levelObjectivePrimary;
 			eventParams ["levelObjectiveSecondary"] = levelObjectiveSecondary;
@@ -166,7 +164,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams ["levelStars"] = initialLevelNumberOfStars;
 			eventParams ["missionID"] = missionID;
 			eventParams ["missionName"] = missionName;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			// Read when the event is built, so it reflects the last finished level at that moment,
 			// not the level being started.
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
@@ -223,7 +221,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["characterChosen"] = characterChosen;
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["coinsCollected"] = coinsCollectedInThisRun;
 			eventParams ["isTutorial"] = isTutorial;
 			eventParams ["levelObjectivePrimary"] = levelObjectivePrimary;
@@ -241,7 +239,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// a bool. Keep each key's type stable.
 			eventParams ["rvRevive"] = watchedRV.ToString ();
 			eventParams ["score"] = lengthOfPlayerRun;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["statuesCollected"] = edgardCollectedInThisRun;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
@@ -326,7 +324,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["characterChosen"] = characterChosen;
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["coinsCollected"] = coinsCollectedInThisRun;
 			eventParams ["isTutorial"] = isTutorial;
 			eventParams ["levelObjectivePrimary"] = levelObjectivePrimary;
@@ -341,7 +339,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// Sent as the string "True" or "False", the same as in MissionCompletedEvent.
 			eventParams ["rvRevive"] = watchedRV.ToString ();
 			eventParams ["score"] = lengthOfPlayerRun;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["statuesCollected"] = edgardCollectedInThisRun;
 			eventParams ["terminationReason"] = terminationReason;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
@@ -402,7 +400,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["characterChosen"] = characterChosen;
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["isTutorial"] = isTutorial;
 			eventParams ["levelObjectivePrimary"] = levelObjectivePrimary;
 			eventParams ["levelObjectiveSecondary"] = levelObjectiveSecondary;
@@ -415,7 +413,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams ["revive"] = numberOfRevivesInThisAttempt;
 			eventParams ["rvRevive"] = watchedRV.ToString ();
 			eventParams ["score"] = lengthOfPlayerRun;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["statuesCollected"] = edgardCollectedInThisRun;
 			eventParams ["terminationReason"] = terminationReason;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
@@ -457,12 +455,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams ["campaign"] = "testValue";
 			eventParams ["campaignInstance"] = "testValue";
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["email"] = "testValue";
 			eventParams ["gender"] = "testValue";
 			eventParams ["ipAddress"] = "testValue";
 			eventParams ["referrer"] = "testValue";
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["uniqueTracking"] = "testValue";
 			eventParams ["userCountry"] = "testValue";
 			eventParams ["userLevel"] = 1;
@@ -481,14 +479,14 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams ["browserName"] = "testValue";
 			eventParams ["browserVersion"] = 2000;
 			eventParams ["clientVersion"] =  BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["deviceName"] = "testValue";
 			eventParams ["deviceType"] = "testValue";
 			eventParams ["hardwareVersion"] = "testValue";
 			eventParams ["manufacturer"] = "testValue";
 			eventParams ["operatingSystem"] = "testValue";
 			eventParams ["operatingSystemVersion"] = "testValue";
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["timezoneOffset"] = "testValue";
 			eventParams ["userLanguage"] = "testValue";
 			eventParams ["userLevel"] = 1;
@@ -506,8 +504,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 			Debug.LogWarning ("END DDNA");
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -529,7 +527,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["productID"] = idItem;
 			// Cleared so that a "virtualCurrencies" key left by RealMoneyTransactionEvent or
 			// FameLevelUp does not go out with this item purchase.
@@ -560,7 +558,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			virtualCurrenciesParams2[0].Add("virtualCurrency", virtualCurrencieParams2);
 			productsSpentParams ["virtualCurrencies"] = virtualCurrenciesParams2;
 			eventParams ["productsSpent"] = productsSpentParams;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["transactionName"] = whatAreWeBuying;
 			eventParams ["transactionType"] = transactionType;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
@@ -592,7 +590,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["productID"] = idItem;
 			// Cleared so that no "virtualCurrencies" key from another event stays in
 			// productsReceived.
@@ -614,7 +612,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			realCurrencyParams2 ["realCurrencyType"] = realMoneyIsoSymbol;
 			productsSpentParams ["realCurrency"] = realCurrencyParams2;
 			eventParams ["productsSpent"] = productsSpentParams;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["transactionName"] = whatAreWeBuying;
 			eventParams ["transactionType"] = transactionType;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
@@ -659,7 +657,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["productID"] = idItem;
 			// Cleared so that an "items" key from an item purchase is not sent along with the
 			// currency.
@@ -682,7 +680,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			realCurrencyParams2 ["realCurrencyType"] = realMoneyIsoSymbol;
 			productsSpentParams ["realCurrency"] = realCurrencyParams2;
 			eventParams ["productsSpent"] = productsSpentParams;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["transactionName"] = whatAreWeBuying;
 			eventParams ["transactionType"] = transactionType;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
@@ -727,7 +725,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["productID"] = idItem;
 			productsReceivedParams.Clear ();
 			itemsParams[0] = new Dictionary<string, object>();
@@ -758,7 +756,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			realCurrencyParams2 ["realCurrencyType"] = realMoneyIsoSymbol;
 			productsSpentParams ["realCurrency"] = realCurrencyParams2;
 			eventParams ["productsSpent"] = productsSpentParams;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["transactionName"] = whatAreWeBuying;
 			eventParams ["transactionType"] = transactionType;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
@@ -787,11 +785,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["shopID"] = shopID;
 			eventParams ["shopName"] = shopName;
 			eventParams ["shopType"] = shopType;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["storeEnteredSource"] = storeEnteredSource;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
 			eventParams ["userScore"] = 0;
@@ -814,7 +812,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			rewardParams.Clear ();
 			rewardParams ["rewardName"] = rewardName;
 
@@ -880,7 +878,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams ["reward"] = rewardParams;
 
 			eventParams ["rvDoubleReward"] = rewardIsDoubled;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -900,11 +898,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["action"] = whichAction;
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["itemID"] = itemId;
 			eventParams ["itemName"] = itemName;
 			eventParams ["itemType"] = itemType;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -922,8 +920,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -937,9 +935,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["rateStatus"] = rateStatus;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -959,8 +957,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["UIAction"] = "CLICK";
 			eventParams ["UILocation"] = shopName;
 			eventParams ["UIName"] = itemName;
@@ -1019,12 +1017,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["currentSkillLevel"] = currentSkillLevel;
 			eventParams ["newSkillLevel"] = newSkillLevel;
 			eventParams ["skillID"] = skillID;
 			eventParams ["skillName"] = skillName;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1043,8 +1041,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["tutorialStep"] = startStep;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
@@ -1059,8 +1057,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["tutorialStep"] = completeStep;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
@@ -1075,9 +1073,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["rvOrigin"] = locationsWhereVideoWatched;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();		
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1098,7 +1096,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["characterChosen"] = characterChosen;
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["levelUpName"] = levelUpName;
 
 			// New slot dictionaries for the same duplicate-key reason as in the transaction
@@ -1134,7 +1132,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// uses it starts empty.
 			productsSpentParams.Clear ();
 			eventParams ["score"] = lengthOfPlayerRun;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1180,7 +1178,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams.Clear ();
 			eventParams ["characterChosen"] = characterChosen;
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["coinsCollected"] = coinsCollectedInThisRun;
 			eventParams ["levelObjectivePrimary"] = levelObjectivePrimary;
 			eventParams ["levelObjectiveSecondary"] = levelObjectiveSecondary;
@@ -1190,7 +1188,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			eventParams ["levelStarsWon"] = numberStarsWonInThisAttempt;
 			eventParams ["levelUpName"] = nameOfLevelYouFinish;
 			eventParams ["score"] = lengthOfPlayerRun;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["statuesCollected"] = edgardCollectedInThisRun;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
@@ -1219,9 +1217,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["gateID"] = gateID;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1235,9 +1233,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["gateID"] = gateID;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1251,10 +1249,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["clientVersion"] = BuildVersion.versionNumber;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			// Sent as the string "True" or "False", not as a bool.
 			eventParams ["facebookStatus"] = facebookStatusconnected.ToString();
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1270,9 +1268,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 		public void LeaderboardEvent(string leaderboardName = "Friends")
 		{
 			eventParams.Clear ();
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
 			eventParams ["leaderboardName"] = leaderboardName;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1286,8 +1284,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		public void AchievementEvent()
 		{
 			eventParams.Clear ();
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;
@@ -1299,8 +1297,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			eventParams.Clear ();
 			eventParams ["characterChosen"] = whichCharacter;
-			eventParams ["coinBalance"] = (int)currencystate.GetCurrency (Currency.Type.SOFT).value;
-			eventParams ["statueBalance"] = (int)currencystate.GetCurrency (Currency.Type.HARD).value;
+			eventParams ["coinBalance"] = currencystate.GetCurrency (Currency.Type.SOFT).value;
+			eventParams ["statueBalance"] = currencystate.GetCurrency (Currency.Type.HARD).value;
 			eventParams ["userLevel"] = playerStateModel.IndexOfLastLevelFinish();
 			eventParams ["userScore"] = 0;
 			eventParams ["userXP"] = 0;

@@ -110,56 +110,56 @@ namespace TabTale.RunnerCore.HollywoodRush {
             get {
                 // Each getter scans the configs twice per read and throws if none is loaded; cache
                 // the value when reading it every frame.
-                return (_configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()) as GameConfigData).uiShineDuration;
+                return _configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()).uiShineDuration;
             }
         }
 
         public float uiShineRotationSpeed {
             get {
-                return (_configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()) as GameConfigData).uiShineRotationSpeed;
+                return _configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()).uiShineRotationSpeed;
             }
         }
 
         public float uiProgressSpeed {
             get {
-                return (_configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()) as GameConfigData).uiProgressSpeed;
+                return _configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()).uiProgressSpeed;
             }
         }
 
         public float uiPowerupDuration {
             get {
-                return (_configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()) as GameConfigData).uiPowerupDuration;
+                return _configs.FirstOrDefault (i => i.GetId () == GetDefaultId ()).uiPowerupDuration;
             }
         }
 
         public float uiCountDownStartScale {
             get {
-                return (_configs.FirstOrDefault (i => i.GetId () == GetDefaultId()) as GameConfigData).uiCountDownStartScale;
+                return _configs.FirstOrDefault (i => i.GetId () == GetDefaultId()).uiCountDownStartScale;
             }
         }
 
 		public float gravity {
 			get
 			{
-				return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).gravity;
+				return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).gravity;
 			}
 		}
 
 		public float chaseDuration {
 			get {
-				return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).chaseDuration;
+				return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).chaseDuration;
 			}
 		}
 
 		public int maxReviveCount {
 			get {
-				return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).maxReviveCount;
+				return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).maxReviveCount;
 			}
 		}
 
 		public int reviveCostMultiplier { 
 			get {
-				return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).reviveCostMultiplier;
+				return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).reviveCostMultiplier;
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace TabTale.RunnerCore.HollywoodRush {
 		{
 			get
 			{
-				return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).pointsPerUnit;
+				return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).pointsPerUnit;
 			}
 		}
 
@@ -175,56 +175,56 @@ namespace TabTale.RunnerCore.HollywoodRush {
 		{
 			get
 			{
-				return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).reviveDuration;
+				return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).reviveDuration;
 			}
 		}
 
         public float bubbleBounceHeight {
             get
             {
-                return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).bubbleBounceHeight;
+                return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).bubbleBounceHeight;
             }
         }
 
         public float bubbleBounceDuration {
             get
             {
-                return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).bubbleBounceDuration;
+                return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).bubbleBounceDuration;
             }
         }
 
         public float shoesJumpHeightModifier {
             get
             {
-                return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).shoesJumpHeightModifier;
+                return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).shoesJumpHeightModifier;
             }
         }
 
         public float shoesJumpDurationModifier {
             get
             {
-                return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).shoesJumpDurationModifier;
+                return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).shoesJumpDurationModifier;
             }
         }
 
         public float magnetRadius {
             get
             {
-                return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).magnetRadius;
+                return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).magnetRadius;
             }
         }
 
         public float bubbleCoinWaitTime {
             get
             {
-                return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).bubbleCoinWaitTime;
+                return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).bubbleCoinWaitTime;
             }
         }
 
         public float magnetForce {
             get
             {
-                return (_configs.FirstOrDefault(i => i.GetId() == GetDefaultId()) as GameConfigData).magnetForce;
+                return _configs.FirstOrDefault(i => i.GetId() == GetDefaultId()).magnetForce;
             }
         }
     }
