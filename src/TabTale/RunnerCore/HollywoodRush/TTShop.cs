@@ -261,12 +261,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 				// Direction times magnitude equals the raw delta. Dividing by screen height makes
 				// the scroll speed independent of resolution. For example, 108 px on a 1080 px
 				// screen gives 0.1, times slidePower 15, which moves the list 1.5 units.
-				float num = ((cur.y - prev.y < 0f) ? (-1) : 1);
-				float num2 = num * Mathf.Abs(cur.y - prev.y) / (float)Screen.height;
+				float direction = ((cur.y - prev.y < 0f) ? (-1) : 1);
+				float delta = direction * Mathf.Abs(cur.y - prev.y) / Screen.height;
 				if (currentView != null)
 				{
 					RectTransform rootPanel = currentView.rootPanel;
-					rootPanel.localPosition = rootPanel.localPosition + Vector3.up * num2 * slidePower;
+					rootPanel.localPosition = rootPanel.localPosition + Vector3.up * delta * slidePower;
 				}
 			}
 		}
@@ -292,15 +292,15 @@ namespace TabTale.RunnerCore.HollywoodRush
 				float averageY = TTouchKit.instance.GetAverageY();
 				// Fling distance is the last frame delta scaled by twice the average gesture
 				// speed. For example, a delta of 5 at an average of 20 moves the list 200 units.
-				float d = (cur.y - prev.y) * averageY * 2f;
+				float distance = (cur.y - prev.y) * averageY * 2f;
 				// The target is clamped between topBorder and listSizeY - botBorder, so the fling
 				// stops at the list ends.
-				float num2 = Mathf.Clamp(currentView.rootPanel.localPosition.y + d, currentView.topBorder, currentView.listSizeY - currentView.botBorder);
-				if (!(num2 < currentView.topBorder) && !(num2 > currentView.listSizeY - currentView.botBorder))
+				float targetY = Mathf.Clamp(currentView.rootPanel.localPosition.y + distance, currentView.topBorder, currentView.listSizeY - currentView.botBorder);
+				if (!(targetY < currentView.topBorder) && !(targetY > currentView.listSizeY - currentView.botBorder))
 				{
 					// The tween time is the average speed / 30, kept within 0.2 to 1 s. An average
 					// of 15 gives 0.5 s.
-					bounceTween = Go.to(currentView.rootPanel, Mathf.Clamp(averageY / 30f, 0.2f, 1f), new GoTweenConfig().localPosition(new Vector3(currentView.rootPanel.transform.localPosition.x, num2, 0f)).setEaseType(GoEaseType.BackOut));
+					bounceTween = Go.to(currentView.rootPanel, Mathf.Clamp(averageY / 30f, 0.2f, 1f), new GoTweenConfig().localPosition(new Vector3(currentView.rootPanel.transform.localPosition.x, targetY, 0f)).setEaseType(GoEaseType.BackOut));
 				}
 				else if (currentView.rootPanel.localPosition.y < currentView.topBorder)
 				{
@@ -319,17 +319,17 @@ namespace TabTale.RunnerCore.HollywoodRush
 			{
 				// Panels sit 1500 units apart. Panel 2 is at x = -3000, and going from 0 to 2
 				// takes 2 * 0.17 = 0.34 s.
-				float x = (float)whichPanel * -1500f;
+				float x = whichPanel * -1500f;
 				sliding = true;
-				float num = Mathf.Abs(currentPanel - whichPanel) * 0.17f;
-				slideTween = Go.to(panelsHolder, num, new GoTweenConfig().localPosition(new Vector3(x, 0f, 0f)).setEaseType(GoEaseType.SineOut));
+				float duration = Mathf.Abs(currentPanel - whichPanel) * 0.17f;
+				slideTween = Go.to(panelsHolder, duration, new GoTweenConfig().localPosition(new Vector3(x, 0f, 0f)).setEaseType(GoEaseType.SineOut));
 				// A slide started mid-slide drops the earlier routine, so it cannot clear sliding
 				// before the new tween ends.
 				if (slideRoutine != null)
 				{
 					RoutineManager.Core.destroyRoutine(slideRoutine);
 				}
-				slideRoutine = RoutineManager.Core.startRoutine(SlidePanelRoutine(num));
+				slideRoutine = RoutineManager.Core.startRoutine(SlidePanelRoutine(duration));
 				currentPanel = whichPanel;
 			}
 		}
@@ -487,14 +487,14 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void InitUpgradeListView(List<ListItem> upgradeItemList)
 		{
-			List<ItemGroupConfigData> list = itemGroupConfigModel.GetAllConfigs() as List<ItemGroupConfigData>;
+			List<ItemGroupConfigData> list = itemGroupConfigModel.GetAllConfigs();
 			// Iterates backwards so RemoveAt does not skip the entry that shifts into the removed
 			// slot.
-			for (int num = list.Count - 1; num >= 0; num--)
+			for (int i = list.Count - 1; i >= 0; i--)
 			{
-				if (list[num].category == "fame")
+				if (list[i].category == "fame")
 				{
-					list.RemoveAt(num);
+					list.RemoveAt(i);
 				}
 			}
 			for (int i = 0; i < list.Count; i++)
@@ -505,11 +505,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 				{
 					continue;
 				}
-				GameObject gameObject = UnityEngine.Object.Instantiate(upgradeListItemTemplate.gameObject);
-				gameObject.transform.SetParent(upgradeListView.rootPanel);
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
-				UpgradeListItem listItem = gameObject.GetComponent<UpgradeListItem>();
+				GameObject rowObject = UnityEngine.Object.Instantiate(upgradeListItemTemplate.gameObject);
+				rowObject.transform.SetParent(upgradeListView.rootPanel);
+				rowObject.transform.localPosition = Vector3.zero;
+				rowObject.transform.localScale = Vector3.one;
+				UpgradeListItem listItem = rowObject.GetComponent<UpgradeListItem>();
 				listItem.itemGroupConfigData = list[i];
 				int level = 0;
 				// Enum.Parse throws if a category is not an UpgradeItemCategories name, which
@@ -521,11 +521,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 					int count = listItem.itemGroupConfigData.items.Count;
 					// level is the index of the in-use item in the group. The last match wins, and
 					// it stays 0 when nothing is in use or the item is not in the group.
-					for (int num2 = 0; num2 < count; num2++)
+					for (int j = 0; j < count; j++)
 					{
-						if (listItem.itemGroupConfigData.items[num2] == itemData.itemConfigId)
+						if (listItem.itemGroupConfigData.items[j] == itemData.itemConfigId)
 						{
-							level = num2;
+							level = j;
 						}
 					}
 				}
@@ -557,11 +557,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 						listItem.buttonLocked.gameObject.SetActive(false);
 						listItem.buttonMax.gameObject.SetActive(false);
 						listItem.buttonUnlock.gameObject.SetActive(true);
-						Button component = listItem.buttonUnlock.GetComponent<Button>();
-						if (component != null)
+						Button upgradeButton = listItem.buttonUnlock.GetComponent<Button>();
+						if (upgradeButton != null)
 						{
-							component.onClick.RemoveAllListeners();
-							component.onClick.AddListener(delegate
+							upgradeButton.onClick.RemoveAllListeners();
+							upgradeButton.onClick.AddListener(delegate
 							{
 								OnUpgradePowerupTap(listItem);
 							});
@@ -584,11 +584,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 				listItem.buttonLocked.gameObject.SetActive(false);
 				listItem.buttonMax.gameObject.SetActive(false);
 				listItem.buttonUnlock.gameObject.SetActive(true);
-				Button component2 = listItem.buttonUnlock.GetComponent<Button>();
-				if (component2 != null)
+				Button buyButton = listItem.buttonUnlock.GetComponent<Button>();
+				if (buyButton != null)
 				{
-					component2.onClick.RemoveAllListeners();
-					component2.onClick.AddListener(delegate
+					buyButton.onClick.RemoveAllListeners();
+					buyButton.onClick.AddListener(delegate
 					{
 						OnUpgradePowerupTap(listItem);
 					});
@@ -623,21 +623,21 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void InitStoreListView(List<ListItem> storeItemList)
 		{
-			List<ItemConfigData> list = itemConfigModel.GetAllConfigs() as List<ItemConfigData>;
-			for (int num = list.Count - 1; num >= 0; num--)
+			List<ItemConfigData> list = itemConfigModel.GetAllConfigs();
+			for (int i = list.Count - 1; i >= 0; i--)
 			{
-				if (list[num].category != ItemCategories.STORE.ToString())
+				if (list[i].category != ItemCategories.STORE.ToString())
 				{
-					list.Remove(list[num]);
+					list.Remove(list[i]);
 				}
 			}
 			for (int i = 0; i < list.Count; i++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(storeListItemTemplate.gameObject);
-				gameObject.transform.SetParent(storeListView.rootPanel);
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
-				StoreListItem storeListItem = gameObject.GetComponent<StoreListItem>();
+				GameObject rowObject = UnityEngine.Object.Instantiate(storeListItemTemplate.gameObject);
+				rowObject.transform.SetParent(storeListView.rootPanel);
+				rowObject.transform.localPosition = Vector3.zero;
+				rowObject.transform.localScale = Vector3.one;
+				StoreListItem storeListItem = rowObject.GetComponent<StoreListItem>();
 				storeListItem.itemConfigData = list[i];
 				// Pack rows list their contents. Nested PackCost entries inside the group are left
 				// out of groupItems.
@@ -656,10 +656,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 				}
 				storeListItem.localizedPrice = GetLocalizedPrice(storeListItem.itemConfigData.id);
 				storeListItem.Populate();
-				gameObject.name = "StoreListItem (" + list[i].name + ")";
+				rowObject.name = "StoreListItem (" + list[i].name + ")";
 				storeItemList.Add(storeListItem);
-				Button component = storeListItem.buttonUnlock.GetComponent<Button>();
-				if (!(component != null))
+				Button buyButton = storeListItem.buttonUnlock.GetComponent<Button>();
+				if (!(buyButton != null))
 				{
 					continue;
 				}
@@ -667,14 +667,14 @@ namespace TabTale.RunnerCore.HollywoodRush
 				// through different overloads.
 				if (list[i].itemType != ItemType.PackCost)
 				{
-					component.onClick.AddListener(delegate
+					buyButton.onClick.AddListener(delegate
 					{
 						BuyItem(storeListItem.itemConfigData);
 					});
 				}
 				else
 				{
-					component.onClick.AddListener(delegate
+					buyButton.onClick.AddListener(delegate
 					{
 						BuyGroupItem(storeListItem.itemGroupConfigData);
 					});
@@ -685,50 +685,50 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void InitFreeListView(List<ListItem> freeItemList)
 		{
-			List<ItemConfigData> list = itemConfigModel.GetAllConfigs() as List<ItemConfigData>;
-			for (int num = list.Count - 1; num >= 0; num--)
+			List<ItemConfigData> list = itemConfigModel.GetAllConfigs();
+			for (int i = list.Count - 1; i >= 0; i--)
 			{
-				if (list[num].category != ItemCategories.FREE.ToString())
+				if (list[i].category != ItemCategories.FREE.ToString())
 				{
-					list.Remove(list[num]);
+					list.Remove(list[i]);
 				}
 			}
 			for (int i = 0; i < list.Count; i++)
 			{
-				GameObject gameObject;
+				GameObject rowObject;
 				GenericPropertyData genericPropertyData = System.Linq.Enumerable.FirstOrDefault(list[i].properties, (GenericPropertyData r) => r.id == "type");
 				if (genericPropertyData != null)
 				{
 					if (genericPropertyData.value == "VIDEO")
 					{
-						gameObject = UnityEngine.Object.Instantiate(freeListItemTemplate[0].gameObject);
+						rowObject = UnityEngine.Object.Instantiate(freeListItemTemplate[0].gameObject);
 						// A video item's enabled state here comes from ad readiness, but the
 						// inventory check below runs afterwards and decides the final state.
 						if (rewardedAds.IsAdReady())
 						{
-							gameObject.GetComponent<FreeListItem>().Enable();
+							rowObject.GetComponent<FreeListItem>().Enable();
 						}
 						else
 						{
-							gameObject.GetComponent<FreeListItem>().Disable();
+							rowObject.GetComponent<FreeListItem>().Disable();
 						}
 					}
 					else
 					{
-						gameObject = UnityEngine.Object.Instantiate(freeListItemTemplate[1].gameObject);
+						rowObject = UnityEngine.Object.Instantiate(freeListItemTemplate[1].gameObject);
 					}
 				}
 				else
 				{
-					gameObject = UnityEngine.Object.Instantiate(freeListItemTemplate[1].gameObject);
+					rowObject = UnityEngine.Object.Instantiate(freeListItemTemplate[1].gameObject);
 				}
-				gameObject.transform.SetParent(freeListView.rootPanel);
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
-				FreeListItem freeListItem = gameObject.GetComponent<FreeListItem>();
+				rowObject.transform.SetParent(freeListView.rootPanel);
+				rowObject.transform.localPosition = Vector3.zero;
+				rowObject.transform.localScale = Vector3.one;
+				FreeListItem freeListItem = rowObject.GetComponent<FreeListItem>();
 				freeListItem.itemConfigData = list[i];
 				freeListItem.Populate();
-				gameObject.name = "StoreListItem (" + list[i].name + ")";
+				rowObject.name = "StoreListItem (" + list[i].name + ")";
 				freeItemList.Add(freeListItem);
 				ItemData item = inventoryStateModel.GetItem(freeListItem.itemConfigData.id);
 				if (item == null)
@@ -739,15 +739,15 @@ namespace TabTale.RunnerCore.HollywoodRush
 				{
 					freeListItem.Disable();
 				}
-				Button component = freeListItem.buttonEnabled;
+				Button enabledButton = freeListItem.buttonEnabled;
 				// Items without a "type" property get no click handler.
-				if (!(component != null) || genericPropertyData == null)
+				if (!(enabledButton != null) || genericPropertyData == null)
 				{
 					continue;
 				}
 				if (genericPropertyData.value == "VIDEO")
 				{
-					component.onClick.AddListener(delegate
+					enabledButton.onClick.AddListener(delegate
 					{
 						OnBTNVideoRewardTap();
 					});
@@ -761,14 +761,14 @@ namespace TabTale.RunnerCore.HollywoodRush
 					{
 						freeListItem.link = genericPropertyData.value;
 					}
-					component.onClick.AddListener(delegate
+					enabledButton.onClick.AddListener(delegate
 					{
 						OnBTNLinkRewardTap(freeListItem);
 					});
-					Button component2 = freeListItem.buttonDisabled.gameObject.GetComponent<Button>();
-					if (component2 != null)
+					Button disabledButton = freeListItem.buttonDisabled.gameObject.GetComponent<Button>();
+					if (disabledButton != null)
 					{
-						component2.onClick.AddListener(delegate
+						disabledButton.onClick.AddListener(delegate
 						{
 							OnBTNLinkClaimedTap(freeListItem);
 						});
@@ -787,7 +787,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				RectTransform rt = (RectTransform)whichList[i].transform;
 				// Rows stack downwards by index. With a height of 200 and spacing 10, row 2 sits
 				// at y = -420.
-				rt.localPosition = Vector3.zero - ((float)i * itemSpacing + (float)i * rt.GetHeight()) * Vector3.up;
+				rt.localPosition = Vector3.zero - (i * itemSpacing + i * rt.GetHeight()) * Vector3.up;
 			}
 		}
 
@@ -800,7 +800,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				RectTransform rt = (RectTransform)listView.items[i].transform;
 				// Same layout as above, shifted down by offset and using the list's own
 				// itemSpacing.
-				rt.localPosition = Vector3.zero - Vector3.up * offset - ((float)i * listView.itemSpacing + (float)i * rt.GetHeight()) * Vector3.up;
+				rt.localPosition = Vector3.zero - Vector3.up * offset - (i * listView.itemSpacing + i * rt.GetHeight()) * Vector3.up;
 			}
 		}
 
@@ -977,36 +977,36 @@ namespace TabTale.RunnerCore.HollywoodRush
 			GenericPropertyData genericPropertyData = System.Linq.Enumerable.FirstOrDefault(item.itemConfigData.properties, (GenericPropertyData x) => x.id == "amount");
 			if (genericPropertyData != null)
 			{
-				int result = 0;
-				int result2 = 0;
+				int coins = 0;
+				int edgars = 0;
 				// TYPE_INT pays coins. TYPE_FLOAT is parsed as an int and pays the hard currency.
 				// A range "a,b" pays a coins and b hard currency, so "100,5" gives 100 and 5.
 				// Values that fail to parse stay 0 and pay nothing.
 				switch (genericPropertyData.type)
 				{
 				case GenericPropertyData.Type.TYPE_INT:
-					int.TryParse(genericPropertyData.value, out result);
+					int.TryParse(genericPropertyData.value, out coins);
 					break;
 				case GenericPropertyData.Type.TYPE_FLOAT:
-					int.TryParse(genericPropertyData.value, out result2);
+					int.TryParse(genericPropertyData.value, out edgars);
 					break;
 				case GenericPropertyData.Type.TYPE_RANGE_INT:
 				{
-					string[] array = genericPropertyData.value.Split(',');
-					int.TryParse(array[0], out result);
-					int.TryParse(array[1], out result2);
+					string[] amounts = genericPropertyData.value.Split(',');
+					int.TryParse(amounts[0], out coins);
+					int.TryParse(amounts[1], out edgars);
 					break;
 				}
 				}
-				if (result > 0)
+				if (coins > 0)
 				{
-					deltaDNAManagerEvents.RewardCollectedEvent("Link Reward", null, new VirtualCurrencyData[] { new VirtualCurrencyData(result, "COIN", "GRIND") }, false);
-					currencyStateModel.IncreaseCurrency(Currency.Type.SOFT, result);
+					deltaDNAManagerEvents.RewardCollectedEvent("Link Reward", null, new VirtualCurrencyData[] { new VirtualCurrencyData(coins, "COIN", "GRIND") }, false);
+					currencyStateModel.IncreaseCurrency(Currency.Type.SOFT, coins);
 				}
-				if (result2 > 0)
+				if (edgars > 0)
 				{
-					deltaDNAManagerEvents.RewardCollectedEvent("Link Reward", null, new VirtualCurrencyData[] { new VirtualCurrencyData(result2, "EDGAR", "GRIND") }, false);
-					currencyStateModel.IncreaseCurrency(Currency.Type.HARD, result2);
+					deltaDNAManagerEvents.RewardCollectedEvent("Link Reward", null, new VirtualCurrencyData[] { new VirtualCurrencyData(edgars, "EDGAR", "GRIND") }, false);
+					currencyStateModel.IncreaseCurrency(Currency.Type.HARD, edgars);
 				}
 				UpdateGoldPanel();
 				UpdateOscarsPanel();
@@ -1108,11 +1108,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 						listItem.buttonLocked.gameObject.SetActive(false);
 						listItem.buttonMax.gameObject.SetActive(false);
 						listItem.buttonUnlock.gameObject.SetActive(true);
-						Button component = listItem.buttonUnlock.GetComponent<Button>();
-						if (component != null)
+						Button upgradeButton = listItem.buttonUnlock.GetComponent<Button>();
+						if (upgradeButton != null)
 						{
-							component.onClick.RemoveAllListeners();
-							component.onClick.AddListener(delegate
+							upgradeButton.onClick.RemoveAllListeners();
+							upgradeButton.onClick.AddListener(delegate
 							{
 								OnUpgradePowerupTap(listItem);
 							});
@@ -1133,11 +1133,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 				listItem.buttonLocked.gameObject.SetActive(false);
 				listItem.buttonMax.gameObject.SetActive(false);
 				listItem.buttonUnlock.gameObject.SetActive(true);
-				Button component2 = listItem.buttonUnlock.GetComponent<Button>();
-				if (component2 != null)
+				Button buyButton = listItem.buttonUnlock.GetComponent<Button>();
+				if (buyButton != null)
 				{
-					component2.onClick.RemoveAllListeners();
-					component2.onClick.AddListener(delegate
+					buyButton.onClick.RemoveAllListeners();
+					buyButton.onClick.AddListener(delegate
 					{
 						OnUpgradePowerupTap(listItem);
 					});
@@ -1251,10 +1251,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 		}
 
 		/// <summary>
-		/// Any connection change refreshes everything, whatever the value of b, so prices and link
-		/// items reflect the new state.
+		/// Any connection change refreshes everything, whatever the value of connected, so prices
+		/// and link items reflect the new state.
 		/// </summary>
-		public void OnGotInternetConnection(bool b)
+		public void OnGotInternetConnection(bool connected)
 		{
 			instance.UpdateUpgradeListView();
 			instance.UpdateFreeListView();
@@ -1400,10 +1400,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public static void CreatePrizeList(string mysteryBoxId)
 		{
-			GameObject gameObject = Resources.Load("PrizeList/ViewPrizes") as GameObject;
-			GameObject obj = UnityEngine.Object.Instantiate(gameObject);
-			obj.gameObject.GetComponent<PrizeList>().mysteryBoxId = mysteryBoxId;
-			obj.gameObject.SetActive(true);
+			GameObject prefab = Resources.Load("PrizeList/ViewPrizes") as GameObject;
+			GameObject prizeListObject = UnityEngine.Object.Instantiate(prefab);
+			prizeListObject.gameObject.GetComponent<PrizeList>().mysteryBoxId = mysteryBoxId;
+			prizeListObject.gameObject.SetActive(true);
 		}
 
 		public void InitTutorial()
