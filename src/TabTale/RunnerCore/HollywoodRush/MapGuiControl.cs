@@ -426,9 +426,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 			
 			manager.gateObjects[keyUnlocksGateIndex].GetComponentInParent<LevelNumberScipt>().isUnlocked = true;
 
-			ParticleSystem e = Instantiate(gateOpenTsunamiEffect.GetComponent<ParticleSystem>());
+			ParticleSystem effect = Instantiate(gateOpenTsunamiEffect.GetComponent<ParticleSystem>());
 			
-			e.enableEmission = true;
+			effect.enableEmission = true;
 			// Only gate index 1 completes this achievement.
 			if(keyUnlocksGateIndex == 1)
 			{
@@ -799,8 +799,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 		/// </summary>
 		private bool CheckMeIfYouCanBuyCharacter()
 		{
-			int ac = currencyStateModel.GetCurrencyAmount(Currency.Type.SOFT);
-			int ae = currencyStateModel.GetCurrencyAmount(Currency.Type.HARD);
+			int availableCoins = currencyStateModel.GetCurrencyAmount(Currency.Type.SOFT);
+			int availableEdgars = currencyStateModel.GetCurrencyAmount(Currency.Type.HARD);
 
 			List<ItemConfigData> items = itemConfigModel.GetAllItems().Where(r => r.category == "char").ToList();
 
@@ -819,12 +819,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 					price = priceData.value;
 					
 					// A price of 0 counts as affordable even with no currency.
-					if(priceData.key == "SOFT" && price <= ac)
+					if(priceData.key == "SOFT" && price <= availableCoins)
 					{
 						itemAffordable = true;
 					}
 
-					if (priceData.key == "HARD" && price <= ae)
+					if (priceData.key == "HARD" && price <= availableEdgars)
 					{
 						itemAffordable = true;
 					}
@@ -841,7 +841,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		private bool CheckShopIfYouCanBuyUpgrade()
 		{
-			int ac = currencyStateModel.GetCurrencyAmount(Currency.Type.SOFT);
+			int availableCoins = currencyStateModel.GetCurrencyAmount(Currency.Type.SOFT);
 			
 			List<ItemGroupConfigData> items = itemGroupConfigModel.GetAllConfigs().ToList();
 			
@@ -876,7 +876,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 							if(item != null)
 							{	
 								int cost = nextItemData.costs[0].value;
-								if(cost <= ac)
+								if(cost <= availableCoins)
 								{
 									return true;
 								}

@@ -103,20 +103,20 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// again after a progress reset.
 			for(int i = 0, imax = levelPlaceholders.Length; i<imax; i++) 
 			{
-				Collider levpl = levelPlaceholders[i];
-				levpl.gameObject.GetComponent<LevelNumberScipt>().isGate = false;
-				levpl.gameObject.GetComponent<LevelNumberScipt>().isUnlocked = false;
-				levpl.gameObject.GetComponent<LevelNumberScipt>().canOpenLockedGateMenu = false;
-				levpl.gameObject.GetComponent<LevelNumberScipt>().doNotShowNumbers = false;
-				levpl.gameObject.GetComponent<LevelNumberScipt>().destroyMysteryBox();
+				Collider placeholder = levelPlaceholders[i];
+				placeholder.gameObject.GetComponent<LevelNumberScipt>().isGate = false;
+				placeholder.gameObject.GetComponent<LevelNumberScipt>().isUnlocked = false;
+				placeholder.gameObject.GetComponent<LevelNumberScipt>().canOpenLockedGateMenu = false;
+				placeholder.gameObject.GetComponent<LevelNumberScipt>().doNotShowNumbers = false;
+				placeholder.gameObject.GetComponent<LevelNumberScipt>().destroyMysteryBox();
 			}
 			for(int i = 0; i < levelButtonObjects.Length; i++)
 			{
 				if(levelButtonObjects[i] != null)
 					Destroy(levelButtonObjects[i]);
 			}
-			int gololenth = gateObjects.Length;
-			for(int i = 0; i < gololenth; i++){
+			int gateObjectCount = gateObjects.Length;
+			for(int i = 0; i < gateObjectCount; i++){
 				if(gateObjects[i] != null)
 					Destroy(gateObjects[i]);
 			}			
@@ -192,7 +192,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				if(i % cachedGateAfterEveryXLevels == 0)
 				{
 					int gateIndex = i / cachedGateAfterEveryXLevels;
-					if(gateIndex < gololenth)
+					if(gateIndex < gateObjectCount)
 					{
 						if(starssum < gameObject.GetComponent<MapLevelsManager>().starsRequiredForGate(gateIndex)){
 							wasUnfinishedAfterGate = true;
@@ -292,8 +292,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// This centres the camera on the last started level. The clamp keeps it inside the
 			// scroll range.
 			if(lastLevel > 0){
-				float mow = getCoordsInsideCameraRange(levelByIndex(lastLevel).transform.position.z);
-				camera.transform.position = new Vector3(camera.transform.position.x, camera.transform.position.y, mow + CAMERA_ADDS_TO_LEVEL_COORDZ);
+				float levelZ = getCoordsInsideCameraRange(levelByIndex(lastLevel).transform.position.z);
+				camera.transform.position = new Vector3(camera.transform.position.x, camera.transform.position.y, levelZ + CAMERA_ADDS_TO_LEVEL_COORDZ);
 			}
 			
 			//Achievements:
@@ -474,8 +474,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 			if(animationQueueIndex > 0 && animationQueueName.Length > 0)
 			{
 				levelButtonObjects[animationQueueIndex].GetComponentInChildren<Animator>().SetTrigger(animationQueueName);
-				if(null != (UnityEngine.Object)effectStar) {
-					effOpenStars = (ParticleSystem)Instantiate(effectStar.GetComponent<ParticleSystem>());
+				if(null != effectStar) {
+					effOpenStars = Instantiate(effectStar.GetComponent<ParticleSystem>());
 					Transform t = levelButtonObjects[animationQueueIndex].transform;
 					effOpenStars.transform.parent = t;
 					effOpenStars.transform.position = new Vector3(t.position.x , t.position.y , t.position.z);
@@ -497,7 +497,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		{
 			if(animationQueueNextIndex > 0) {
 				levelButtonObjects[animationQueueNextIndex].GetComponentInChildren<Animator>().SetTrigger("Button_unlockTrigger");
-				effUnlockLevel = (ParticleSystem)Instantiate(effectUnlockLevel.GetComponent<ParticleSystem>());
+				effUnlockLevel = Instantiate(effectUnlockLevel.GetComponent<ParticleSystem>());
 				Transform t = levelButtonObjects[animationQueueNextIndex].transform;
 				effUnlockLevel.transform.parent = t;
 				effUnlockLevel.transform.position = new Vector3(t.position.x , t.position.y + 0.2f, t.position.z);
@@ -509,7 +509,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		private void instantiateNextLevelParticle(int buttonIndex) 
 		{
 			Transform t = levelButtonObjects[buttonIndex].transform;
-			effNextLevel = (ParticleSystem)Instantiate(effectNextLevel.GetComponent<ParticleSystem>());
+			effNextLevel = Instantiate(effectNextLevel.GetComponent<ParticleSystem>());
 			effNextLevel.transform.parent = t;
 			effNextLevel.transform.position = new Vector3(t.position.x , t.position.y + 0.2f, t.position.z);
 		}
@@ -639,7 +639,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			buttonPressed = false;
 		}
 		private bool buttonPressed;
-		private float buttonPressedX, buttonPressedZ;
+		private float buttonPressedX, buttonPressedY;
 		private float clickTimestamp;
 		
 		public void onDragStart(Vector3 currentPos) {
@@ -663,7 +663,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 								buttonPressed = true;
 								buttonPressedIndex = buttonIndex;
 								buttonPressedX = currentPos.x;
-								buttonPressedZ = currentPos.y;
+								buttonPressedY = currentPos.y;
 							}
 						}
 					}
@@ -682,7 +682,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 				// Moving more than a tenth of the screen cancels the press, so a drag does not
 				// open a level.
-				if((buttonPressed && Mathf.Abs(buttonPressedZ - currentPos.y) > Screen.height / 10) || Mathf.Abs(buttonPressedX - currentPos.x) > Screen.width / 10) {
+				if((buttonPressed && Mathf.Abs(buttonPressedY - currentPos.y) > Screen.height / 10) || Mathf.Abs(buttonPressedX - currentPos.x) > Screen.width / 10) {
 					turnOffButtonDim();
 				}
 			}
@@ -769,8 +769,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			bool hasMysteryBox = false;
 			for(int i = 0, imax = mysteryBoxIndexes.Length; i<imax; i++)
 			{
-				int e = mysteryBoxIndexes[i];
-				 if(levelIndex == e)
+				 if(levelIndex == mysteryBoxIndexes[i])
 				 {
 					hasMysteryBox = true;
 				 }

@@ -76,8 +76,8 @@ namespace TabTale.RunnerCore.HollywoodRush {
             if (TutorialCheck())
             {
                 //initiliaze the start level tutorial
-                UnityEngine.Object m = UnityEngine.Resources.Load(tutorialPanelPath);
-                GameObject tutorialScreen = (GameObject)UnityEngine.Object.Instantiate(m);
+                UnityEngine.Object tutorialPrefab = UnityEngine.Resources.Load(tutorialPanelPath);
+                GameObject tutorialScreen = (GameObject)UnityEngine.Object.Instantiate(tutorialPrefab);
                 tutorialScript = tutorialScreen.GetComponent<TutorialStartLevel>();
                 tutorialScript.canvas.worldCamera = UICam;
                 tutorialScript.play.onClick.AddListener(TutorialOnButtonPlay);
@@ -113,10 +113,10 @@ namespace TabTale.RunnerCore.HollywoodRush {
         public bool TutorialCheck()
         {
             //check to see if we should play the tutorial or not and set condition
-            LevelStateData zero = levelStateModel.GetLevel("1");
-            LevelStateData one = levelStateModel.GetLevel("2");
+            LevelStateData levelOne = levelStateModel.GetLevel("1");
+            LevelStateData levelTwo = levelStateModel.GetLevel("2");
             
-            if(zero.progress.Count > 0 && one.progress.Count == 0 && selectedLevelId != "1" && !playerState.finishedTutorialLevelTwo)
+            if(levelOne.progress.Count > 0 && levelTwo.progress.Count == 0 && selectedLevelId != "1" && !playerState.finishedTutorialLevelTwo)
             {
                 //someone finished level 1 but not level 2, show the level 2 start level screen
                 //start the basic tutorial
@@ -441,7 +441,7 @@ namespace TabTale.RunnerCore.HollywoodRush {
                         var prop = item.properties[i];
                         if (prop.id == "defaultChar")
                         {
-                            charPrefabPath = charPrefabPath = invetoryStateModel.itemConfigModel.GetAsset(item.id, "gameModelPrefabPath").value;
+                            charPrefabPath = invetoryStateModel.itemConfigModel.GetAsset(item.id, "gameModelPrefabPath").value;
                             break;
                         }
                     }
@@ -451,16 +451,16 @@ namespace TabTale.RunnerCore.HollywoodRush {
                 }
             }
 
-            UnityEngine.Object obj = UnityEngine.Resources.Load("CharacterData/" + charPrefabPath + "_Selection");
+            UnityEngine.Object characterDataPrefab = UnityEngine.Resources.Load("CharacterData/" + charPrefabPath + "_Selection");
             // Only the preview model is kept; it is detached before the CharacterData object is
             // destroyed.
-            CharacterData data = ((GameObject)GameObject.Instantiate(obj)).GetComponent<CharacterData>();
-            Transform model2 = data.previewModel;
-            model2.parent = null;
-            GameObject.Destroy(data.gameObject);
-            model2.localScale = Vector3.one;
+            CharacterData characterData = ((GameObject)GameObject.Instantiate(characterDataPrefab)).GetComponent<CharacterData>();
+            Transform previewModel = characterData.previewModel;
+            previewModel.parent = null;
+            GameObject.Destroy(characterData.gameObject);
+            previewModel.localScale = Vector3.one;
 
-            return model2;
+            return previewModel;
         }
 
         /// <summary>

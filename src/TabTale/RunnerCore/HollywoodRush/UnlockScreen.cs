@@ -486,15 +486,15 @@ namespace TabTale.RunnerCore.HollywoodRush
             starBurst.gameObject.SetActive(false);
             // Stripes start at 2.5 scale and fully transparent, then grow to 3.5 while fading in.
             stripes.transform.localScale = Vector3.one * 2.5f;
-            Color SPcolor = stripes.color;
-            SPcolor.a = 0;
-            stripes.color = SPcolor;
+            Color stripesColor = stripes.color;
+            stripesColor.a = 0;
+            stripes.color = stripesColor;
             star.transform.localScale = Vector3.zero;
 
             //animate elements
             Go.to(stripes.transform,1.5f, new GoTweenConfig().scale(Vector3.one * 3.5f).setEaseType(GoEaseType.BackOut));
-            SPcolor.a = 1;
-            Go.to(stripes,1f, new GoTweenConfig().colorProp("color",SPcolor).setEaseType(GoEaseType.SineOut));
+            stripesColor.a = 1;
+            Go.to(stripes,1f, new GoTweenConfig().colorProp("color",stripesColor).setEaseType(GoEaseType.SineOut));
             if (unlockSpecificAnim != null)
             {
                 unlockSpecificAnim();
@@ -545,14 +545,14 @@ namespace TabTale.RunnerCore.HollywoodRush
             starBurst.gameObject.SetActive(false);
             star.gameObject.SetActive(false);
             stripes.transform.localScale = Vector3.one * 2.5f;
-            Color SPcolor = stripes.color;
-            SPcolor.a = 0;
-            stripes.color = SPcolor;
+            Color stripesColor = stripes.color;
+            stripesColor.a = 0;
+            stripes.color = stripesColor;
 
             //animate elements
             Go.to(stripes.transform,1.5f, new GoTweenConfig().scale(Vector3.one * 3.5f).setEaseType(GoEaseType.BackOut));
-            SPcolor.a = 1;
-            Go.to(stripes,1f, new GoTweenConfig().colorProp("color",SPcolor).setEaseType(GoEaseType.SineOut));
+            stripesColor.a = 1;
+            Go.to(stripes,1f, new GoTweenConfig().colorProp("color",stripesColor).setEaseType(GoEaseType.SineOut));
             boxAnimator.gameObject.SetActive(true);
             // The box starts at zero scale and pops in to 0.75.
             giftHolder.localScale = Vector3.zero;
