@@ -134,10 +134,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             // Analytics naming: the HARD currency is reported as "EDGAR" and anything else as
             // "COIN".
-            VirtualCurrencyData _presentReward = new VirtualCurrencyData(presentReward.value, presentReward.key == "HARD" ? "EDGAR" : "COIN", "GRIND");
+            VirtualCurrencyData currencyData = new VirtualCurrencyData(presentReward.value, presentReward.key == "HARD" ? "EDGAR" : "COIN", "GRIND");
 
             // The false flag marks this as a plain collect, not one doubled by a video.
-            eventReward.RewardCollectedEvent("Daily Reward", null, new VirtualCurrencyData[] { _presentReward }, false);
+            eventReward.RewardCollectedEvent("Daily Reward", null, new VirtualCurrencyData[] { currencyData }, false);
 
 
             rewardService.CollectReward(dailyRewardConfigID);
@@ -173,9 +173,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 
                 eventReward.RVWatchedEvent("Daily_Reward_Double_Reward");
 
-                VirtualCurrencyData _presentReward = new VirtualCurrencyData(presentReward.value, presentReward.key == "HARD" ? "EDGAR" : "COIN", "GRIND");
+                VirtualCurrencyData currencyData = new VirtualCurrencyData(presentReward.value, presentReward.key == "HARD" ? "EDGAR" : "COIN", "GRIND");
 
-                eventReward.RewardCollectedEvent("Daily Reward", null, new VirtualCurrencyData[] { _presentReward }, true);
+                eventReward.RewardCollectedEvent("Daily Reward", null, new VirtualCurrencyData[] { currencyData }, true);
 
             }
             DailyRewardPanel.CloseDailyRewardPanel();

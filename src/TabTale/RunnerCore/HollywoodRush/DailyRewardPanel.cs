@@ -84,7 +84,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             instance = this;
 
             prefabOfDR = Resources.Load("DailyReward/DailyRewardPanel") as GameObject;
-            DailyRewardScreenObj = Instantiate(prefabOfDR) as GameObject;
+            DailyRewardScreenObj = Instantiate(prefabOfDR);
             DailyRewardScreenObj.name = "DailyRewardPanel";
 
             backButtonManager.AddBackButtonHandler(HandleBackButton);

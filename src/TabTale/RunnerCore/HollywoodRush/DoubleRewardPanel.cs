@@ -81,7 +81,7 @@ namespace TabTale.RunnerCore.HollywoodRush
             // Static, because the instance spawned below reads the reward in its own Start.
             rewardForDouble = presentReward;
             prefabOfDoubleR = Resources.Load("DailyReward/DoubleRewardPanel") as GameObject;
-            DoubleRewardScreenObj = Instantiate(prefabOfDoubleR) as GameObject;
+            DoubleRewardScreenObj = Instantiate(prefabOfDoubleR);
             DoubleRewardScreenObj.name = "DoubleRewardPanel";
         }
 

@@ -47,13 +47,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 
         public void CheckShow()
         {
-            int indexOfLastGroup = 0;
-            
-            indexOfLastGroup = playerStateModel.IndexOfLastLevelFinish();
-            
             // Opens only when the last finished level index is exactly 3 and the player is not
             // logged in.
-            if ((indexOfLastGroup == 3) && (isLoggedInAndVerified == false))
+            if ((playerStateModel.IndexOfLastLevelFinish() == 3) && (isLoggedInAndVerified == false))
             {
                 gameObject.SetActive(true);
                 // Paired with the removal in Close; each opening adds one handler.

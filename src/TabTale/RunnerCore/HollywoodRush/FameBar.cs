@@ -135,19 +135,19 @@ namespace TabTale.RunnerCore.HollywoodRush
 			Vector2 deltaSize = startSize;
 			// The change in width is computed from the current width, so a fill that is
 			// interrupted continues smoothly from where it stopped.
-			float x = 935 * amount - startSize.x;
+			float widthChange = 935 * amount - startSize.x;
 			
 			float counter = 0.0f;
 			while (counter <= duration)
 			{
-				deltaSize.x = startSize.x + x * fillEaseType.Evaluate(counter/duration);
+				deltaSize.x = startSize.x + widthChange * fillEaseType.Evaluate(counter/duration);
 				fillBar.sizeDelta = deltaSize;
 				
 				yield return null;
 				counter += Time.deltaTime;
 			}
 			
-			startSize.x = x;
+			startSize.x = widthChange;
 		}
 		
 		IEnumerable GlowRoutine(float delay = 0.5f, float duration = 0.3f)

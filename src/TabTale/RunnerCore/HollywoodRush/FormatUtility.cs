@@ -91,7 +91,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         }
 
 
-        public static string FL2UR2L(string str)
+        public static string FirstLetterToUpper(string str)
         {
             // Upper-cases the first character only. Strings of 0 or 1 characters are upper-cased
             // whole.

@@ -35,9 +35,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// restart.
 			rewardConfigData = rewardService.rewardConfigModel.GetConfig("gifts");
 
-			bool eligbleState = rewardService.EligbleForReward(rewardConfigData.id);
-
-            return eligbleState;
+			return rewardService.EligbleForReward(rewardConfigData.id);
 		}
 
 		public GameElementData GetRandomGift() {

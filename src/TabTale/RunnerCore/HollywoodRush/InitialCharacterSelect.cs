@@ -131,7 +131,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             prefab = Resources.Load("InitialCharacterSelect/InitialCharacterSelect") as GameObject;
 
-            CharSelectScreenObj = (GameObject)GameObject.Instantiate(prefab);
+            CharSelectScreenObj = GameObject.Instantiate(prefab);
 
             // Camera rendering is paused while the screen is open. OnDestroy turns it back on.
             CameraRenderManager.Deactivate();
@@ -139,7 +139,7 @@ namespace TabTale.RunnerCore.HollywoodRush
      
         public void ChooseDefaultCharacter()
         {
-            allChar = (itemConfigModel.GetAllConfigs() as List<ItemConfigData>);
+            allChar = itemConfigModel.GetAllConfigs();
             // The loop runs backwards because entries are removed from the list while iterating.
             for (int i = allChar.Count - 1; i >= 0; i--)
             {
@@ -180,11 +180,11 @@ namespace TabTale.RunnerCore.HollywoodRush
         private void CreateCharacterAtPosition(int index, Transform anchorPosition)
         {
             prefab = null;
-            AssetData order = allChar[index].assets.FirstOrDefault(r => r.id == "gameModelPrefabPath");
+            AssetData modelAsset = allChar[index].assets.FirstOrDefault(r => r.id == "gameModelPrefabPath");
             // The prefab path comes from the "gameModelPrefabPath" asset with "_Unlock" appended.
-            prefab = Resources.Load("UnlockPrefabs/" + order.value + "_Unlock") as GameObject;
+            prefab = Resources.Load("UnlockPrefabs/" + modelAsset.value + "_Unlock") as GameObject;
 
-            Character3DObj = (GameObject)GameObject.Instantiate(prefab);
+            Character3DObj = GameObject.Instantiate(prefab);
             Character3DObj.transform.parent = anchorPosition;
             Character3DObj.transform.localPosition = Vector3.zero;
             // The UI-space model needs this large scale to appear at a visible size under its

@@ -183,8 +183,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			imageObjects = new List<Image>();
 			
 			if (socialNetwork.IsLoggedIn) {
-				var sdList = relationshipScoreStateModel.GetScores(levelId);
-				var scores = sdList as List<ScoreData>;
+				var scores = relationshipScoreStateModel.GetScores(levelId);
 				if (scores != null) {
 					int count = ids.Count;
 					for (int i = 0; i < count; ++i) {
@@ -343,8 +342,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		}
 
 		private FBFriendListElement GetLeaderboardElement () {
-			GameObject gameObject = Instantiate<GameObject> (prefab);
-			return gameObject.GetComponent<FBFriendListElement> ();
+			return Instantiate<GameObject> (prefab).GetComponent<FBFriendListElement> ();
 		}
 		
 		/// <summary>

@@ -107,8 +107,8 @@ namespace TabTale.RunnerCore.HollywoodRush {
 		#region Unlocking / Unlocked Mystery Boxes
 
 		public bool IsMysteryBoxOpened(int index) {
-			foreach (int gateIndex in _data.mysteryBoxesCollected) {
-				if (gateIndex == index)
+			foreach (int boxIndex in _data.mysteryBoxesCollected) {
+				if (boxIndex == index)
 					return true;
 			}
 			return false;
@@ -360,16 +360,14 @@ namespace TabTale.RunnerCore.HollywoodRush {
 			int nextLevel = mapConfigModel.fameLevels[Mathf.Clamp(prevFameLevel, 1, mapConfigModel.fameLevels.Length-1)];
 			if(nextLevel == 0)
 				return 0;
-			float percentage = (float)prevFamePoints/(float)nextLevel;
-			return percentage;
+			return (float)prevFamePoints/(float)nextLevel;
 		}
 		
 		public float GetNormalizedFamePoints () {
 			int nextLevel = mapConfigModel.fameLevels[Mathf.Clamp(fameLevel, 1, mapConfigModel.fameLevels.Length-1)];
 			if(nextLevel == 0)
 				return 0;
-			float percentage = (float)famePoints/(float)nextLevel;
-			return percentage;
+			return (float)famePoints/(float)nextLevel;
 		}
 
 		#endregion Player Level

@@ -180,35 +180,29 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             for (int x = 0, y = commonItems.Length; x < y; x++)
             {
-                int commonDataCount = commonData.Count;
-                if (x < commonDataCount)
+                if (x < commonData.Count)
                 {
                     // The icon asset's value must match a sprite name in spritesTemplate. If it
                     // does not, the dictionary lookup throws.
-                    var ic = icons[commonData[x].assetData.value];
-                    commonItems[x].Set(ic, commonData[x].propertyData == null ? string.Empty : commonData[x].propertyData.value);
+                    commonItems[x].Set(icons[commonData[x].assetData.value], commonData[x].propertyData == null ? string.Empty : commonData[x].propertyData.value);
                 }
                 else commonItems[x].root.gameObject.SetActive(false);
             }
 
             for (int x = 0, y = specialItems.Length; x < y; x++)
             {
-                int specialDataCount = specialData.Count;
-                if (x < specialDataCount)
+                if (x < specialData.Count)
                 {
-                    var ic = icons[specialData[x].assetData.value];
-                    specialItems[x].Set(ic, specialData[x].propertyData == null ? string.Empty : specialData[x].propertyData.value);
+                    specialItems[x].Set(icons[specialData[x].assetData.value], specialData[x].propertyData == null ? string.Empty : specialData[x].propertyData.value);
                 }
                 else specialItems[x].root.gameObject.SetActive(false);
             }
 
             for (int x = 0, y = rareItems.Length; x < y; x++)
             {
-                int rareDataCount = rareData.Count;
-                if (x < rareDataCount)
+                if (x < rareData.Count)
                 {
-                    var ic = icons[rareData[x].assetData.value];
-                    rareItems[x].Set(ic, rareData[x].propertyData == null ? string.Empty : rareData[x].propertyData.value);
+                    rareItems[x].Set(icons[rareData[x].assetData.value], rareData[x].propertyData == null ? string.Empty : rareData[x].propertyData.value);
                 }
                 else rareItems[x].root.gameObject.SetActive(false);
             }

@@ -65,9 +65,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             if (lastLevelFinish >= 1)
             {
-                int NeverShow = LevelLoader.Loader.neverShowRateUs;
-
-                if(NeverShow == 0)
+                if(LevelLoader.Loader.neverShowRateUs == 0)
                 { 
                     // Each check is separate, so if two spawn points share a value, two panels are
                     // created.
@@ -102,7 +100,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             // Loaded from Resources each time and given a fixed name.
             prefabOfRs = Resources.Load("RateUs/RateUsPanel") as GameObject;
-            RateUsScreenObj = GameObject.Instantiate(prefabOfRs) as GameObject;
+            RateUsScreenObj = GameObject.Instantiate(prefabOfRs);
             RateUsScreenObj.name = "RateUsPanel";
         }
 

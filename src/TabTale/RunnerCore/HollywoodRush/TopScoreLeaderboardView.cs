@@ -185,8 +185,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			}
  			
 			ids.Clear();
-			var all = relationshipStateModel.GetAllSharedState();
-			foreach (var item in all)
+			foreach (var item in relationshipStateModel.GetAllSharedState())
 			{
 				ids.Add(item.id);
 				Debug.Log ("TopScoreLeaderboardView: Getting shared item ID " + item.id + "");
@@ -359,13 +358,12 @@ namespace TabTale.RunnerCore.HollywoodRush
 			char[] delimiters = new char[] {' ', '\t'};
 			s = s.Trim();
 			
-			string[] splitted = s.Split(delimiters);
-			return splitted[0];
+			return s.Split(delimiters)[0];
 		}
 		
 		FBFriendListElement CreateLeaderboardElement()
 		{
-			GameObject newObject = (GameObject)Instantiate(prefab);
+			GameObject newObject = Instantiate(prefab);
 			FBFriendListElement element = newObject.GetComponent<FBFriendListElement>();
 			element.rewardButton.gameObject.SetActive(false);
 			return element;

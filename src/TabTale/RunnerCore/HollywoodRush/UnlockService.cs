@@ -112,9 +112,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 				for(int i = unlockedItems.Count-1; i >= 0; i--)
 				{
 					//check character restrictions
-					bool result = restrictionVerifier.VerifyRestrictions(unlockedItems[i].restrictions);
-					//if result is true unlock item
-					if (result)
+					if (restrictionVerifier.VerifyRestrictions(unlockedItems[i].restrictions))
 					{
 						//unlock the next character
 						inventoryStateModel.IncreaseQuantity(unlockedItems[i].id, 1);

@@ -71,11 +71,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 			int currentDurationAsInt = 0;
 			tooltip.text = string.Empty;
 
-			GenericPropertyData temp = itemConfigData.properties.Find(r => r.id == "duration");
-			if(temp != null)
+			GenericPropertyData durationProperty = itemConfigData.properties.Find(r => r.id == "duration");
+			if(durationProperty != null)
 			{
-				currentDuration.text = temp.value.ToString();
-				int.TryParse(temp.value, out currentDurationAsInt);
+				currentDuration.text = durationProperty.value.ToString();
+				int.TryParse(durationProperty.value, out currentDurationAsInt);
 			}
 
 			// The tooltip shows the gain from the next upgrade, e.g. a current duration of 10 and
@@ -83,17 +83,17 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// next value is shown instead.
 			if(level < maxLevel)
 			{
-				temp = nextUpgrade.properties.Find(r => r.id == "duration");
-				if(temp != null)
+				durationProperty = nextUpgrade.properties.Find(r => r.id == "duration");
+				if(durationProperty != null)
 				{				
 					int nextDurationAsInt = 0;
 
-					bool success = int.TryParse(temp.value, out nextDurationAsInt);
+					bool success = int.TryParse(durationProperty.value, out nextDurationAsInt);
 
 					if(success && currentDurationAsInt != 0)					
 						tooltip.text = "+" + (nextDurationAsInt - currentDurationAsInt) + " sec";						
 					else
-						tooltip.text = "+" + temp.value + " sec";
+						tooltip.text = "+" + durationProperty.value + " sec";
 				}
 			}
 			else
