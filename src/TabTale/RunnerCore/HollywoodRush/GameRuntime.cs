@@ -338,7 +338,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             if (gameModelPath == String.Empty)
             {
-                List<ItemConfigData> configs = (inventory.itemConfigModel.GetAllConfigs() as List<ItemConfigData>);
+                List<ItemConfigData> configs = inventory.itemConfigModel.GetAllConfigs();
                 ni = configs.Count;
                 for (int i = 0; i < ni; i++)
                 {
@@ -597,9 +597,9 @@ namespace TabTale.RunnerCore.HollywoodRush
             }
             bool videoReady = LevelUI.instance.reviveScreen.videoReady;
             // A deficiency of zero or less counts as the rule being met.
-            bool ruleDomination = LevelUI.instance.lastDeficiency <= 0;
+            bool ruleMet = LevelUI.instance.lastDeficiency <= 0;
 
-            analyticsService.ReviveReport(currentLevelConfig.id, videoReady, ruleDomination, watched, byCurrency, fromStore, count, 0);
+            analyticsService.ReviveReport(currentLevelConfig.id, videoReady, ruleMet, watched, byCurrency, fromStore, count, 0);
         }
 
         public void OnPlayerRevive(PlayerController player)
@@ -840,16 +840,16 @@ namespace TabTale.RunnerCore.HollywoodRush
             // The configured StarFameValue overrides the field, and the current field value is the
             // fallback, so a missing parameter keeps the last value read (500 at first).
             _starValue = generalParameter.GetInt("StarFameValue", _starValue);
-            int star1 = 0;
+            int levelNumber = 0;
 
-            int.TryParse(currentLevelConfig.id, out star1);
+            int.TryParse(currentLevelConfig.id, out levelNumber);
             // Each star's bonus scales with the level id in blocks of ten: with a StarFameValue of
             // 500, level 23 gives (23/10+1)*500 = 1500, so star one is worth 750, star two 1500
             // and star three 3000. A non-numeric id leaves the parsed value at 0, giving 250, 500
             // and 1000.
-            int star1Value = (int)((((star1 / 10) + 1) * _starValue) * 0.5);
-            int star2Value = ((star1 / 10) + 1) * _starValue;
-            int star3Value = (int)((((star1 / 10) + 1) * _starValue) * 2);
+            int star1Value = (int)((((levelNumber / 10) + 1) * _starValue) * 0.5);
+            int star2Value = ((levelNumber / 10) + 1) * _starValue;
+            int star3Value = (((levelNumber / 10) + 1) * _starValue) * 2;
 
             int newStarCount = currentObjective.stars - old_stars;
 
@@ -863,18 +863,18 @@ namespace TabTale.RunnerCore.HollywoodRush
             {
                 // Bits 0 to 2 stand for stars one to three; a loop that starts below zero sets no
                 // bit, so zero stars gives an empty mask.
-                int new_stars = currentObjective.stars - 1; //runspace from 0-3 to 0-2
-                int old_stars2 = old_stars - 1;
+                int new_starIndex = currentObjective.stars - 1; //runspace from 0-3 to 0-2
+                int old_starIndex = old_stars - 1;
 
                 int new_bitMask = 0;
                 int old_bitMask = 0;
-                for (; new_stars >= 0; --new_stars)
+                for (; new_starIndex >= 0; --new_starIndex)
                 {
-                    new_bitMask |= (1 << (new_stars & 31));
+                    new_bitMask |= (1 << new_starIndex);
                 }
-                for (; old_stars2 >= 0; --old_stars2)
+                for (; old_starIndex >= 0; --old_starIndex)
                 {
-                    old_bitMask |= (1 << (old_stars2 & 31));
+                    old_bitMask |= (1 << old_starIndex);
                 }
 
                 // The XOR keeps only the stars earned in this run and not held before. Example:
@@ -976,8 +976,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         /// </summary>
         public float GetPowerupDuration(Powerup.Type type)
         {
-            float zeroValue = 0.0f;
-            float result = zeroValue;
+            float result = 0.0f;
             switch (type)
             {
                 case Powerup.Type.BUBBLE:
@@ -1070,8 +1069,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             get
             {
-                int level = GetLevelNumber();
-                return level == 1;
+                return GetLevelNumber() == 1;
             }
         }
 

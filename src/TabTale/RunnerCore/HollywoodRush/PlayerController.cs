@@ -499,12 +499,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		protected override void Jump() {
 			_jumpTimer	+= Time.deltaTime;
-			float totalJumpDuration	= currentJumpDuration;
 
 			// Jump progress from 0 to 1. Each frame adds only the change in curve height since the
 			// last frame, and that change becomes _verticalStep. For example, curve heights 0.5
 			// then 0.8 give a step of 0.3.
-			float jumpRatio		= Mathf.Clamp01(_jumpTimer / totalJumpDuration);
+			float jumpRatio		= Mathf.Clamp01(_jumpTimer / currentJumpDuration);
 
 			float height		= jumpCurve.Evaluate(jumpRatio) * _currentJumpHeight;
 
@@ -805,14 +804,10 @@ namespace TabTale.RunnerCore.HollywoodRush
 					EnterRampTick();
 
 					if (!state.Has(PlayerState.FALL)) {
-						Vector3 position		= Vector3.zero;
-
 						if (obstacle != downHited) {
-							position				= obstacle.waypoint.GetGroundLevel(obstacle.waypoint.UpdatePosition(), Direction.FORWARD);
-							_selfTransform.position	= position;
+							_selfTransform.position	= obstacle.waypoint.GetGroundLevel(obstacle.waypoint.UpdatePosition(), Direction.FORWARD);
 						} else {
-							position				= obstacle.waypoint.GetGroundLevel(_selfTransform.position, Direction.FORWARD);
-							_selfTransform.position	= position;
+							_selfTransform.position	= obstacle.waypoint.GetGroundLevel(_selfTransform.position, Direction.FORWARD);
 						} 
 					} else {
 						rayCastCorrectionOffset		= obstacle._selfCollider.bounds.extents.y * 2 * obstacle.selfTransform.up;
@@ -1030,9 +1025,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		public IEnumerable DeathSequenceRoutine(DeathType howDidYouDie, Obstacle obstacle) {
 			GameEventManager.Events.playerDeath.Invoke(this);
 
-			DeathType	test	= howDidYouDie;
-
-			switch (test) {
+			switch (howDidYouDie) {
 				case DeathType.NONE:
                     MasterAudio.PlaySound(isMale ? "boy_death" : "girl_death");
 					
@@ -1071,8 +1064,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 				Vector3 castPosition		= bumpPosition + rayCastCorrectionOffset;
 				RaycastHit hitInfo;
 				if ( Physics.Raycast( castPosition, -_selfTransform.up, out hitInfo, 100, Obstacle.Mask ) ) {
-					Obstacle east			= hitInfo.collider.GetComponent<Obstacle>();
-					bumpPosition[1]			= east.waypoint.GetGroundLevel(_selfTransform.position, Direction.FORWARD)[1];
+					Obstacle groundObstacle	= hitInfo.collider.GetComponent<Obstacle>();
+					bumpPosition[1]			= groundObstacle.waypoint.GetGroundLevel(_selfTransform.position, Direction.FORWARD)[1];
 				} else {
 					bumpPosition[1]			= activeWaypoint.GetGroundLevel(_selfTransform.position, Direction.FORWARD)[1];
 				}
@@ -1151,7 +1144,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			state			= state.Add(PlayerState.INPUT_DISABLED);
 			updater			= CoreEventManager.IdleVoid;
 
-			animator.SetFloat	("deathSelector", 1f);
+			animator.SetFloat	("deathSelector", (float) DeathType.NORMAL);
 			animator.SetTrigger	("die");
 
 			GameEventManager.Events.playerDeath.Invoke(this);
@@ -1485,11 +1478,11 @@ namespace TabTale.RunnerCore.HollywoodRush
 					
 					// Distances covered at the new speed during take-off plus one second, and for
 					// the rest of the costume time. They set the length of the skyline.
-					float timeToMax			= GameRuntime.Runtime.modifiedSpeed * (takeOffDuration + 1);
-					float timeAtMax			= GameRuntime.Runtime.modifiedSpeed * (GameRuntime.Runtime.costumeDuration - takeOffDuration - 1);
+					float distanceToMax		= GameRuntime.Runtime.modifiedSpeed * (takeOffDuration + 1);
+					float distanceAtMax		= GameRuntime.Runtime.modifiedSpeed * (GameRuntime.Runtime.costumeDuration - takeOffDuration - 1);
 
 					skyline.transform.position	= Vector3.Project(transform.position, waypoints[1].selfTransform.forward);
-					skyline.SpawnSkyLine(activeWaypoint.lane, timeAtMax, skyLineHeight, timeToMax, 10, 0.5f, 1f);
+					skyline.SpawnSkyLine(activeWaypoint.lane, distanceAtMax, skyLineHeight, distanceToMax, 10, 0.5f, 1f);
 
 					CostumeModify();
 
@@ -1524,17 +1517,13 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void CostumeModify(){
 			for(int i = 0, total = superModifiers.Count; i < total; ++i){
-				MeshModifier _modifier = superModifiers[i];
-				
-				_modifier.Modify();
+				superModifiers[i].Modify();
 			}
 		}
 
 		public void CostumeRevert(){
 			for(int i = 0, total = superModifiers.Count; i < total; ++i){
-				MeshModifier _modifier = superModifiers[i];
-				
-				_modifier.Revert();
+				superModifiers[i].Revert();
 			}
 		}
 		#endregion

@@ -315,7 +315,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			}
 			else
 			{
-				PlayerController.player.animator.SetFloat("deathSelector", 4);
+				PlayerController.player.animator.SetFloat("deathSelector", (float) DeathType.CHASERS_CATCH);
 				PlayerController.player.animator.SetTrigger("die");
 			}
 			

@@ -751,8 +751,8 @@ namespace TabTale.RunnerCore.HollywoodRush
                     finalLane = Lane.RIGHT;
                 }
 
-                string finalFame = Buff.GetRandomTouristPrefabName(finalLane);
-                Buff tourist = Pickup.Create(finalFame) as Buff;
+                string touristPrefabName = Buff.GetRandomTouristPrefabName(finalLane);
+                Buff tourist = Pickup.Create(touristPrefabName) as Buff;
                 tourist.ResetFromPool();
                 trackRtData.pickups.Add(tourist);
                 tourist.selfTransform.parent = trackRtData.rootObject;
@@ -1423,8 +1423,8 @@ namespace TabTale.RunnerCore.HollywoodRush
             // so the three arcs get different power-ups.
             powerupRestrictions.Clear();
             powerupRestrictions.Add("POW_Candy");
-            Powerup.Type found = (Powerup.Type)typeValue;
-            if (found == Powerup.Type.BUBBLE)
+            Powerup.Type type = (Powerup.Type)typeValue;
+            if (type == Powerup.Type.BUBBLE)
             {
                 // Spawn 3 arcs on the waypoints
                 for (int i = 0; i < 3; ++i)
