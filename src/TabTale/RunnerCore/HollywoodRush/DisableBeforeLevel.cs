@@ -28,8 +28,7 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             if (level < 2)
                 level = 2;
-            bool levelReachedCheck = levelStateModel.GetLevelProgress((level - 1).ToString(), Objective.ProgressType.OBJECTIVE_STARS).value > 0; 
-            if (levelReachedCheck)
+            if (levelStateModel.GetLevelProgress((level - 1).ToString(), Objective.ProgressType.OBJECTIVE_STARS).value > 0)
                 return true;
             else
                 return false;

@@ -181,8 +181,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			// level as it was.
 			for (int i = 0, count = powerupChances.Count; i < count; ++i)
 			{
-				var x = powerupChances[i];
-				clone.powerupChances.Add(x.Clone());
+				clone.powerupChances.Add(powerupChances[i].Clone());
 			}
 		
 			clone.initialHardCurrencyCooldown = initialHardCurrencyCooldown;
@@ -202,8 +201,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			//track segment disribution
 			for (int i = 0, count = segmentGroups.Count; i < count; ++i)
 			{
-				var x = segmentGroups[i];
-				clone.segmentGroups.Add(x.Clone());
+				clone.segmentGroups.Add(segmentGroups[i].Clone());
 			}
 		
 			// Tips are copied into a new list rather than shared with the source.
@@ -214,8 +212,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 	
 		public string ToLogString()
 		{
-			string logString = "LevelConfigData: id:" + id;
-			return logString;
+			return "LevelConfigData: id:" + id;
 		}	
 	}
 

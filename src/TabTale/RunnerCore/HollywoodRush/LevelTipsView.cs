@@ -250,8 +250,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		private void OnHardCurrencyCollected(Currency currency, int value)
 		{
-			string v = ((int)Time.time)%2 == 0 ? "HARD1" : "HARD2";
-			TryShowTip(v);
+			TryShowTip(((int)Time.time)%2 == 0 ? "HARD1" : "HARD2");
 		}
 
 		private void OnPowerupExpired(int typeValue)
@@ -259,8 +258,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 			var type = (Powerup.Type)typeValue;
 			// Range with ints excludes the maximum, so this picks POWERUP1 to POWERUP3.
 			int i = UnityEngine.Random.Range (1, 4);
-			string s = "POWERUP" + i;
-			TryShowTip (s);
+			TryShowTip ("POWERUP" + i);
 		}
 
 		private void OnPowerupCollected(int typeValue)

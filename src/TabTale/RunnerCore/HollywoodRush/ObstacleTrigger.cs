@@ -43,8 +43,8 @@ namespace TabTale.RunnerCore.HollywoodRush
 
             // Distance from the trigger's near face to the far edge of the player's bounds, passed
             // to the obstacle.
-            Plane collider = new Plane(-PlayerController.player._selfTransform.forward, _selfCollider.bounds.min);
-            float distance = collider.GetDistanceToPoint(other.bounds.max);
+            Plane plane = new Plane(-PlayerController.player._selfTransform.forward, _selfCollider.bounds.min);
+            float distance = plane.GetDistanceToPoint(other.bounds.max);
 
             // Detached while Trigger runs, so moving the obstacle does not carry the trigger with
             // it, then re-parented afterwards.

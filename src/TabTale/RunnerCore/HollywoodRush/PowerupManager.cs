@@ -131,20 +131,20 @@ namespace TabTale.RunnerCore.HollywoodRush
             // shift the items still to be visited.
             for (int i = magnetAffectedObjects.Count; i > 0; i--)
             {
-                Transform obj = magnetAffectedObjects[i - 1];
+                Transform coin = magnetAffectedObjects[i - 1];
                 
                 // Coins behind the collider's centre move at double the step. Otherwise they could
                 // never catch up with a forward-moving player.
-                bool objIsBehind = obj.position.z < PlayerController.player.interactableCollisionDetector._selfCollider.bounds.center.z;
+                bool coinIsBehind = coin.position.z < PlayerController.player.interactableCollisionDetector._selfCollider.bounds.center.z;
             
                 float distance = GameRuntime.Runtime.magnetForce * Time.deltaTime * GameRuntime.Runtime.modifiedSpeed;
-                if (objIsBehind) 
+                if (coinIsBehind) 
                     distance *= 2;
 
                 // Aims one frame ahead of the player's current position along its facing, so the
                 // pull does not trail behind.
                 Vector3 target = (PlayerController.player.interactableCollisionDetector._selfCollider.bounds.center + playerSpeedVector);
-                obj.position = Vector3.MoveTowards(obj.position, target, distance);
+                coin.position = Vector3.MoveTowards(coin.position, target, distance);
             }
         }
 
@@ -152,10 +152,10 @@ namespace TabTale.RunnerCore.HollywoodRush
         {
             for (int i = doubleAffectedObjects.Count; i > 0; i--)
             {
-                Transform obj = doubleAffectedObjects[i - 1];
+                Transform coin = doubleAffectedObjects[i - 1];
                 
                 // Scales toward 1.5 in every axis and stops there. MoveTowards never overshoots.
-                obj.localScale = Vector3.MoveTowards(obj.localScale, Vector3.one * 1.5f, 
+                coin.localScale = Vector3.MoveTowards(coin.localScale, Vector3.one * 1.5f, 
                     GameRuntime.Runtime.magnetForce * Time.deltaTime * GameRuntime.Runtime.modifiedSpeed);
                 
             }

@@ -102,8 +102,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		
 		public string ToLogString()
 		{
-			string logString = "ScenerySetConfigData: id:" + id;
-			return logString;
+			return "ScenerySetConfigData: id:" + id;
 		}	
 	}
 	

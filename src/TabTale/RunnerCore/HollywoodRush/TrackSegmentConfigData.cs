@@ -185,8 +185,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		
 		public string ToLogString()
 		{
-			string logString = "TrackSegmentConfigData: id:" + id;
-			return logString;
+			return "TrackSegmentConfigData: id:" + id;
 		}		
 
 		public bool HasScenerySet(string scenerySetName)

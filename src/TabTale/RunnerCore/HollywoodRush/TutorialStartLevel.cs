@@ -29,7 +29,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 		/// length and the star loop uses the source's length, so each array on the other side must
 		/// be at least that long.
 		/// </summary>
-		public void CopyObjectivePanel(Text objectiveDescriptionLabel, Image objectiveIcon, Text[] objectiveStarAmount, StarPanel[] starsSize)
+		public void CopyObjectivePanel(Text objectiveDescriptionLabel, Image objectiveIcon, Text[] objectiveStarAmount, StarPanel[] sourceStars)
 		{
 			ObjectiveDescriptionLabel.text = objectiveDescriptionLabel.text;
 			ObjectiveIcon.sprite = objectiveIcon.sprite;
@@ -38,9 +38,9 @@ namespace TabTale.RunnerCore.HollywoodRush
 				ObjectiveStarAmount [i].text = objectiveStarAmount [i].text;
 			}
 			// Loop through each star and set its object and mask width to match
-			for (int i = starsSize.Length, j = 0; j < i; j ++) {
-				stars[j].starMask.SetWidth(starsSize[j].starMask.GetWidth());
-				stars[j].nike.gameObject.SetActive(starsSize[j].nike.gameObject.activeSelf);
+			for (int i = sourceStars.Length, j = 0; j < i; j ++) {
+				stars[j].starMask.SetWidth(sourceStars[j].starMask.GetWidth());
+				stars[j].nike.gameObject.SetActive(sourceStars[j].nike.gameObject.activeSelf);
 			}
 		}
 
