@@ -290,8 +290,8 @@ namespace TabTale
 
         public List<ScoreData> GetScores(string levelId)
         {
-            List<ScoreData> level;
-            return scores.TryGetValue(levelId, out level) ? new List<ScoreData>(level) : new List<ScoreData>();
+            List<ScoreData> levelScores;
+            return scores.TryGetValue(levelId, out levelScores) ? new List<ScoreData>(levelScores) : new List<ScoreData>();
         }
 
         public void SetScores(string levelId, List<ScoreData> levelScores)

@@ -231,7 +231,7 @@ namespace UnityEngine
         }
 
         /// <summary>Instance fields of a type and its bases; for components, up to the engine's own base classes.</summary>
-        private static FieldInfo[] Fields(Type type, bool component)
+        private static FieldInfo[] Fields(Type type, bool isComponent)
         {
             FieldInfo[] fields;
             if (fieldCache.TryGetValue(type, out fields))
@@ -239,7 +239,7 @@ namespace UnityEngine
                 return fields;
             }
             List<FieldInfo> list = new List<FieldInfo>();
-            for (Type t = type; t != null && t != typeof(object) && !(component && engineBases.Contains(t)); t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(object) && !(isComponent && engineBases.Contains(t)); t = t.BaseType)
             {
                 list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
             }

@@ -53,10 +53,10 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
 
-        protected override void GetLocalBox(out Vector3 c, out Vector3 s)
+        protected override void GetLocalBox(out Vector3 localCenter, out Vector3 localSize)
         {
-            c = center;
-            s = size;
+            localCenter = center;
+            localSize = size;
         }
     }
 
@@ -68,10 +68,10 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
 
-        protected override void GetLocalBox(out Vector3 c, out Vector3 s)
+        protected override void GetLocalBox(out Vector3 localCenter, out Vector3 localSize)
         {
-            c = center;
-            s = Vector3.one * (radius * 2f);
+            localCenter = center;
+            localSize = Vector3.one * (radius * 2f);
         }
     }
 
@@ -85,11 +85,11 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public int direction { get; set; } = 1;
 
-        protected override void GetLocalBox(out Vector3 c, out Vector3 s)
+        protected override void GetLocalBox(out Vector3 localCenter, out Vector3 localSize)
         {
-            c = center;
-            s = Vector3.one * (radius * 2f);
-            s[direction] = Math.Max(height, radius * 2f);
+            localCenter = center;
+            localSize = Vector3.one * (radius * 2f);
+            localSize[direction] = Math.Max(height, radius * 2f);
         }
     }
 
