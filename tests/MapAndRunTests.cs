@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class JobTests : TestGame
+    public class MapAndRunTests : TestGame
     {
         [Fact]
         public void TheSettingsTogglesTurnSoundAndMusicOffAndOn()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SlipTests : TestGame
+    public class ScreenComponentTests : TestGame
     {
         /// <summary>An item table holding the given rows.</summary>
         private class Items : ItemConfigModel

@@ -25,8 +25,8 @@ namespace TabTale.Views
             RectTransform boy = MapUi.Rect("BoyPanel", characters, new Vector2(270f, 0f), new Vector2(500f, 1000f));
             pulse.girlBox = new[] { girl };
             pulse.boyBox = new[] { boy };
-            select.girlBackGroundBtn = Pick(MapUi.Button("PickGirl", girl, null, select.onGirlClickHandler, pulse.onGirlClickHandler, art: "button"));
-            select.boyBackGroundBtn = Pick(MapUi.Button("PickBoy", boy, null, select.onBoyClickHandler, pulse.onBoyClickHandler, art: "button"));
+            select.girlBackGroundBtn = NotInteractable(MapUi.Button("PickGirl", girl, null, select.onGirlClickHandler, pulse.onGirlClickHandler, art: "button"));
+            select.boyBackGroundBtn = NotInteractable(MapUi.Button("PickBoy", boy, null, select.onBoyClickHandler, pulse.onBoyClickHandler, art: "button"));
             select.girlBtnRect = NameButton("BTNGirl(Orange)", girl, select.onGirlClickHandler, pulse.onGirlClickHandler);
             select.boyBtnRect = NameButton("BTNBoy(Orange)", boy, select.onBoyClickHandler, pulse.onBoyClickHandler);
             select.anchorGirlPosition = MapUi.Rect("GirlAnchor", girl, Vector2.zero, Vector2.zero).gameObject;
@@ -36,12 +36,12 @@ namespace TabTale.Views
 
         private static RectTransform NameButton(string name, Transform panel, UnityEngine.Events.UnityAction onClick, UnityEngine.Events.UnityAction alsoOnClick)
         {
-            Button button = Pick(MapUi.Button(name, panel, null, onClick, alsoOnClick, "button"));
+            Button button = NotInteractable(MapUi.Button(name, panel, null, onClick, alsoOnClick, "button"));
             MapUi.Label("Text", button.transform, string.Empty);
             return (RectTransform)button.transform;
         }
 
-        private static Button Pick(Button button)
+        private static Button NotInteractable(Button button)
         {
             button.interactable = false;
             return button;
