@@ -1279,7 +1279,7 @@ namespace TabTale.RunnerCore.HollywoodRush
 
 		public void InitPermaDouble()
 		{
-			string empty = string.Empty;
+			string price = string.Empty;
 			ItemData item = inventoryStateModel.GetItem("PermaDoubleCoin");
 			// If owned, the buy button is replaced by the active marker and the row stops taking
 			// taps.
@@ -1290,15 +1290,15 @@ namespace TabTale.RunnerCore.HollywoodRush
 				doubleCoinListButton.interactable = false;
 				doubleCoinListButton.enabled = false;
 			}
-			ItemConfigData item2 = itemConfigModel.GetItem("PermaDoubleCoin");
-			GenericPropertyData genericPropertyData = System.Linq.Enumerable.FirstOrDefault(item2.properties, (GenericPropertyData x) => x.id == "description");
+			ItemConfigData config = itemConfigModel.GetItem("PermaDoubleCoin");
+			GenericPropertyData genericPropertyData = System.Linq.Enumerable.FirstOrDefault(config.properties, (GenericPropertyData x) => x.id == "description");
 			if (genericPropertyData != null)
 			{
 				permaDoubleDescription.text = genericPropertyData.value;
 			}
-			permaDoubleName.text = item2.name;
-			empty = GetLocalizedPrice(item2.id);
-			buttonBuyText.text = empty;
+			permaDoubleName.text = config.name;
+			price = GetLocalizedPrice(config.id);
+			buttonBuyText.text = price;
 			Debug.Log("updated price");
 		}
 
